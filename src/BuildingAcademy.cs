@@ -1,0 +1,15 @@
+using UnityEngine;
+using GameDefine;
+
+public class BuildingAcademy : BuildingSuper
+{
+
+	/// <summary>
+	/// Always false for the academy.
+	/// </summary>
+	public override bool VisterOperate()
+	{ 
+
+		return false;
+	}
+}

@@ -1,0 +1,20 @@
+/// <summary>
+/// Implicit values are Home 0, Campaign 1 and FriendHome 2, so Home is the default.
+/// </summary>
+public enum DistributeType
+{
+    /// <summary>
+    /// 自己驻军
+    /// </summary>
+    Home,
+
+    /// <summary>
+    /// 自己驻军到sgk
+    /// </summary>
+    Campaign,
+
+    /// <summary>
+    /// 好友驻军
+    /// </summary>
+    FriendHome,
+}

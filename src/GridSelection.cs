@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members.
+/// </summary>
+public class GridSelection
+{
+}
