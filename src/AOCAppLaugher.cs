@@ -2,9 +2,7 @@ using System;
 
 using UnityEngine;
 
-using KnowledgeBase;
 using GameLogic;
-using DataModel;
 
 /// <summary>
 /// Unity entry component. It owns the single AOCApplication and forwards each engine callback to

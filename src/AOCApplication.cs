@@ -2,7 +2,6 @@ using System;
 
 using UnityEngine;
 
-using KnowledgeBase;
 
 using SessionMessage;
 

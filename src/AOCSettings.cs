@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using KnowledgeBase;
 
 /// <summary>
 /// Scene component holding build and server settings. The constructor sets Singleton, so the most

@@ -1,5 +1,4 @@
 using System;
-using AgeOfCivilizations;
 using UnityEngine;
 
 //滑动条

@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using Data;
-using GameDefine;
 
 #region Home
 public class BuildingBarbarianVillage : BuildingSuper

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Network;
 using TerritoryMessage;
-using KnightData;
 
 
 

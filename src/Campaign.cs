@@ -1,8 +1,5 @@
 using System;
 using UnityEngine;
-using Alien;
-using Alien.Persistence;
-using AOCAsset;
 
 class Campaign : UITableItem
 {

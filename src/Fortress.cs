@@ -1,5 +1,4 @@
 using System;
-using ResGeneric;
 
 /// <summary>
 /// Fortress list row; it passes clicks on through Click with itself as the argument.

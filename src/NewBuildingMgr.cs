@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Grd;
-using Thrift.Collections;
 using System;
 
 public class NewBuildingMgr

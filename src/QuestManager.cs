@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using FacebookAPI;
 using System.Xml.Serialization;
-using NewProtocol;
-using myTools;
 
 #region QuestManger
 public class QuestManager

@@ -1,7 +1,5 @@
-using Alien.Persistence;
 using System;
 using UnityEngine;
-using AOCAsset;
 
 // ShopTableItem
 public class ShopTableItem : UITableItem

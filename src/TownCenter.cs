@@ -3,15 +3,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Aoc;
-using Aoc.Net;
-using sdUnityCommon;
 
 using ProtoBuf;
 
-using KingdomMessage = Aoc.Net.STownCenter.SocialMessage.MessageKingdom;
-using Table = Base.DataReader.TableReader.GameTable;
-using Record = Base.DataReader.TableReader.Record;
 
 /// <summary>
 /// Temple window. Shows the morale bonus for the current temple level and lets the player donate

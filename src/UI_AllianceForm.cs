@@ -1,5 +1,4 @@
 using System;
-using HighLight;
 
 public class UI_AllianceForm : UIGameWindow
 {

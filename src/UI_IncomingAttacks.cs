@@ -1,12 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Alien.Persistence;
-using Alien;
-using Alien.GameEvent;
-using AOCAsset;
-using SWaves.Interfaces;
-using SWaves;
 
 /// <summary>
 /// 进攻事件摘要

@@ -1,5 +1,3 @@
-using Alien;
-using Alien.Persistence;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

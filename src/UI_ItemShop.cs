@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Alien;
-using Alien.Persistence;
 using UnityEngine;
-using SWaves.Interfaces;
-using SWaves;
 
 /// <summary>
 /// 道具商店窗口（于2014-2-21重新设计）

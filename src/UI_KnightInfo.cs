@@ -2,7 +2,6 @@ using System;
 
 using UnityEngine;
 
-using Table;
 
 /// <summary>
 /// 骑士属性窗口

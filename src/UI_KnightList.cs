@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Table;
 using UnityEngine;
 
 public class UI_KnightList : UIGameWindow

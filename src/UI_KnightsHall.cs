@@ -1,4 +1,3 @@
-using NaGUI;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using NaGUI;
 
 public class UI_LeftMain : UIGameWindow
 {

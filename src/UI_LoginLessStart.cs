@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using NaGUI;
 
 public class UI_LoginLessStart : UIGameWindow
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using org.selnonor.csharp.json;
+using org.vxwo.csharp.json;
 using Network;
 using System.Text;
 

@@ -5,7 +5,6 @@ using System.IO;
 using System.Reflection;
 using UnityEngine;
 using ProtoBuf;
-using BehavicorTree;
 
 public class UI_QuestCreate : UIGameWindow
 {

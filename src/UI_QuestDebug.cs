@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Aoc.DCTLog;
 
   /// <summary>
   /// Developer quest panel that drives quests through console commands; judge picks between the

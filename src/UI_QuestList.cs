@@ -1,5 +1,4 @@
 using System;
-using Aoc.DCTLog;
 
   /// <summary>
   /// One icon row in the quest list; Click reports the row to the owner window.

@@ -1,12 +1,7 @@
 using System;
 using System.Collections.Generic;
-using vxUILib;
 using UnityEngine;
-using Data_Pool;
-using Newbie;
-using Net;
-using TypeManager;
-using org.selnonor.csharp.json;
+using org.vxwo.csharp.json;
 using Report;
 
 /// <summary>

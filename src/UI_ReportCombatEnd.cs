@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using vxUILib;
 using UnityEngine;
 using Report;
 
@@ -113,7 +112,7 @@ public class UI_ReportCombatEnd : ReportContentBase
         BodyPanel.gameObject.SetActiveRecursively(true);
 
 
-        Report.Data_ReportPlayerCombatEnd end = org.selnonor.csharp.json.JsonTool.Deserialize<Data_ReportPlayerCombatEnd>(report.Content);
+        Report.Data_ReportPlayerCombatEnd end = org.vxwo.csharp.json.JsonTool.Deserialize<Data_ReportPlayerCombatEnd>(report.Content);
 
 
         string mostFortName = string.Empty;

@@ -1,13 +1,7 @@
-using UI;
-using GameDefine;
-using UI_Common;
 
 using UnityEngine;
 
-using Aoc;
-using Aoc.Net;
 
-using ChatMessageType = Aoc.Net.SQueryFriend_Guild.QueryFriendMessage.QueryFriendOption;
 
 /// <summary>
 /// Keep summary popup. Shows counts against their limits and has a button that enters the castle.

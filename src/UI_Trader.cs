@@ -2,21 +2,7 @@ using System;
 
 using UnityEngine;
 
-using UI;
-using UI_Common;
-using CellView;
-using GameDefine;
-using Aocnp.Odc;
-using Aoc;
-using Aoc.Net;
-using Game.Logic;
-using sdUnityCommon;
-using Aoc.Message;
-using GameMessage.MapData;
 
-using KingdomMessage = Aoc.Net.STownCenter.SocialMessage.MessageKingdom;
-using Table = Base.DataReader.TableReader.GameTable;
-using Record = Base.DataReader.TableReader.Record;
 
 /// <summary>
 /// Trader window. Shows today's trade units left against the daily limit for this level, and opens

@@ -1,5 +1,4 @@
 using UnityEngine;
-using AgeOfCivilizations;
 
 //交易:买,卖
 public class UI_TraderAssign : UIGameWindow

@@ -1,4 +1,3 @@
-using ResGeneric;
 using UnityEngine;
 
 /// <summary>

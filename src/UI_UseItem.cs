@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using AgeOfCivilizations;
 
-using ItemDataList = UI_ItemShop.ItemDataList;
 using ItemData = UI_ItemShop.ItemData;
 
 public class UI_UseItem : UIGameWindow

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using HLib;
 
 /// <summary>
 /// Conquest简易信息窗口

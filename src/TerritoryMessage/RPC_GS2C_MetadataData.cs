@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using KnowledgeBase;
 
 namespace TerritoryMessage
 {
