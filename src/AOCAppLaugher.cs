@@ -2,7 +2,6 @@ using System;
 
 using UnityEngine;
 
-using GameLogic;
 
 /// <summary>
 /// Unity entry component. It owns the single AOCApplication and forwards each engine callback to

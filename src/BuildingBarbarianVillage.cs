@@ -69,7 +69,7 @@ public class BuildingBarbarianVillage : BuildingSuper
         DateTime showTime = DateTime.MinValue;
         // A cached scout report is shown right away; otherwise one is requested from the server
         // and the window opens without it.
-        var report = GameData.GameLogic.CurrentTerritory.GetScoutByLocation(mUnion.mData.Position,ref showTime);
+        var report = GameData.GameLogic.CurrentTerritory.GetScoutByLocation(mUnion.mData.Position,out showTime);
         if (report != null)
         {
             bv.ReportScout = report;

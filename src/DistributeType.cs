@@ -17,4 +17,6 @@ public enum DistributeType
     /// 好友驻军
     /// </summary>
     FriendHome,
+    Random,
+    World,
 }

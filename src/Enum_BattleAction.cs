@@ -20,4 +20,6 @@ public enum Enum_BattleAction
     Build,
     //召回防御
     Dispatch,
+    //悬赏
+    Bounty,
 }

@@ -8,5 +8,7 @@ public enum Enum_TroopState
     /// </summary>
     Default = 0,
     FirstDispatch = 1,
-    SwitchingScene = 2 //场景切换中
+    SwitchingScene = 2, //场景切换中
+    //部队返回完成
+    ReturnComplete
 }

@@ -16,5 +16,6 @@ public enum FTUETipMode
     /// <summary>
     /// 横图
     /// </summary>
-    TutorialPicture
+    TutorialPicture,
+    Normal
 }

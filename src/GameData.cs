@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 
 // ------------------------------
 // Class: GameData
@@ -1276,7 +1277,7 @@ public class GameData : MonoBehaviour
         // effects.
         return mBuildingEffectList.Find(i => i.BuildingType == nBuildingType
             && i.BuildingLevel == nBuildingLevel
-            && i.EffectType == BuildingEffectType.MilitaryTypeList
+            && i.EffectType == (int)BuildingEffectType.MilitaryProduct
             && i.NumericalModel == nTerritoryModel);
     }
 

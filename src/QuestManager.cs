@@ -309,7 +309,7 @@ public class QuestManager
         if (curClickTargetUIObj != null)
             return false;
 
-        if (curClickTarget.buildType != BuildingType.Invalid)
+        if (curClickTarget.buildType != BuildingType.None)
             return false;
 
         if (curClickTarget.groundGridX != -1)
@@ -453,7 +453,7 @@ public class QuestManager
         }
 
         //设计建筑和格子位置的话需要确保摄像机不在移动
-        if (target.groundGridX != -1 || target.buildType != BuildingType.Invalid)
+        if (target.groundGridX != -1 || target.buildType != BuildingType.None)
         {
             if (GameState.Instance.mCameraController.IsMoving())
                 return CheckConditionReturn.Check_Wait;
@@ -509,7 +509,7 @@ public class QuestManager
             pos = new Vector2((rect.xMin + rect.xMax) / 2, (rect.yMin + rect.yMax) / 2);
             width = (int)(rect.width * 1.3F);
         }
-        else if (target.buildType != BuildingType.Invalid)
+        else if (target.buildType != BuildingType.None)
         {
             List<BuildingSuper> builds = NewBuildingMgr.Mgr.GetBuildingByType(target.buildType);
             if (builds.Count == 0)
@@ -620,7 +620,7 @@ public class QuestManager
             {
                 //没添加这条指引
                 //如果是建筑的话把摄像机移动过去
-                if (curClickTarget.buildType != BuildingType.Invalid)
+                if (curClickTarget.buildType != BuildingType.None)
                 {
                         List<BuildingSuper> builds = NewBuildingMgr.Mgr.GetBuildingByType(curClickTarget.buildType);
                         if (builds.Count == 0)
@@ -852,7 +852,7 @@ public class QuestManager
                 for (int i = 0; i < mQuestsInfo[questKey].rewardList.Count; i++)
                 {
 
-                    if (mQuestsInfo[questKey].rewardList[i].objType == ObjType.BaseRes)
+                    if (mQuestsInfo[questKey].rewardList[i].objType == ObjType.ResourceType)
                     {
                         iconNames[i] = "Quest_Reward_" + mQuestsInfo[questKey].rewardList[i].objName;
                         values[i] = mQuestsInfo[questKey].rewardList[i].objCount;
@@ -1011,7 +1011,7 @@ public class QuestManager
                 {
                     ActionEvent_MoveCameraTo moveAction = action as ActionEvent_MoveCameraTo;
                     Vector2 dest = new Vector2();
-                    if (moveAction.moveToBuild == BuildingType.Invalid)
+                    if (moveAction.moveToBuild == BuildingType.None)
                     {
                         Vector3 location = FACESELECT.GetUnGridedLocation(new Vector3(moveAction.moveToX, 0.02F, moveAction.moveToY));
                         dest.x = location.x;
@@ -1044,7 +1044,7 @@ public class QuestManager
                     Vector2 tipPos = Vector2.zero;
                     Vector3 screenPos = Vector3.zero;
                     Rect rect;
-                    if (tipAction.tipToBuildType > BuildingType.Invalid)
+                    if (tipAction.tipToBuildType > BuildingType.None)
                     {
                         List<BuildingSuper> builds = NewBuildingMgr.Mgr.GetBuildingByType(tipAction.tipToBuildType);
                         // This branch does not check whether builds is empty, and it uses a

@@ -21,5 +21,6 @@ public enum ScoutType
     /// <summary>
     /// 猎物
     /// </summary>
-    Harvest
+    Harvest,
+    NormalBuilding
 }

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using GameData;
 
 /// <summary>
 /// Modal accept/reject prompt; the caller sets Title, Image, Content and the OK/CANCEL callbacks

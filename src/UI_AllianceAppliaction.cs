@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using GameData;
 using org.vxwo.csharp.json;
 using SessionMessage;
 

@@ -109,15 +109,15 @@ public class UI_Building_Require : UIGameWindow
 		string strError = UIConditionManager.BuildingDependCondition(mBuildingType, 1).strError;
 		if (!bOKVisable)
 		{
-			Visible(btn_build, false);
-			Visible(btn_cancel, false);
-			Visible(lbl_req, true);
+			UI_Extensions.Visible(btn_build, false);
+			UI_Extensions.Visible(btn_cancel, false);
+			UI_Extensions.Visible(lbl_req, true);
 		}
 		else
 		{
-			Visible(btn_build, true);
-			Visible(btn_cancel, true);
-			Visible(lbl_req, false);
+			UI_Extensions.Visible(btn_build, true);
+			UI_Extensions.Visible(btn_cancel, true);
+			UI_Extensions.Visible(lbl_req, false);
 		}
 		// The error text is set on both branches, but lbl_req is only visible when the check
 		// failed.

@@ -186,7 +186,7 @@ public class UI_FormBase : UIGameWindow
         {
             return;
         }
-        Enum_World territoryModel = GameData.GameLogic.GetTerritoryByID(building.mUnion.mData.Territory).TerritoryData.TerritoryModel;
+        int territoryModel = GameData.GameLogic.GetTerritoryByID(building.mUnion.mData.Territory).TerritoryData.TerritoryModel;
         List<Data_BuildingDependent> list = GameData.Instance.FindBuildingOnDependent(building.GetBuildingType(), building.GetBuildingLevel() + 1, territoryModel);
         if (list == null || list.Count == 0)
         {

@@ -166,7 +166,7 @@ public class UI_KnightBattle : UI_KnightBattleBase
         this.enemyMilitary.Count = 0;
         if (scout.ResTro != null)
         {
-            Data_ResTro enemy = scout.ResTro;
+            Report.Data_BSResTroInfo enemy = scout.ResTro;
             // Index 0 is padding so the array index equals the enum value, from Swordsmen (1) to
             // Barbarians (8).
             int[] enemy_armies = new int[] { 0, enemy.Swordsmen, enemy.Halbert, enemy.Archers, enemy.Crossbow, enemy.Cavalry, enemy.Knights, enemy.Cannons, enemy.Barbarians };

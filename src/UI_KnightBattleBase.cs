@@ -470,7 +470,7 @@ public class UI_KnightBattleBase : UIGameWindow
 
 			// Sending is allowed only when the troops suffice and the knight's status is at or
 			// below Assigned, by enum order.
-			if(canbattle && CurrentSelectKnight.Status <= Enum_KnightStatus.Assigned)
+			if(canbattle && CurrentSelectKnight.Status <= Enum_KnightStatus.BeQuartered)
 			{
                 if (RequireArmy)
                 {

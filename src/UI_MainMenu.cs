@@ -2,8 +2,6 @@ using System;
 
 using UnityEngine;
 
-using GameData;
-using GameState;
 
 using Network;
 
@@ -90,7 +88,7 @@ public class UI_MainMenu : UIGameWindow
 		}
 		if (PlayerPrefs.HasKey("fixReportsCount"))
 		{
-			long nMaxReport = GameLogic.MaxReportID;
+			long nMaxReport = GameData.GameLogic.MaxReportID;
 			// Reports flash when the saved report ID is below the current maximum, so reports that
 			// came in since the last visit are marked.
 			flashReportsCount = PlayerPrefs.GetInt("fixReportsCount")<nMaxReport;
@@ -230,7 +228,7 @@ public class UI_MainMenu : UIGameWindow
 				//check new message count
 				if (newMessageCount == 0 || newMessageCount == fixMessageCount)
 				{
-					GameLogic.mUser.mSession.GetMessageState((int num)=>{
+					GameData.GameLogic.mUser.mSession.GetMessageState((int num)=>{
 						NewMessageCount = num;
 					});
 				}
@@ -246,7 +244,7 @@ public class UI_MainMenu : UIGameWindow
 		{
 			try
 			{
-				GameLogic.mUser.mSession.GetNotification((WSRNotification Notification)=>{ });
+				GameData.GameLogic.mUser.mSession.GetNotification((WSRNotification Notification)=>{ });
 			}
 			catch (System.Exception e1)
 			{
@@ -257,9 +255,9 @@ public class UI_MainMenu : UIGameWindow
 		if(tickCount % 3 == 0)
 		{
 			// Every link in the chain can be null before alliance data has loaded.
-			if(GameLogic.CurrentTerritory != null && GameLogic.CurrentTerritory.AllianceData != null && GameLogic.CurrentTerritory.AllianceData.MainPageResult != null)
+			if(GameData.GameLogic.CurrentTerritory != null && GameData.GameLogic.CurrentTerritory.AllianceData != null && GameData.GameLogic.CurrentTerritory.AllianceData.MainPageResult != null)
 			{
-				alliance.Flash(GameLogic.CurrentTerritory.AllianceData.MainPageResult.PendingRequest > 0);
+				alliance.Flash(GameData.GameLogic.CurrentTerritory.AllianceData.MainPageResult.PendingRequest > 0);
 			}
 			
 		}
@@ -327,7 +325,7 @@ public class UI_MainMenu : UIGameWindow
             return;
         }
 		
-		GameState.GameState.Instance.CloseAllPopupWindow();
+		GameState.Instance.CloseAllPopupWindow();
 		option.ShowDialogWindow();
 	}
 
@@ -352,7 +350,7 @@ public class UI_MainMenu : UIGameWindow
 			UI_FriendList form = UIWindowManager.Singleton.CreateWindow<UI_FriendList>(UIWindowManager.Anchor.BottomLeft);
 			if (null != form)
 			{
-				GameState.GameState.Instance.CloseAllPopupWindow();
+				GameState.Instance.CloseAllPopupWindow();
 				form.ShowDialogWindow();
 			}
 
@@ -388,17 +386,17 @@ public class UI_MainMenu : UIGameWindow
 			};
 			form.OnItemBuyClick += (object sender, UI_ItemShop.ItemClickArgs es) =>
 			{
-				GameLogic.mUser.mSession.BuyMarketItem(es.Data.Data.ItemID, 
+				GameData.GameLogic.mUser.mSession.BuyMarketItem(es.Data.Data.ItemID, 
 				                                       es.Data);
 			};
 			form.OnItemUseClick += (object sender, UI_ItemShop.ItemClickArgs es) =>
 			{
-				GameLogic.mUser.mSession.UsedGlobalItem(es.Data.Data.ItemID);
+				GameData.GameLogic.mUser.mSession.UsedGlobalItem(es.Data.Data.ItemID);
 			};
 			
 			form.ShowDialogWindow();
 			
-			GameLogic.mUser.mSession.GetMarketList();
+			GameData.GameLogic.mUser.mSession.GetMarketList();
 			// Set after the window is shown and the list is requested, so the first view is
 			// SpeedUp.
 			form.Category = ItemCategory.SpeedUp;
@@ -411,7 +409,7 @@ public class UI_MainMenu : UIGameWindow
 		else
 		{
 			form.ShowDialogWindow();
-			GameLogic.mUser.mSession.GetMarketList();
+			GameData.GameLogic.mUser.mSession.GetMarketList();
 		}
 	}
 
@@ -445,12 +443,12 @@ public class UI_MainMenu : UIGameWindow
 		UIWindowManager.Singleton.CloseWindowsWithFlag(CloseWindowType.Main_Page);
 
 		flashReportsCount = false;
-		long nMaxReport = GameLogic.MaxReportID;
+		long nMaxReport = GameData.GameLogic.MaxReportID;
 		// Casting to Int32 cuts off report IDs above Int32.MaxValue.
 		PlayerPrefs.SetInt("fixReportsCount", (Int32)nMaxReport);
 		reports.Flash(flashReportsCount);
 
-		GameState.GameState.Instance.CloseAllPopupWindow();
+		GameState.Instance.CloseAllPopupWindow();
 
 		UI_Reports form = UIWindowManager.Singleton.GetUIWindow<UI_Reports>();
 		if ( null != form && form.IsVisible)
@@ -481,7 +479,7 @@ public class UI_MainMenu : UIGameWindow
 		form.ShowDialogWindow();
 
 		// CurrentTerritory must not be null here; no check is made.
-		GameLogic.CurrentTerritory.Session.RequestRPC_C2GS_GetRankVictory();
+		GameData.GameLogic.CurrentTerritory.Session.RequestRPC_C2GS_GetRankVictory();
 	}
 
 	private void OnClickAlliance(object s, UIMouseClick.ClickArgs e)
@@ -490,7 +488,7 @@ public class UI_MainMenu : UIGameWindow
 
 		// An AllianceID above 0 means the player is in an alliance, so its main page opens;
 		// otherwise the alliance list opens.
-		if (GameLogic.CurrentTerritory.mProtagonist.mData.AllianceID > 0)
+		if (GameData.GameLogic.CurrentTerritory.mProtagonist.mData.AllianceID > 0)
 		{
 			UI_AllianceMainPage form = UIWindowManager.Singleton.GetUIWindow<UI_AllianceMainPage>();
 			if (form == null)

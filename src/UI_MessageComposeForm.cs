@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using GameData;
 using Network;
 
 /// <summary>
@@ -166,11 +165,11 @@ public class UI_MessageComposeForm : UIGameWindow
 		// The subject comes from whichever field was active when it was checked above.
 		if (mSubject.enabled)
 		{
-			GameLogic.mUser.mSession.ComposeMessage(mPlayer, mSubject.mContent, mContent.mContent);
+			GameData.GameLogic.mUser.mSession.ComposeMessage(mPlayer, mSubject.mContent, mContent.mContent);
 		}
 		else
 		{
-			GameLogic.mUser.mSession.ComposeMessage(mPlayer, lbl_subject_data.text, mContent.mContent);
+			GameData.GameLogic.mUser.mSession.ComposeMessage(mPlayer, lbl_subject_data.text, mContent.mContent);
 		}
 		
 		HideWindow();

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Network;
-using GameData;
 
 
 public class UI_MessageContentForm : UIGameWindow
@@ -112,9 +111,9 @@ public class UI_MessageContentForm : UIGameWindow
 		{
 			lbl_sender_data.text = mMsgContent.OthersName;
 		}
-		else if(GameLogic.mUser.FriendList.ContainsKey(mMsgContent.PlayerID))
+		else if(GameData.GameLogic.mUser.FriendList.ContainsKey(mMsgContent.PlayerID))
 		{
-			lbl_sender_data.text = GameLogic.mUser.FriendList[mMsgContent.PlayerID].name;
+			lbl_sender_data.text = GameData.GameLogic.mUser.FriendList[mMsgContent.PlayerID].name;
 		}
 		else
 		{

@@ -83,7 +83,7 @@ public class UI_PlayerInfo : UIGameWindow
                 string socialName = string.Empty;
                 switch (GameData.GameLogic.CurrentTerritory.TerritoryData.TerritoryModel)
                 {
-                    case TERRITORYMODEL.CITY:
+                    case (int)TerritoryModel.TerritoryModelPVE:
                         //家园
                         if (GameData.GameLogic.mUser.mSession.mUserName.StartsWith("U") && GameData.GameLogic.mUser.mSession.mUserName.Length >= 20)
                         {
@@ -97,7 +97,7 @@ public class UI_PlayerInfo : UIGameWindow
                         Icon_peace.gameObject.SetActiveRecursively(false);
                         lbl_peace.gameObject.SetActiveRecursively(false);
                         break;
-                    case TERRITORYMODEL.PLAYER:
+                    case (int)TerritoryModel.TerritoryModelPVP:
                         //内政地图
                         socialName = string.Format("{0} Conquest" , GameData.GameLogic.mUser.GetTerritoryName(GameData.GameLogic.CurrentTerritory.TerritoryData.ID));
                         

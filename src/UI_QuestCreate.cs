@@ -343,9 +343,9 @@ public class UI_QuestCreate : UIGameWindow
     }
     void OnBotton()
     {
-        // New and CreateAs show the name input. New starts with a blank name, CreateAs prefills
+        // Create and CreateAs show the name input. Create starts with a blank name, CreateAs prefills
         // the source quest's name, and editing shows the fixed selected label instead.
-        if (NewOrNot == Judge.New)
+        if (NewOrNot == Judge.Create)
         {
             GiveQuestName.gameObject.SetActiveRecursively(true);
             btn_CommitNewName.gameObject.SetActiveRecursively(true);
@@ -457,7 +457,7 @@ public class UI_QuestCreate : UIGameWindow
         // A new quest or a copy is saved under the name it was given with the new-name button. An
         // existing quest is saved under the name captured in OnShow, so renaming its nameKey does
         // not move the file.
-        if (NewOrNot == Judge.CreateAs || NewOrNot == Judge.New)
+        if (NewOrNot == Judge.CreateAs || NewOrNot == Judge.Create)
         {
             if (string.IsNullOrEmpty(operatequest.nameKey))
             {

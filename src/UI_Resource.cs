@@ -306,7 +306,7 @@ public class UI_Resource : UIGameWindow
 			float[] resConsumes = GameData.Instance.mProtagonist.GetConsume(1 * 3600);
 
 			/// 每小时消耗量
-			Consume[0] = Convert.ToInt32(resConsumes[(int)Enum_ResourceType.TaxRate]);
+			Consume[0] = Convert.ToInt32(resConsumes[(int)Enum_ResourceType.Gold]);
 			Consume[1] = Convert.ToInt32(resConsumes[(int)Enum_ResourceType.Food]);
 			Consume[2] = Convert.ToInt32(resConsumes[(int)Enum_ResourceType.Wood]);
 			Consume[3] = Convert.ToInt32(resConsumes[(int)Enum_ResourceType.Ore]);

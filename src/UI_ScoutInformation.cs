@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using GameData;
 using TerritoryMessage;
 /// <summary>
 /// 侦查信息窗口。
@@ -43,7 +42,7 @@ public class UI_ScoutInformation : UIGameWindow
     /// </summary>
     private void GetScoutData(BuildingSuper buildingSuper, ScoutType scoutType)
     {
-        GameLogic.CurrentTerritory.Session.RPC_C2GS_QueryReportDataForScout(buildingSuper.ID);
+        GameData.GameLogic.CurrentTerritory.Session.RPC_C2GS_QueryReportDataForScout(buildingSuper.ID);
     }
 
     /// <summary>
@@ -53,7 +52,7 @@ public class UI_ScoutInformation : UIGameWindow
     {
         mBuildingSuper = buildingSuper;
         DateTime dateTime = DateTime.MinValue;
-        Report.Data_ReportScout data = GameLogic.CurrentTerritory.GetScoutByTargetID(buildingSuper.ID, out dateTime);
+        Report.Data_ReportScout data = GameData.GameLogic.CurrentTerritory.GetScoutByTargetID(buildingSuper.ID, out dateTime);
         // A cached report for a different building is treated as no report, so the window never
         // shows another site's data under this title.
         if (data != null && data.Title.Building != buildingSuper.ID)
@@ -189,7 +188,7 @@ public class UI_ScoutInformation : UIGameWindow
     {
         if (mScoutType == ScoutType.Castle)
         {
-            List<Data_Building> AllBuilding = GameLogic.CurrentTerritory.FindAllBuilding(i => i.Owner == buildingSuper.mUnion.mData.Owner && i.Scene == Enum_Scene.Castle);
+            List<Data_Building> AllBuilding = GameData.GameLogic.CurrentTerritory.FindAllBuilding(i => i.Owner == buildingSuper.mUnion.mData.Owner && i.Scene == Enum_Scene.Castle);
             if (AllBuilding != null)
             {
                 foreach (var item in AllBuilding)
@@ -202,7 +201,7 @@ public class UI_ScoutInformation : UIGameWindow
         }
         if (mScoutType == ScoutType.Fortress)
         {
-            List<Data_Building> AllBuilding = GameLogic.CurrentTerritory.FindAllBuilding(i => i.Owner == buildingSuper.mUnion.mData.Owner && (int)i.Scene == buildingSuper.mUnion.mData.ID);
+            List<Data_Building> AllBuilding = GameData.GameLogic.CurrentTerritory.FindAllBuilding(i => i.Owner == buildingSuper.mUnion.mData.Owner && (int)i.Scene == buildingSuper.mUnion.mData.ID);
             if (AllBuilding != null)
             {
                 foreach (var item in AllBuilding)
@@ -225,11 +224,11 @@ public class UI_ScoutInformation : UIGameWindow
         Title.text = GameData.Language["UI_ScoutInformation_Title2"];
         int position = -1;
         position = buildingSuper.mUnion.mData.Position;
-        if (GameLogic.CurrentTerritory.isHarvester(buildingSuper.mUnion.mData.Type))
+        if (GameData.GameLogic.CurrentTerritory.isHarvester(buildingSuper.mUnion.mData.Type))
         {
             // A harvester shows the player's commander quartered at this building's position in
             // the current scene. With no such commander, the short layout is used.
-            Data_Knight owner_Knight = GameLogic.CurrentTerritory.KnightList.Find(i => i.Master == GameLogic.mUser.mPlayer && i.QuarteredPosition == position && i.QuarteredScene == (int)GameLogic.CurrentScene);
+            Data_Knight owner_Knight = GameData.GameLogic.CurrentTerritory.KnightList.Find(i => i.Master == GameData.GameLogic.mUser.mPlayer && i.QuarteredPosition == position && i.QuarteredScene == (int)GameData.GameLogic.CurrentScene);
             TimeLabel.gameObject.SetActiveRecursively(true);
             NoContact.gameObject.SetActiveRecursively(false);
             BodyPanel.gameObject.SetActiveRecursively(true);
@@ -263,7 +262,7 @@ public class UI_ScoutInformation : UIGameWindow
                 int crossbowNumber = 0;
                 int cavalryNumber = 0;
 
-                int territoryModel = GameLogic.CurrentTerritory.TerritoryData.TerritoryModel;
+                int territoryModel = GameData.GameLogic.CurrentTerritory.TerritoryData.TerritoryModel;
                 foreach (Enum_MilitaryType type in Data_Military.KnigthMilitary)
                 {
                     int number = owner_Knight.GetMilitaryNumber(type);
@@ -315,7 +314,7 @@ public class UI_ScoutInformation : UIGameWindow
         {
             // The town centre lists the empire's commanders whose OriginalTerritory is 0, sorted
             // by name. Its troops come from the protagonist's own military, not from a garrison.
-            List<Data_Knight> knightList = GameLogic.GetEmpire().KnightList.FindAll(i => i.OriginalTerritory == 0);
+            List<Data_Knight> knightList = GameData.GameLogic.GetEmpire().KnightList.FindAll(i => i.OriginalTerritory == 0);
             TimeLabel.gameObject.SetActiveRecursively(false);
             if (knightList.Count == 0)
             {
@@ -364,7 +363,7 @@ public class UI_ScoutInformation : UIGameWindow
         {
             Data_Building targetData = buildingSuper.mUnion.mData;
             // Fortress commanders are those whose BelongScene equals the fortress ID.
-            List<Data_Knight> knightList = GameLogic.CurrentTerritory.KnightList.FindAll(i => i.Master == targetData.Owner && (int)i.BelongScene == targetData.ID);
+            List<Data_Knight> knightList = GameData.GameLogic.CurrentTerritory.KnightList.FindAll(i => i.Master == targetData.Owner && (int)i.BelongScene == targetData.ID);
             TimeLabel.gameObject.SetActiveRecursively(false);
             if (knightList.Count == 0)
             {
@@ -396,7 +395,7 @@ public class UI_ScoutInformation : UIGameWindow
 
                 ScoutMilitary mary = new ScoutMilitary();
                 // A fortress with no matching military record shows commanders but no troop panel.
-                Data_Military military = GameLogic.CurrentTerritory.MilitaryList.Find(i => i.BuildingID == targetData.ID && i.Owner == targetData.Owner);
+                Data_Military military = GameData.GameLogic.CurrentTerritory.MilitaryList.Find(i => i.BuildingID == targetData.ID && i.Owner == targetData.Owner);
                 if (military != null)
                 {
                     foreach (Enum_MilitaryType type in Data_Military.KnigthMilitary)
@@ -458,7 +457,7 @@ public class UI_ScoutInformation : UIGameWindow
         mScoutBuildingList.Clear();
         // Own sites are built from local data with no server request. Barbarian villages always go
         // through the scout report path, even when the player is recorded as their owner.
-        if (buildingSuper.mUnion.mData.Owner == GameLogic.mUser.mPlayer && buildingSuper.mUnion.mData.Type != BuildingType.BarbarianVillage)
+        if (buildingSuper.mUnion.mData.Owner == GameData.GameLogic.mUser.mPlayer && buildingSuper.mUnion.mData.Type != BuildingType.BarbarianVillage)
         {
             SetMyScout(buildingSuper, scoutType);
         }

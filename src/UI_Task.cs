@@ -261,7 +261,7 @@ public class UI_Task : UIGameWindow
 		// in that row.
 		for(int i=0; i<mRewardsTable.Count; ++i)
 		{
-			if(dictQuestInfo[mQuestKey].rewardList[i].objType == ObjType.Resources)
+			if(dictQuestInfo[mQuestKey].rewardList[i].objType == ObjType.ResourceType)
 			{
 				mRewardsTable[i].Picture = "Quest_Reward_" + dictQuestInfo[mQuestKey].rewardList[i].objName;
 				mRewardsTable[i].Number  = dictQuestInfo[mQuestKey].rewardList[i].objCount;

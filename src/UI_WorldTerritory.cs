@@ -323,7 +323,7 @@ public class UI_WorldTerritory:UIGameWindow
 				Debug.LogWarning(" territoryData is null ");
 				return;
 			}
-			Empire empireData = GameData.GameLogic.GetEmpire();
+			Territory empireData = GameData.GameLogic.GetEmpire();
 			if(empireData == null){ return; }
 			UI_MessageBox2.ShowWindow(GameData.Language["TEXTID_LABEL_ConfirmExitTerritory"],
 			                         GameData.Language["TEXTID_LABEL_ConfirmExitTerritoryContent"],

@@ -226,7 +226,7 @@ public class WorldArea:GameArea
                     mTownCenter = bm.Value;
                 }
 
-                if(b.Status == BuildingStatus.NORMAL)
+                if(b.Status == BuildingState.Idel)
                 {
                     mTownCenter = bm.Value;
                 }

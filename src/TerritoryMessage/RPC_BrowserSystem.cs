@@ -293,7 +293,7 @@ namespace TerritoryMessage
                 default:
                     break;
                 case 0:
-                    NewBuildingMgr.Mgr.SetSelectBuilding((BuildingUnion) null);
+                    NewBuildingMgr.Mgr.SetSelectBuilding((BuildingSuper) null);
                     break;
             }
         }
@@ -699,6 +699,11 @@ namespace TerritoryMessage
         /// </summary>
         public int type;    // 0, 接受事件; 1, 完成事件  
         public int buildingID;
+
+        public static class BountyEventType
+        {
+            public const int DEFAULT = 0;
+        }
 
     }
     #endregion

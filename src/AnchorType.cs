@@ -1,0 +1,7 @@
+/// <summary>
+/// Index into UIWindowManager.AnchorObject for anchors that are not window anchors.
+/// </summary>
+public enum AnchorType
+{
+    DynamicUI = 9,
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Which effect a UIEffectPlayer is playing.
+/// </summary>
+public enum PlayingExcludeEffectType
+{
+    None,
+    ShowEffect,
+    HideEffect,
+}

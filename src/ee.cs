@@ -1,0 +1,14 @@
+/// <summary>
+/// A report line pairing an icon with a number, e.g. a resource icon and the amount won.
+/// </summary>
+public class ee<TIcon, TNumber>
+{
+    public ee(TIcon icon, TNumber number)
+    {
+        Icon = icon;
+        Number = number;
+    }
+
+    public TIcon Icon { get; private set; }
+    public TNumber Number { get; private set; }
+}

@@ -1,0 +1,16 @@
+// Stand-in for the NGUI toolkit: UIAtlas, the texture sheet that sprites are cut from.
+using UnityEngine;
+
+/// <summary>
+/// A sprite sheet; its material carries the sheet's texture.
+/// </summary>
+public class UIAtlas : MonoBehaviour
+{
+    private Material mMaterial;
+
+    public Material spriteMaterial
+    {
+        get { return mMaterial; }
+        set { mMaterial = value; }
+    }
+}
