@@ -20,7 +20,7 @@ public abstract class S5Application
     private bool mFirstFrame = true;
 
     /// <summary>
-    /// Runs DoInit once; later calls do nothing.
+    /// Makes the notification manager and runs DoInit, once; later calls do nothing.
     /// </summary>
     public void Init()
     {
@@ -29,6 +29,7 @@ public abstract class S5Application
             return;
         }
         mInited = true;
+        new S5NotificationManager();
         DoInit();
     }
 

@@ -10,6 +10,19 @@ public abstract class UIEffectPlayer : MonoBehaviour
 
     public PlayingExcludeEffectType mCurPlayingExcludeEffect = PlayingExcludeEffectType.None;
 
+    /// <summary>
+    /// An effect player added to a window's object after the window was made binds to that window
+    /// here; one that the object held from the start is bound by UIWindow.OnCreate.
+    /// </summary>
+    private void Awake()
+    {
+        UIWindow window = UIWindowManager.Singleton.GetUIWindow(gameObject);
+        if (window != null)
+        {
+            window.BindEffectPlayer(this);
+        }
+    }
+
     public virtual void OnCreate()
     {
     }

@@ -42,8 +42,9 @@ public class UIGameInformation
     }
 
     /// <summary>
-    /// Runs a quest debug command: "finishquest KEY", "deletequest KEY" or "openquest KEY"; other
-    /// commands are reported as unknown.
+    /// Runs a quest debug command: "finishquest KEY", "deletequest KEY", "openquest KEY",
+    /// "cleanallquest" (drops every current quest) or "uploadquestxml" (sends the quest files to the
+    /// server); other commands are reported as unknown.
     /// </summary>
     public void ExcuteCommand(string command)
     {
@@ -60,6 +61,18 @@ public class UIGameInformation
         else if (args[0] == "openquest" && args.Length > 1)
         {
             QuestManager.Singleton.OpenNewQuest(args[1]);
+        }
+        else if (args[0] == "cleanallquest")
+        {
+            foreach (Data_Quest quest in QuestManager.Singleton.mCurQuest.ToArray())
+            {
+                QuestManager.Singleton.DeleteQuest(quest.nameKey);
+            }
+        }
+        else if (args[0] == "uploadquestxml")
+        {
+            GameData.Instance.LoadQuestsInAssets(true);
+            GameData.Instance.LoadQuestIdMap(true);
         }
         else
         {

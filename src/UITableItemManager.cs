@@ -4,14 +4,16 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A list of rows cloned from a template row under a UITable or UIGrid. Setting Count clones or
-/// removes rows; the template itself is hidden and is not a row.
+/// A list of rows cloned from a template row under a UITable or UIGrid. The template itself is the
+/// first row; setting Count clones or removes the others, and a Count of 0 hides the template.
 /// </summary>
 public class UITableItemManager<T> : IEnumerable<T>, UITableItem.IUITableItemOwner where T : UITableItem, new()
 {
     private readonly List<T> mItems = new List<T>();
 
     private Transform mTemplate;
+
+    private T mTemplateItem;
 
     private T mLastSelectedItem;
 
@@ -21,12 +23,15 @@ public class UITableItemManager<T> : IEnumerable<T>, UITableItem.IUITableItemOwn
     public event EventHandler<UITableItemChangeArgs> OnItemChange;
 
     /// <summary>
-    /// Takes the template row (a child of the table or grid) and hides it.
+    /// Takes the template row (a child of the table or grid) as the first row.
     /// </summary>
     public void Init(Transform template)
     {
         mTemplate = template;
-        mTemplate.gameObject.SetActiveRecursively(false);
+        mTemplateItem = new T();
+        mTemplateItem.Owner = this;
+        mTemplateItem.OnCreate(template);
+        mItems.Add(mTemplateItem);
     }
 
     public T this[int index]
@@ -45,6 +50,11 @@ public class UITableItemManager<T> : IEnumerable<T>, UITableItem.IUITableItemOwn
         }
         set
         {
+            if (value > 0 && mItems.Count == 0)
+            {
+                mTemplate.gameObject.SetActiveRecursively(true);
+                mItems.Add(mTemplateItem);
+            }
             while (mItems.Count < value)
             {
                 GameObject obj = (GameObject)UnityEngine.Object.Instantiate(mTemplate.gameObject);
@@ -66,7 +76,14 @@ public class UITableItemManager<T> : IEnumerable<T>, UITableItem.IUITableItemOwn
                 {
                     mLastSelectedItem = null;
                 }
-                UnityEngine.Object.Destroy(item.gameObject);
+                if (item == mTemplateItem)
+                {
+                    mTemplate.gameObject.SetActiveRecursively(false);
+                }
+                else
+                {
+                    UnityEngine.Object.Destroy(item.gameObject);
+                }
             }
             Reposition();
         }

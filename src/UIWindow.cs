@@ -79,12 +79,21 @@ public class UIWindow
     /// </summary>
     public virtual void OnCreate()
     {
-        mEffectPlayer = mUIObject.GetComponent<UIEffectPlayer>();
-        if (mEffectPlayer != null)
+        UIEffectPlayer player = mUIObject.GetComponent<UIEffectPlayer>();
+        if (player != null)
         {
-            mEffectPlayer.pUIWindow = this;
-            mEffectPlayer.OnCreate();
+            BindEffectPlayer(player);
         }
+    }
+
+    /// <summary>
+    /// Makes the effect player on the window's object play this window's show and hide.
+    /// </summary>
+    public void BindEffectPlayer(UIEffectPlayer player)
+    {
+        mEffectPlayer = player;
+        mEffectPlayer.pUIWindow = this;
+        mEffectPlayer.OnCreate();
     }
 
     public virtual void BeforeShow()

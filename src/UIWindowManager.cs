@@ -226,6 +226,21 @@ public class UIWindowManager : MonoBehaviour
     }
 
     /// <summary>
+    /// The window whose object is the given one.
+    /// </summary>
+    public UIWindow GetUIWindow(GameObject uiObject)
+    {
+        foreach (UIWindow w in mWindows)
+        {
+            if (w.mUIObject == uiObject)
+            {
+                return w;
+            }
+        }
+        return null;
+    }
+
+    /// <summary>
     /// The window whose class (or prefab) has the given name.
     /// </summary>
     public UIWindow GetUIWindow(string name)

@@ -306,11 +306,11 @@ public class UI_Resource : UIGameWindow
 			float[] resConsumes = GameData.Instance.mProtagonist.GetConsume(1 * 3600);
 
 			/// 每小时消耗量
-			Consume[0] = Convert.ToInt32(resConsumes[(int)Enum_ResourceType.Gold]);
-			Consume[1] = Convert.ToInt32(resConsumes[(int)Enum_ResourceType.Food]);
-			Consume[2] = Convert.ToInt32(resConsumes[(int)Enum_ResourceType.Wood]);
-			Consume[3] = Convert.ToInt32(resConsumes[(int)Enum_ResourceType.Ore]);
-			Consume[4] = Convert.ToInt32(resConsumes[(int)Enum_ResourceType.PreciousStone]);
+			Consume[0] = Convert.ToInt32(resConsumes[(int)Protagonist.ConsumeResourceType.Gold]);
+			Consume[1] = Convert.ToInt32(resConsumes[(int)Protagonist.ConsumeResourceType.Food]);
+			Consume[2] = Convert.ToInt32(resConsumes[(int)Protagonist.ConsumeResourceType.Wood]);
+			Consume[3] = Convert.ToInt32(resConsumes[(int)Protagonist.ConsumeResourceType.Ore]);
+			Consume[4] = Convert.ToInt32(resConsumes[(int)Protagonist.ConsumeResourceType.PreciousStone]);
 		}
 
 		return Consume;

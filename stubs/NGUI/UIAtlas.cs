@@ -6,7 +6,11 @@ using UnityEngine;
 /// </summary>
 public class UIAtlas : MonoBehaviour
 {
-    private Material mMaterial;
+    /// <summary>
+    /// No atlas art ships, so an atlas carries a blank material.
+    /// </summary>
+    [SerializeField]
+    private Material mMaterial = new Material();
 
     public Material spriteMaterial
     {
