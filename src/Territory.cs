@@ -951,10 +951,12 @@ public class Territory : ITerritoryFogLogic
 
     #region life cycle
     /// <summary>
-    /// Called when this territory becomes the one on screen.
+    /// Called when this territory becomes the one on screen: the loading shown since the login or
+    /// the last change of territory ends, and the player's bars show this territory.
     /// </summary>
     public void OnShowWindow(TerritoryMessage.Enum_Scene scene)
     {
+        GameData.Loading.EndLoad();
         GameData.GameLogic.updatePlayerUI();
     }
 

@@ -107,6 +107,11 @@ public class UIHideController
         {
             UIWindowManager.Singleton.TryToHideWindow<UI_KnightList>();
         }
+        else if (!GameState.Instance.mKnightList.IsVisible)
+        {
+            GameState.Instance.mKnightList.ShowWindow();
+            GameState.Instance.mKnightList.UpdateUIData();
+        }
         if (all || hideFortressUI)
         {
             UIWindowManager.Singleton.TryToHideWindow<UI_FortressList>();

@@ -31,6 +31,7 @@ public class UITableItemManager<T> : IEnumerable<T>, UITableItem.IUITableItemOwn
         mTemplateItem = new T();
         mTemplateItem.Owner = this;
         mTemplateItem.OnCreate(template);
+        mItems.Clear();
         mItems.Add(mTemplateItem);
     }
 
@@ -54,6 +55,11 @@ public class UITableItemManager<T> : IEnumerable<T>, UITableItem.IUITableItemOwn
             {
                 mTemplate.gameObject.SetActiveRecursively(true);
                 mItems.Add(mTemplateItem);
+            }
+            else if (value == 0 && mItems.Count == 0)
+            {
+                // Showing the window again activates the hidden template with it.
+                mTemplate.gameObject.SetActiveRecursively(false);
             }
             while (mItems.Count < value)
             {

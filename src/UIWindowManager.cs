@@ -123,11 +123,18 @@ public class UIWindowManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Makes the window T (hidden) from the prefab named after the class, under the anchor.
+    /// Makes the window T (hidden) from the prefab named after the class, under the anchor; a
+    /// window T made before is given again (with its object made again if it was dropped).
     /// </summary>
     public T CreateWindow<T>(Anchor anchor) where T : UIWindow, new()
     {
-        T w = new T();
+        T w = (T)mWindows.Find(x => x.GetType() == typeof(T));
+        if (w != null)
+        {
+            CreatePrefab(w);
+            return w;
+        }
+        w = new T();
         w.mAnchor = anchor;
         mWindows.Add(w);
         CreatePrefab(w);

@@ -85,6 +85,14 @@ public partial class GameConnection
             case "AllianceLevelUp":
                 success = alliance != null && LevelUp(alliance);
                 break;
+            case "SycnPlayerName":
+                // Sent after the web service accepted a new name.
+                success = p.ContainsKey("name") && p["name"] != string.Empty;
+                if (success)
+                {
+                    mState.Player["PlayerName"] = p["name"];
+                }
+                break;
             default:
                 success = false;
                 message = "Unknown API " + api;

@@ -305,7 +305,8 @@ public static class World
         knight["Portrait"] = 1;
         knight["BelongScene"] = 2;
         knight["OriginalKnightID"] = 0;
-        knight["OriginalTerritory"] = state.Territory;
+        // 0: the territory's own knight (the client lists only those in castle and province).
+        knight["OriginalTerritory"] = 0;
         knight["Pay"] = 0;
         knight["Speed"] = 1.0;
         foreach (JProperty p in template.Properties())

@@ -79,6 +79,14 @@ namespace UnityEngine
 
         public Transform GetChild(int index)
         {
+            // A placeholder creates its missing children, as it does on Find.
+            while (index >= mChildren.Count && gameObject.mPlaceholder)
+            {
+                GameObject go = new GameObject("Item" + mChildren.Count);
+                go.mPlaceholder = true;
+                go.layer = gameObject.layer;
+                go.transform.SetParentRaw(this);
+            }
             return mChildren[index];
         }
 

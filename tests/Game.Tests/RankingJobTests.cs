@@ -1,0 +1,35 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+
+using Xunit;
+
+/// <summary>
+/// The prestige ranking job, run from the start against the server stand-in.
+/// </summary>
+public class RankingJobTests
+{
+    [Fact]
+    public void TheRankingListsThePlayerAndFindsAnotherByName()
+    {
+        string output = Play.Run(Play.Register("rankjob1").Concat(new[]
+        {
+            "click ranking",
+            "waitfor lbl_rank_name  label \"rankjob1\" 600",
+            "show",
+            "type sprite_search Rival",
+            "click btn_search",
+            "waitfor lbl_rank_name  label \"Rival\" 600",
+            "show",
+        }).ToArray());
+
+        int second = output.LastIndexOf("> show", StringComparison.Ordinal);
+        string own = output.Substring(0, second);
+        Match row = Regex.Match(own, "lbl_rank  label \"(\\d+)\"\\s+\\S+  label \"rankjob1\"");
+        Assert.True(row.Success);
+        Assert.Contains("lbl_mine  label \"" + row.Groups[1].Value + "\"", own);
+        string found = output.Substring(second);
+        Assert.Contains("lbl_rank_name  label \"Rival\"", found);
+        Assert.Contains("lbl_rank_value  label \"70\"", found);
+    }
+}
