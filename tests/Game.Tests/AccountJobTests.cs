@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 
 using Xunit;
@@ -7,6 +8,30 @@ using Xunit;
 /// </summary>
 public class AccountJobTests
 {
+    /// <summary>
+    /// The commands that log in with an account made by Play.Register and wait for the castle.
+    /// </summary>
+    public static string[] Login(string name)
+    {
+        return new string[]
+        {
+            "waitfor btn_login",
+            "type account " + name + "@example.com",
+            "type password secret1",
+            "click btn_login",
+            "waitfor UI_MainMenu 1200",
+            "wait 30",
+        };
+    }
+
+    /// <summary>
+    /// What the last "show" printed.
+    /// </summary>
+    public static string LastShown(string output)
+    {
+        return output.Substring(output.LastIndexOf("> show", StringComparison.Ordinal));
+    }
+
     [Fact]
     public void RegisteringOpensTheCastleWithTheNewName()
     {
@@ -14,5 +39,58 @@ public class AccountJobTests
 
         Assert.Contains("found \"UI_MainMenu\"", output);
         Assert.Contains("label \"alice Kingdom\"", output);
+    }
+
+    [Fact]
+    public void LoggingInLaterOpensTheCastleWithTheName()
+    {
+        Play.Run(Play.Register("acctjob1"));
+        string output = Play.Run(Login("acctjob1").Concat(new[] { "show" }).ToArray());
+
+        Assert.Contains("action=user_auth", output);
+        Assert.Contains("found \"UI_MainMenu\"", output);
+        Assert.Contains("lbl_name  label \"acctjob1 Kingdom\"", LastShown(output));
+    }
+
+    [Fact]
+    public void AWrongPasswordShowsTheErrorAndReturnsToTheLogin()
+    {
+        string output = Play.Run(
+            "waitfor btn_login",
+            "type account rival@example.com",
+            "type password wrong1",
+            "click btn_login",
+            "waitfor window UI_MessageBox 1200",
+            "show",
+            "click Image_Button_ok",
+            "waitfor window UI_Login 600",
+            "show");
+
+        int first = output.IndexOf("> show", StringComparison.Ordinal);
+        int second = output.LastIndexOf("> show", StringComparison.Ordinal);
+        Assert.Contains("lbl_title  label \"Wrong account or password.\"", output.Substring(first, second - first));
+        Assert.DoesNotContain("UI_MainMenu", output);
+        Assert.DoesNotContain("window UI_MessageBox", LastShown(output));
+        Assert.Contains("btn_login  button", LastShown(output));
+    }
+
+    [Fact]
+    public void ResettingAPasswordShowsTheSuccessMessage()
+    {
+        string output = Play.Run(
+            "waitfor btn_login",
+            "click btn_retrieve_account",
+            "waitfor window UI_ResetPassword 600",
+            "type email rival@example.com",
+            "type code 1234",
+            "click btn_ok",
+            "waitfor Reset password success 1200",
+            "show");
+
+        Assert.Contains("action=user_resetpass&email=rival%40example.com", output);
+        string shown = LastShown(output);
+        Assert.Contains("label \"Reset password success, please enter your mail complete the process.\"", shown);
+        Assert.DoesNotContain("window UI_ResetPassword", shown);
+        Assert.Contains("window UI_Login", shown);
     }
 }
