@@ -75,6 +75,14 @@ public partial class GameConnection
             case "QuitAlliance":
                 success = alliance != null && LeaveAlliance(alliance, mState.PlayerID);
                 break;
+            case "DisbandAlliance":
+                // Only the lord disbands; every member leaves and the alliance is gone.
+                success = alliance != null && alliance.Members.Any(m => m.PlayerID == mState.PlayerID && m.Title == World.TitleLord);
+                while (success && alliance.Members.Count > 0)
+                {
+                    LeaveAlliance(alliance, alliance.Members[0].PlayerID);
+                }
+                break;
             case "DonateResourceToAlliance":
                 success = alliance != null && Donate(alliance, IntParam(p, "Gold"));
                 if (success)
