@@ -777,21 +777,6 @@ public class Territory : ITerritoryFogLogic
         return AllianceList.Find(i => i.AllianceID == allianceID);
     }
 
-    /// <summary>
-    /// Adds an alliance or replaces the one with the same ID.
-    /// </summary>
-    public void UpdateAlliance(Data_Alliance alliance)
-    {
-        int index = AllianceList.FindIndex(i => i.AllianceID == alliance.AllianceID);
-        if (index >= 0)
-        {
-            AllianceList[index] = alliance;
-        }
-        else
-        {
-            AllianceList.Add(alliance);
-        }
-    }
     #endregion
 
     #region reports

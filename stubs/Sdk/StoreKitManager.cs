@@ -30,27 +30,11 @@ public class StoreKitManager : MonoBehaviour
         mAnswers.Enqueue(answer);
     }
 
-    internal static void RaiseProductListReceived(List<StoreKitProduct> products)
-    {
-        if (productListReceived != null)
-        {
-            productListReceived(products);
-        }
-    }
-
     internal static void RaiseProductListRequestFailed(string error)
     {
         if (productListRequestFailed != null)
         {
             productListRequestFailed(error);
-        }
-    }
-
-    internal static void RaisePurchaseSuccessful(StoreKitTransaction transaction)
-    {
-        if (purchaseSuccessful != null)
-        {
-            purchaseSuccessful(transaction);
         }
     }
 

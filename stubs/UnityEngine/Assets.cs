@@ -187,11 +187,6 @@ namespace UnityEngine
             }
             return asset;
         }
-
-        public void Unload(bool unloadAllLoadedObjects)
-        {
-            mAssets.Clear();
-        }
     }
 
     /// <summary>Real HTTP through System.Net.Http; a coroutine yielding it waits until isDone.</summary>
@@ -315,11 +310,6 @@ namespace UnityEngine
             return WebUtility.UrlEncode(s);
         }
 
-        public static string UnEscapeURL(string s)
-        {
-            return WebUtility.UrlDecode(s);
-        }
-
         public void Dispose()
         {
         }
@@ -341,8 +331,6 @@ namespace UnityEngine
 
         public float volume { get; set; } = 1f;
 
-        public bool mute { get; set; }
-
         public bool isPlaying { get; private set; }
 
         public void Play()
@@ -353,10 +341,6 @@ namespace UnityEngine
         public void Stop()
         {
             isPlaying = false;
-        }
-
-        public void PlayOneShot(AudioClip clip)
-        {
         }
     }
 }

@@ -148,11 +148,6 @@ namespace UnityEngine
             Destroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            PlayerLoop.DestroyNow(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
         }
@@ -172,12 +167,6 @@ namespace UnityEngine
                 t.rotation = rotation;
             }
             return clone;
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            Object[] all = FindObjectsOfType(type);
-            return all.Length > 0 ? all[0] : null;
         }
 
         public static Object[] FindObjectsOfType(Type type)
@@ -424,8 +413,6 @@ namespace UnityEngine
         internal bool mStarted;
         internal List<Coroutine> mCoroutines = new List<Coroutine>();
 
-        public bool useGUILayout { get; set; } = true;
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             return PlayerLoop.StartCoroutine(this, routine, null);
@@ -591,11 +578,6 @@ namespace UnityEngine
         {
             get { return mActiveSelf; }
             set { SetActive(value); }
-        }
-
-        public bool activeSelf
-        {
-            get { return mActiveSelf; }
         }
 
         public bool activeInHierarchy
@@ -967,19 +949,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject go in PlayerLoop.AllObjects())
-            {
-                if (go.tag == tag && go.activeInHierarchy)
-                {
-                    list.Add(go);
-                }
-            }
-            return list.ToArray();
         }
     }
 }

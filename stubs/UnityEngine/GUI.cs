@@ -43,8 +43,6 @@ namespace UnityEngine
 
         public Vector2 mousePosition { get; set; }
 
-        public KeyCode keyCode { get; set; }
-
         public void Use()
         {
             type = EventType.Used;
@@ -124,10 +122,6 @@ namespace UnityEngine
         public GUIStyle button { get; set; } = new GUIStyle { name = "button" };
 
         public GUIStyle box { get; set; } = new GUIStyle { name = "box" };
-
-        public GUIStyle textField { get; set; } = new GUIStyle { name = "textfield" };
-
-        public GUIStyle horizontalScrollbar { get; set; } = new GUIStyle { name = "horizontalscrollbar" };
     }
 
     /// <summary>
@@ -144,10 +138,6 @@ namespace UnityEngine
         private static int sTextFieldIndex;
 
         public static Color color { get; set; } = Color.white;
-
-        public static Color backgroundColor { get; set; } = Color.white;
-
-        public static Color contentColor { get; set; } = Color.white;
 
         public static bool enabled { get; set; } = true;
 

@@ -30,10 +30,9 @@ namespace UnityEngine
         public virtual int height { get; set; }
     }
 
-    /// <summary>Keeps its pixels in memory.</summary>
+    /// <summary>Keeps its size; draws nothing, so its pixels are not kept.</summary>
     public class Texture2D : Texture
     {
-        private Color[] mPixels;
         private int mWidth;
         private int mHeight;
 
@@ -45,7 +44,6 @@ namespace UnityEngine
         {
             mWidth = width;
             mHeight = height;
-            mPixels = new Color[width * height];
             format = TextureFormat.ARGB32;
         }
 
@@ -68,17 +66,6 @@ namespace UnityEngine
 
         public void SetPixel(int x, int y, Color color)
         {
-            if (x >= 0 && y >= 0 && x < mWidth && y < mHeight)
-            {
-                mPixels[y * mWidth + x] = color;
-            }
-        }
-
-        public Color GetPixel(int x, int y)
-        {
-            x = Mathf.Clamp(x, 0, mWidth - 1);
-            y = Mathf.Clamp(y, 0, mHeight - 1);
-            return mPixels[y * mWidth + x];
         }
 
         public void Apply()
@@ -89,7 +76,6 @@ namespace UnityEngine
         {
             mWidth = width;
             mHeight = height;
-            mPixels = new Color[width * height];
             return true;
         }
 
@@ -248,12 +234,6 @@ namespace UnityEngine
             set { sharedMaterial = value; }
         }
 
-        public Material[] sharedMaterials
-        {
-            get { return mMaterials; }
-            set { mMaterials = value ?? new Material[0]; }
-        }
-
         public Material[] materials
         {
             get { return mMaterials; }
@@ -268,8 +248,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-
-        public bool isTrigger { get; set; }
     }
 
     public class BoxCollider : Collider
@@ -287,10 +265,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public bool freezeRotation { get; set; }
-
-        public bool isKinematic { get; set; }
-
-        public bool useGravity { get; set; } = true;
     }
 
     public struct RaycastHit
@@ -370,19 +344,7 @@ namespace UnityEngine
             }
         }
 
-        public float fieldOfView { get; set; } = 60f;
-
-        public bool orthographic { get; set; }
-
-        public float orthographicSize { get; set; } = 5f;
-
-        public float nearClipPlane { get; set; } = 0.3f;
-
-        public float farClipPlane { get; set; } = 1000f;
-
         public float depth { get; set; }
-
-        public int cullingMask { get; set; } = -1;
 
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
@@ -449,8 +411,6 @@ namespace UnityEngine
 
         public WrapMode wrapMode { get; set; }
 
-        public bool playAutomatically { get; set; } = true;
-
         public AnimationState this[string name]
         {
             get
@@ -472,11 +432,6 @@ namespace UnityEngine
             AnimationState state = new AnimationState { name = name, clip = clip, wrapMode = wrapMode };
             mStates[name] = state;
             return state;
-        }
-
-        public void AddClip(AnimationClip clip, string newName)
-        {
-            AddState(newName, clip);
         }
 
         public bool isPlaying
@@ -573,13 +528,5 @@ namespace UnityEngine
         public bool emit { get; set; } = true;
 
         public bool enabled { get; set; } = true;
-
-        public float minEmission { get; set; }
-
-        public float maxEmission { get; set; }
-
-        public void ClearParticles()
-        {
-        }
     }
 }

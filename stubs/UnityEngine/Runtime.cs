@@ -14,15 +14,12 @@ namespace UnityEngine
     {
         private static readonly Stopwatch sClock = Stopwatch.StartNew();
         private static double sLastFrame;
-        private static float sLevelLoadTime;
 
         public static float time { get; private set; }
 
         public static float deltaTime { get; private set; }
 
         public static float unscaledDeltaTime { get; private set; }
-
-        public static float fixedDeltaTime { get; set; } = 0.02f;
 
         public static int frameCount { get; private set; }
 
@@ -33,9 +30,10 @@ namespace UnityEngine
             get { return (float)sClock.Elapsed.TotalSeconds; }
         }
 
+        /// <summary>The one level loads at start, so this is the same as time.</summary>
         public static float timeSinceLevelLoad
         {
-            get { return time - sLevelLoadTime; }
+            get { return time; }
         }
 
         internal static void Advance()
@@ -47,21 +45,11 @@ namespace UnityEngine
             time += deltaTime;
             frameCount++;
         }
-
-        internal static void LevelLoaded()
-        {
-            sLevelLoadTime = time;
-        }
     }
 
     /// <summary>Writes to the console: Log to standard output, warnings and errors to standard error.</summary>
     public static class Debug
     {
-        public static bool isDebugBuild
-        {
-            get { return true; }
-        }
-
         public static void Log(object message)
         {
             Console.Out.WriteLine(message);
@@ -114,10 +102,6 @@ namespace UnityEngine
         }
 
         public static void DrawRay(Vector3 start, Vector3 dir, Color color)
-        {
-        }
-
-        public static void Break()
         {
         }
     }
@@ -207,7 +191,6 @@ namespace UnityEngine
     {
         private static HashSet<KeyCode> sPending = new HashSet<KeyCode>();
         private static HashSet<KeyCode> sDown = new HashSet<KeyCode>();
-        private static HashSet<KeyCode> sUp = new HashSet<KeyCode>();
 
         /// <summary>Stand-in's own: the key goes down (GetKeyDown, GetKey) in the next frame and up in the one after.</summary>
         public static void Press(KeyCode key)
@@ -226,7 +209,6 @@ namespace UnityEngine
 
         internal static void EndFrame()
         {
-            sUp = sDown;
             sDown = new HashSet<KeyCode>();
         }
 
@@ -238,11 +220,6 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key)
         {
             return sDown.Contains(key);
-        }
-
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return sUp.Contains(key);
         }
 
         public static bool GetKey(string name)
@@ -265,26 +242,6 @@ namespace UnityEngine
             return sDown.Contains(KeyCode.Mouse0 + button);
         }
 
-        public static bool GetMouseButtonDown(int button)
-        {
-            return sDown.Contains(KeyCode.Mouse0 + button);
-        }
-
-        public static bool GetMouseButtonUp(int button)
-        {
-            return sUp.Contains(KeyCode.Mouse0 + button);
-        }
-
-        public static bool anyKeyDown
-        {
-            get { return sDown.Count > 0; }
-        }
-
-        public static bool anyKey
-        {
-            get { return sDown.Count > 0; }
-        }
-
         /// <summary>No axis device: the axes rest at zero.</summary>
         public static float GetAxis(string axisName)
         {
@@ -294,11 +251,6 @@ namespace UnityEngine
         public static float GetAxisRaw(string axisName)
         {
             return 0f;
-        }
-
-        public static int touchCount
-        {
-            get { return 0; }
         }
     }
 
@@ -349,11 +301,6 @@ namespace UnityEngine
             Set(key, "i:" + value.ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
 
-        public static void SetFloat(string key, float value)
-        {
-            Set(key, "f:" + value.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
-        }
-
         public static void SetString(string key, string value)
         {
             Set(key, "s:" + value);
@@ -396,20 +343,6 @@ namespace UnityEngine
             return Values.ContainsKey(key);
         }
 
-        public static void DeleteKey(string key)
-        {
-            if (Values.Remove(key))
-            {
-                Save();
-            }
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
-        }
-
         public static void Save()
         {
             string dir = Path.GetDirectoryName(Path.GetFullPath(FilePath));
@@ -443,8 +376,6 @@ namespace UnityEngine
     public static class Application
     {
         private static string sPersistentDataPath;
-        private static readonly List<string> sOpenedUrls = new List<string>();
-        private static readonly List<string> sExternalCalls = new List<string>();
 
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsPlayer;
 
@@ -464,39 +395,22 @@ namespace UnityEngine
 
         public static string loadedLevelName { get; set; } = "";
 
-        public static bool isEditor
-        {
-            get { return platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor; }
-        }
-
         /// <summary>Stand-in's own: set by Quit.</summary>
         public static bool quitRequested { get; private set; }
-
-        /// <summary>Stand-in's own: the URLs OpenURL was asked to open.</summary>
-        public static List<string> OpenedURLs
-        {
-            get { return sOpenedUrls; }
-        }
-
-        /// <summary>Stand-in's own: the page functions ExternalCall was asked to call, with their arguments.</summary>
-        public static List<string> ExternalCalls
-        {
-            get { return sExternalCalls; }
-        }
 
         public static void Quit()
         {
             quitRequested = true;
         }
 
+        /// <summary>No browser: opens nothing.</summary>
         public static void OpenURL(string url)
         {
-            sOpenedUrls.Add(url);
         }
 
+        /// <summary>No hosting page: calls nothing.</summary>
         public static void ExternalCall(string functionName, params object[] args)
         {
-            sExternalCalls.Add(functionName + "(" + string.Join(", ", args) + ")");
         }
     }
 
@@ -547,23 +461,15 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Draws nothing, so a quality level changes nothing.</summary>
     public static class QualitySettings
     {
-        private static int sLevel = 3;
-
         public static void SetQualityLevel(int index, bool applyExpensiveChanges)
         {
-            sLevel = index;
         }
 
         public static void SetQualityLevel(int index)
         {
-            sLevel = index;
-        }
-
-        public static int GetQualityLevel()
-        {
-            return sLevel;
         }
     }
 
