@@ -103,4 +103,13 @@ public class AppFrameworkTests
         Task_Build task = Assert.IsType<Task_Build>(Assert.Single(quest.taskList));
         Assert.Equal((int)BuildingType.CropField, task.objID);
     }
+
+    [Fact]
+    public void TheSuggestedVersionIsComparedPartByPartAsNumbers()
+    {
+        Assert.True(Version.VerfiryResource("1.0.0"));
+        Assert.True(Version.VerfiryResource("0.9.10"));
+        Assert.False(Version.VerfiryResource("1.0.1"));
+        Assert.False(Version.VerfiryResource("1.0.0.1"));
+    }
 }

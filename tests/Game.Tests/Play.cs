@@ -4,6 +4,9 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 
+// The engine stand-in's scene and the game's singletons are static: the tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>
 /// Runs a job as a person would: the server stand-in is started once for the test run, and each
 /// call starts the program (the player stand-in) as its own process, types the commands into it

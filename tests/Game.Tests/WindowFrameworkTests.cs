@@ -24,4 +24,32 @@ public class WindowFrameworkTests
 
         Assert.Equal("Castle", named);
     }
+
+    /// <summary>
+    /// The template row is the list's first row: Count adds clones beside it, and a Count of 0
+    /// hides the template until rows are asked for again.
+    /// </summary>
+    [Fact]
+    public void ListRowsStartFromTheTemplateRow()
+    {
+        GameObject table = new GameObject("table");
+        table.AddComponent<UITable>();
+        GameObject template = new GameObject("row");
+        template.transform.parent = table.transform;
+
+        UITableItemManager<UITableItem> rows = new UITableItemManager<UITableItem>();
+        rows.Init(template.transform);
+        Assert.Equal(1, rows.Count);
+        Assert.Same(template, rows[0].gameObject);
+
+        rows.Count = 3;
+        Assert.Equal(3, table.transform.childCount);
+        Assert.Same(template, rows[0].gameObject);
+
+        rows.Count = 0;
+        Assert.False(template.active);
+        rows.Count = 1;
+        Assert.True(template.active);
+        Assert.Same(template, rows[0].gameObject);
+    }
 }
