@@ -10,16 +10,7 @@ namespace TerritoryMessage
 
         public void Handle(object context)
         {
-            BrowseSession session = context as BrowseSession;
-            if (null == session)
-            {
-                return;
-            }
-
-            session.Territory.AddExpedition(expedition);
-            GameData.GameLogic.CreateTroop(expedition);
-            GameData.GameLogic.OnLoadPlayerExpedition(session.Territory);
-            GameData.GameLogic.updatePlayerUI();
+            new RPC_GS2C_LoadExpedition() { expedition = expedition }.Handle(context);
         }
     }
 }

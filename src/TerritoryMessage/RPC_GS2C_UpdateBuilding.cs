@@ -10,22 +10,7 @@ namespace TerritoryMessage
 
         public void Handle(object context)
         {
-            BrowseSession session = context as BrowseSession;
-            if (null == session)
-            {
-                return;
-            }
-
-            Territory territory = session.Territory;
-            bool known = territory.mBuildingMap.ContainsKey(building.ID);
-            BuildingUnion union = territory.UpdateBuilding(building);
-            if (!known)
-            {
-                GameData.GameLogic.AddBuilding(territory, union);
-            }
-
-            GameData.GameLogic.OnBuildingChanged(territory);
-            GameData.GameLogic.updatePlayerUI();
+            new RPC_GS2C_AddBuilding() { building = building }.Handle(context);
         }
     }
 }

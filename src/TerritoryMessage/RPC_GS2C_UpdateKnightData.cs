@@ -10,14 +10,7 @@ namespace TerritoryMessage
 
         public void Handle(object context)
         {
-            BrowseSession session = context as BrowseSession;
-            if (null == session)
-            {
-                return;
-            }
-
-            session.Territory.UpdateKnight(knight);
-            GameData.GameLogic.updatePlayerUI();
+            new RPC_GS2C_AddKnight() { knight = knight }.Handle(context);
         }
     }
 }
