@@ -20,6 +20,7 @@ public class PlayerHost
     private string mTempFolder;
     private readonly System.Diagnostics.Stopwatch mClock = System.Diagnostics.Stopwatch.StartNew();
     private TextWriter mOut = Console.Out;
+    private static List<GameObject> sPlayerObjects = new List<GameObject>();
 
     /// <summary>
     /// True once the player has quit (the quit command, or the client called Application.Quit).
@@ -47,6 +48,7 @@ public class PlayerHost
 
     private void BuildScene()
     {
+        sPlayerObjects.Clear();
         // The UI anchors at their places on the screen (pixels from its centre).
         float w = Screen.width / 2f;
         float h = Screen.height / 2f;
@@ -86,6 +88,7 @@ public class PlayerHost
         settings.mFogofWarMaterial = new Material(Shader.Find("AOC/Fog-of-War"));
         global.AddComponent<GameData>();
         global.AddComponent<AOCAppLaugher>();
+        sPlayerObjects.AddRange(new GameObject[] { mainCamera, fog, GameObject.Find("TerrainObjects"), global });
     }
 
     private static GameObject AddAnchor(string name, float x, float y)
@@ -93,6 +96,7 @@ public class PlayerHost
         GameObject anchor = new GameObject(name);
         anchor.layer = (int)GameLayer.UIRoot;
         anchor.transform.localPosition = new Vector3(x, y, 0f);
+        sPlayerObjects.Add(anchor);
         return anchor;
     }
 
@@ -408,7 +412,8 @@ public class PlayerHost
 
     /// <summary>
     /// Every visible window, and every other object with widgets under the anchors, with its
-    /// active widgets; then what OnGUI drew in the last frame.
+    /// active widgets; then the scene's own objects (those the client made: the terrain, the
+    /// buildings' models) with their positions; then what OnGUI drew in the last frame.
     /// </summary>
     private static string Show()
     {
@@ -446,6 +451,16 @@ public class PlayerHost
                     text.AppendLine("object " + PathOf(child));
                 }
                 text.Append(widgets);
+            }
+        }
+        text.AppendLine("scene:");
+        foreach (GameObject go in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
+        {
+            Transform parent = go.transform.parent;
+            if (go.activeInHierarchy && !sPlayerObjects.Contains(go)
+                && (parent == null || (parent.parent == null && !sPlayerObjects.Contains(parent.gameObject))))
+            {
+                text.AppendLine("  " + PathOf(go.transform) + "  at " + go.transform.position);
             }
         }
         text.AppendLine("gui:");

@@ -42,14 +42,21 @@ public class AccountJobTests
     }
 
     [Fact]
-    public void LoggingInLaterOpensTheCastleWithTheName()
+    public void LoggingInOpensTheCastleWithTheServersResourcesAndBuildings()
     {
         Play.Run(Play.Register("acctjob1"));
         string output = Play.Run(Login("acctjob1").Concat(new[] { "show" }).ToArray());
 
         Assert.Contains("action=user_auth", output);
         Assert.Contains("found \"UI_MainMenu\"", output);
-        Assert.Contains("lbl_name  label \"acctjob1 Kingdom\"", LastShown(output));
+        string castle = LastShown(output);
+        Assert.Contains("lbl_name  label \"acctjob1 Kingdom\"", castle);
+        // The starting resources and buildings of stubs/Server/data/game.json.
+        Assert.Contains("gold  label \"2,000\"", castle);
+        Assert.Contains("ore  label \"500\"", castle);
+        Assert.Contains("lbl_population  label \"50\"", castle);
+        Assert.Contains("PoolRoot/TownCenter_1(Clone)  at (100.0, 4.9, 100.0)", castle);
+        Assert.Contains("PoolRoot/CropField_1(Clone)  at (105.0, 4.9, 85.0)", castle);
     }
 
     [Fact]
