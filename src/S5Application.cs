@@ -20,7 +20,8 @@ public abstract class S5Application
     private bool mFirstFrame = true;
 
     /// <summary>
-    /// Makes the notification manager and runs DoInit, once; later calls do nothing.
+    /// Makes the notification manager, subscribes the gesture methods to the touch input and runs
+    /// DoInit, once; later calls do nothing.
     /// </summary>
     public void Init()
     {
@@ -30,6 +31,9 @@ public abstract class S5Application
         }
         mInited = true;
         new S5NotificationManager();
+        FingerGestures.OnFingerDown += OnPressDown;
+        FingerGestures.OnFingerUp += OnPressUp;
+        FingerGestures.OnTap += OnTap;
         DoInit();
     }
 

@@ -11,8 +11,8 @@ using UnityEngine;
 /// Start builds the scene (the UI anchors, Main Camera, Fog-Of-War, TerrainObjects and
 /// GlobalObject with the client's scene components); Run executes one command line and returns
 /// what it printed (the client's console output included); Idle runs one frame; Stop quits.
-/// Commands: click PATH | click "Button text", type PATH TEXT, key KEYCODE, wait N,
-/// waitfor TEXT [N], show, quit.
+/// Commands: click PATH | click "Button text", type PATH TEXT, key KEYCODE, tap X Z | tap PATH,
+/// slide PATH VALUE, wait N, waitfor TEXT [N], show, quit.
 /// </summary>
 public class PlayerHost
 {
@@ -76,6 +76,10 @@ public class PlayerHost
 
         new GameObject("TerrainObjects");
 
+        // The touch plug-in's object, which raises the gestures from the mouse each frame.
+        GameObject gestures = new GameObject("FingerGestures");
+        gestures.AddComponent<FingerGestures>();
+
         // GameData's Awake reads GlobalData and adds GameLogic, WebService, BrowseTest and
         // Debugger; AOCAppLaugher's Start (in the first frame) creates AOCApplication.
         GameObject global = new GameObject("GlobalObject");
@@ -88,7 +92,7 @@ public class PlayerHost
         settings.mFogofWarMaterial = new Material(Shader.Find("AOC/Fog-of-War"));
         global.AddComponent<GameData>();
         global.AddComponent<AOCAppLaugher>();
-        sPlayerObjects.AddRange(new GameObject[] { mainCamera, fog, GameObject.Find("TerrainObjects"), global });
+        sPlayerObjects.AddRange(new GameObject[] { mainCamera, fog, GameObject.Find("TerrainObjects"), gestures, global });
     }
 
     private static GameObject AddAnchor(string name, float x, float y)
@@ -182,6 +186,12 @@ public class PlayerHost
                 mOut.WriteLine("key " + key);
                 RunFrames(1);
                 break;
+            case "tap":
+                Tap(arg);
+                break;
+            case "slide":
+                Slide(arg);
+                break;
             case "wait":
                 RunFrames(int.Parse(arg, CultureInfo.InvariantCulture));
                 mOut.WriteLine("waited " + arg + " frames");
@@ -196,7 +206,7 @@ public class PlayerHost
                 Quit();
                 break;
             default:
-                mOut.WriteLine("error: unknown command " + command + " (click, type, key, wait, waitfor, show, quit)");
+                mOut.WriteLine("error: unknown command " + command + " (click, type, key, tap, slide, wait, waitfor, show, quit)");
                 break;
         }
     }
@@ -256,6 +266,11 @@ public class PlayerHost
             mOut.WriteLine("error: no widget " + arg);
             return;
         }
+        if (IsDisabled(target))
+        {
+            mOut.WriteLine("error: " + PathOf(target.transform) + " is disabled");
+            return;
+        }
         // As the toolkit's event camera does for a tap: press, release, click.
         mOut.WriteLine("click " + PathOf(target.transform));
         target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
@@ -286,6 +301,68 @@ public class PlayerHost
             }
         }
         return false;
+    }
+
+    /// <summary>
+    /// A button whose collider is off takes no clicks (UI_Extensions.Enable switches it off).
+    /// </summary>
+    private static bool IsDisabled(GameObject go)
+    {
+        BoxCollider[] boxes = go.GetComponents<BoxCollider>();
+        return boxes.Length > 0 && !boxes[0].enabled;
+    }
+
+    /// <summary>
+    /// Taps the screen where the ground point (X, 0, Z) shows, or the ground under a scene object:
+    /// the mouse goes there and its first button is pressed in one frame and released in the next.
+    /// </summary>
+    private void Tap(string arg)
+    {
+        string[] words = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        float x;
+        float z;
+        if (words.Length != 2 || !float.TryParse(words[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+            || !float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out z))
+        {
+            GameObject target = FindWidget(arg);
+            if (target == null)
+            {
+                mOut.WriteLine("error: no object " + arg);
+                return;
+            }
+            x = target.transform.position.x;
+            z = target.transform.position.z;
+        }
+        if (Camera.main == null)
+        {
+            mOut.WriteLine("error: no camera");
+            return;
+        }
+        Vector3 screen = Camera.main.WorldToScreenPoint(new Vector3(x, 0f, z));
+        Input.mousePosition = new Vector3(screen.x, screen.y, 0f);
+        Input.Press(KeyCode.Mouse0);
+        mOut.WriteLine("tap (" + x.ToString("0.0", CultureInfo.InvariantCulture) + ", " + z.ToString("0.0", CultureInfo.InvariantCulture) + ")");
+        RunFrames(2);
+    }
+
+    /// <summary>
+    /// Sets a slider's value (0 to 1) as dragging it would, so its change message runs.
+    /// </summary>
+    private void Slide(string arg)
+    {
+        string rest;
+        string path = TakeToken(arg, out rest);
+        float value;
+        GameObject target = FindWidget(path);
+        UISlider[] sliders = target != null ? target.GetComponents<UISlider>() : new UISlider[0];
+        if (sliders.Length == 0 || !float.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+        {
+            mOut.WriteLine("error: no slider " + path + " or no value");
+            return;
+        }
+        sliders[0].sliderValue = value;
+        mOut.WriteLine("slide " + PathOf(target.transform) + " " + sliders[0].sliderValue.ToString("0.00", CultureInfo.InvariantCulture));
+        RunFrames(1);
     }
 
     private void TypeText(string arg)
@@ -511,6 +588,10 @@ public class PlayerHost
                 parts.Add("checkbox " + (box.isChecked ? "[x]" : "[ ]"));
             }
         }
+        foreach (UISlider slider in go.GetComponents<UISlider>())
+        {
+            parts.Add("slider " + slider.sliderValue.ToString("0.00", CultureInfo.InvariantCulture));
+        }
         foreach (AocGUIText field in go.GetComponents<AocGUIText>())
         {
             if (field.enabled)
@@ -521,7 +602,7 @@ public class PlayerHost
         if (go.GetComponents<UIMouseClick>().Length > 0 || go.GetComponents<UIMousePress>().Length > 0
             || go.GetComponents<UITouchClick>().Length > 0 || go.GetComponents<UIImageButton>().Length > 0)
         {
-            parts.Add("button");
+            parts.Add(IsDisabled(go) ? "button (disabled)" : "button");
         }
         return string.Join("; ", parts);
     }

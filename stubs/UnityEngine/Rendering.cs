@@ -283,42 +283,51 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>No physics world: rays hit nothing.</summary>
+    /// <summary>
+    /// No physics world: the only thing a ray can hit is the flat ground y = 0 that the blank
+    /// terrain stands for (no meshes or colliders are built, so nothing else is hit).
+    /// </summary>
     public static class Physics
     {
         public static bool Raycast(Ray ray, out RaycastHit hitInfo)
         {
-            hitInfo = new RaycastHit();
-            return false;
+            return Raycast(ray, out hitInfo, Mathf.Infinity);
         }
 
+        /// <summary>A ray that goes down from above the ground hits it within distance.</summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
         {
             hitInfo = new RaycastHit();
-            return false;
+            float along = ray.direction.y < 0f ? -ray.origin.y / ray.direction.y : -1f;
+            if (along < 0f || along > distance)
+            {
+                return false;
+            }
+            hitInfo.point = ray.origin + ray.direction * along;
+            hitInfo.normal = Vector3.up;
+            hitInfo.distance = along;
+            return true;
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
         {
-            hitInfo = new RaycastHit();
-            return false;
+            return Raycast(ray, out hitInfo, distance);
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance)
         {
-            hitInfo = new RaycastHit();
-            return false;
+            return Raycast(new Ray(origin, direction), out hitInfo, distance);
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
         {
-            hitInfo = new RaycastHit();
-            return false;
+            return Raycast(new Ray(origin, direction), out hitInfo, distance);
         }
 
         public static bool Raycast(Ray ray, float distance)
         {
-            return false;
+            RaycastHit hitInfo;
+            return Raycast(ray, out hitInfo, distance);
         }
     }
 
