@@ -14,9 +14,11 @@ public class TerritoryTime
     private static Dictionary<int, TimeSpan> mTerritoryTimes = new Dictionary<int, TimeSpan>();
 
     /// <summary>
-    /// The epoch used by GetClientTime. It has no time zone Kind set.
+    /// The epoch used by GetClientTime and SafeTime.ServerElapseTime: the day the program started,
+    /// so the float seconds since it stay small enough to count single seconds (2012-09-20 gave
+    /// 32-second steps). The server sends DateTimes, which both convert with this one epoch.
     /// </summary>
-    public static DateTime ConstTime = new DateTime(2012, 9, 20);
+    public static DateTime ConstTime = DateTime.UtcNow.Date;
 
     public static TimeSpan ServerAndClientTimeSpan;
 

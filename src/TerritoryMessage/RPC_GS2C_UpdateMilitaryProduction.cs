@@ -20,7 +20,7 @@ namespace TerritoryMessage
             Data_MilitaryProduct product = territory.UpdateMilitaryProduction(militaryProduct);
             if (NewBuildingMgr.Mgr != null && GameData.GameLogic.CurrentTerritory == territory)
             {
-                NewBuildingMgr.Mgr.SetMilitaryProduct(product);
+                NewBuildingMgr.Mgr.ProductMilitary(product.Building, product.MilitaryType, product.Number);
             }
             GameData.GameLogic.updatePlayerUI();
         }

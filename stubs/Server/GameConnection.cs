@@ -226,6 +226,7 @@ public partial class GameConnection
         Push("RPC_GS2C_LoginData", "player", mState.Player.DeepClone());
         Push("RPC_GS2C_LoadBuildingList", "listBuilding", new JArray(Copies(mState.Buildings)));
         Push("RPC_GS2C_LoadBuildingUpgradingList", "listBuildingUpgrading", new JArray(Copies(mState.Upgradings)));
+        mState.Military.ForEach(m => World.SetBeds(mState, m));
         Push("RPC_GS2C_LoadMilitary", "listMilitary", new JArray(Copies(mState.Military)));
         Push("RPC_GS2C_LoadMilitaryProduction", "listMilitaryProduct", new JArray(Copies(mState.Products)));
         Push("RPC_GS2C_LoadPlayerKnightList", "listKnight", new JArray(Copies(mState.Knights)));
@@ -393,6 +394,13 @@ public partial class GameConnection
         building["Level"] = (int)building["Level"] + 1;
         building["Status"] = upgrading["NextStatus"];
         Push("RPC_GS2C_BuildingUpgradeCompleted", "building", building.DeepClone());
+        JObject military = mState.Military.FirstOrDefault(m => (int)m["BuildingID"] == buildingID);
+        if (military != null)
+        {
+            // Its beds follow the new level.
+            World.SetBeds(mState, military);
+            Push("RPC_GS2C_LoadMilitary", "listMilitary", new JArray(Copies(mState.Military)));
+        }
     }
 
     /// <summary>
@@ -548,6 +556,7 @@ public partial class GameConnection
         int processed = (int)product["ProductingNumber"];
         JObject military = World.GetMilitary(mState, buildingID);
         military[name] = (int)military[name] + processed;
+        World.SetBeds(mState, military);
         product["ProductingNumber"] = 0;
         product["Number"] = 0;
         product["Duration"] = 0f;
@@ -582,6 +591,7 @@ public partial class GameConnection
         }
         int dismissed = Math.Min(number, (int)military[name] - (int)military[name + "_Assigned"]);
         military[name] = (int)military[name] - dismissed;
+        World.SetBeds(mState, military);
         Respond(q, 0);
         JObject message = new JObject();
         message["military"] = military.DeepClone();
@@ -653,7 +663,8 @@ public partial class GameConnection
         mState.Player["Gold"] = (int)mState.Player["Gold"] - cost;
         mState.Candidates.Remove(knight);
         knight["Master"] = mState.PlayerID;
-        knight["Status"] = 1;
+        // BeQuartered, as the hall and the knight list count a knight at home.
+        knight["Status"] = 3;
         mState.Knights.Add(knight);
         Respond(q, 0);
         PushPlayer();

@@ -253,6 +253,27 @@ public static class World
     }
 
     /// <summary>
+    /// The beds of a Data_Military from the tables: its building's listBuildingEffectMilitary row
+    /// at the building's level. Plain rule: the building's beds are one pool for every troop type
+    /// it houses, so each bed number (swordsmen, archers, cavalry) is that pool and each used bed
+    /// number counts all of its troops.
+    /// </summary>
+    public static void SetBeds(TerritoryState state, JObject military)
+    {
+        JObject building = state.Buildings.FirstOrDefault(b => (int)b["ID"] == (int)military["BuildingID"]);
+        int model = (int)TerritoryData(state.Territory)["TerritoryModel"];
+        JObject row = building == null ? null : Table("listBuildingEffectMilitary").OfType<JObject>().FirstOrDefault(r =>
+            (int)r["NumericalModel"] == model && (int)r["BuildingType"] == (int)building["Type"] && (int)r["BuildingLevel"] == (int)building["Level"]);
+        int beds = row != null ? (int)row["BedNumber"] : 0;
+        int used = MilitaryNames.Sum(name => (int)military[name]);
+        foreach (string prefix in new[] { "", "Swordsmen", "Archers", "Cavalry" })
+        {
+            military[prefix + "BedNumber"] = beds;
+            military[prefix + "UsedBedNumber"] = used;
+        }
+    }
+
+    /// <summary>
     /// Troop member names by Enum_MilitaryType value (1 Swordsmen ... 8 Barbarians).
     /// </summary>
     public static readonly string[] MilitaryNames = { "Swordsmen", "Halbert", "Archers", "Crossbow", "Cavalry", "Knights", "Cannons", "Barbarians" };
