@@ -14,7 +14,7 @@ public class UIHideController
     public bool hideResourceUI;
     public bool hideQuestUI;
     public bool hideKnightUI;
-    public bool hideFortressUI;
+    public bool hideFortressUI = true;
 
     /// <summary>
     /// Set by a quest that takes the input over: locks the camera and taps on the ground.
@@ -103,6 +103,10 @@ public class UIHideController
         {
             UIWindowManager.Singleton.TryToHideWindow<UI_QuestList>();
         }
+        else if (!GameState.Instance.mQuestList.IsVisible)
+        {
+            GameState.Instance.mQuestList.ShowWindow();
+        }
         if (all || hideKnightUI)
         {
             UIWindowManager.Singleton.TryToHideWindow<UI_KnightList>();
@@ -115,6 +119,10 @@ public class UIHideController
         if (all || hideFortressUI)
         {
             UIWindowManager.Singleton.TryToHideWindow<UI_FortressList>();
+        }
+        else if (!GameState.Instance.mFortressList.IsVisible)
+        {
+            GameState.Instance.mFortressList.ShowWindow();
         }
     }
 
