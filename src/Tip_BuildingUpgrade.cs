@@ -12,6 +12,8 @@ public class Tip_BuildingUpgrade : UIGameWindow
 
     protected UISlider slider_progress;
 
+    private int mPlacedFrame;
+
     /// <summary>
     /// The building the tip is shown for.
     /// </summary>
@@ -26,6 +28,19 @@ public class Tip_BuildingUpgrade : UIGameWindow
         slider_progress = this.GetChildComponent<UISlider>("slider_progress");
     }
 
+    /// <summary>
+    /// The building places the tip each frame while it upgrades; a tip not placed in the last
+    /// frame hides (the upgrade completed or was cancelled, or the building is gone).
+    /// </summary>
+    public override void OnUpdate()
+    {
+        base.OnUpdate();
+        if (Time.frameCount > mPlacedFrame + 1)
+        {
+            HideWindow();
+        }
+    }
+
     public void Show(BuildingSuper building, string name)
     {
         Building = building;
@@ -37,6 +52,7 @@ public class Tip_BuildingUpgrade : UIGameWindow
     /// </summary>
     public void UpdatePosition(Vector3 worldPosition)
     {
+        mPlacedFrame = Time.frameCount;
         Vector3 screen = Camera.main.WorldToScreenPoint(worldPosition);
         SetPosition(new Vector2(screen.x, Screen.height - screen.y));
 

@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Draws text on the screen with label prefabs: AddPrefab registers a prefab under an ID, and
 /// DrawText shows a text at a screen point in an instance of the default font prefab, one
-/// instance for each key, placed under the centre anchor.
+/// instance for each key, placed under the centre anchor. A text shows while it is drawn each frame.
 /// </summary>
 public class UIDrawer
 {
@@ -13,6 +13,8 @@ public class UIDrawer
     private readonly Dictionary<int, GameObject> mPrefabs = new Dictionary<int, GameObject>();
 
     private readonly Dictionary<string, UILabel> mTexts = new Dictionary<string, UILabel>();
+
+    private readonly HashSet<UILabel> mDrawn = new HashSet<UILabel>();
 
     public int fontDefaultPrefabID;
 
@@ -61,8 +63,22 @@ public class UIDrawer
             label = obj.GetComponent<UILabel>();
             mTexts[key] = label;
         }
+        label.gameObject.active = true;
+        mDrawn.Add(label);
         label.text = text;
         label.alpha = alpha;
         label.transform.localPosition = new Vector3(x - Screen.width / 2f, Screen.height / 2f - y, 0);
+    }
+
+    /// <summary>
+    /// Run once a frame before the texts are drawn: hides each text not drawn since the last run.
+    /// </summary>
+    public void HideUndrawnTexts()
+    {
+        foreach (UILabel label in mTexts.Values)
+        {
+            label.gameObject.active = mDrawn.Contains(label);
+        }
+        mDrawn.Clear();
     }
 }

@@ -84,7 +84,7 @@ public class UIHideController
     }
 
     /// <summary>
-    /// Shows or hides each main window as the flags say.
+    /// Shows or hides each main window as the flags say, and sets the menus for the current scene.
     /// </summary>
     public void RefreshUI()
     {
@@ -99,6 +99,7 @@ public class UIHideController
         UI_Main.Instance.SetRightMainUIVIsible(!(all || hideRightMainUI));
         UI_Main.Instance.SetPlayerInfoUIVIsible(!(all || hidePlayerUI));
         UI_Main.Instance.SetResourceUIVIsible(!(all || hideResourceUI));
+        UI_Main.Instance.UpdateMenuType();
         if (all || hideQuestUI)
         {
             UIWindowManager.Singleton.TryToHideWindow<UI_QuestList>();
@@ -114,7 +115,6 @@ public class UIHideController
         else if (!GameState.Instance.mKnightList.IsVisible)
         {
             GameState.Instance.mKnightList.ShowWindow();
-            GameState.Instance.mKnightList.UpdateUIData();
         }
         if (all || hideFortressUI)
         {

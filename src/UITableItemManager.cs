@@ -5,11 +5,14 @@ using UnityEngine;
 
 /// <summary>
 /// A list of rows cloned from a template row under a UITable or UIGrid. The template itself is the
-/// first row; setting Count clones or removes the others, and a Count of 0 hides the template.
+/// first row; setting Count clones the rows it lacks and shows the first Count rows, hiding the
+/// others (a Count of 0 hides the template).
 /// </summary>
 public class UITableItemManager<T> : IEnumerable<T>, UITableItem.IUITableItemOwner where T : UITableItem, new()
 {
     private readonly List<T> mItems = new List<T>();
+
+    private int mCount;
 
     private Transform mTemplate;
 
@@ -33,6 +36,7 @@ public class UITableItemManager<T> : IEnumerable<T>, UITableItem.IUITableItemOwn
         mTemplateItem.OnCreate(template);
         mItems.Clear();
         mItems.Add(mTemplateItem);
+        mCount = 1;
     }
 
     public T this[int index]
@@ -47,20 +51,10 @@ public class UITableItemManager<T> : IEnumerable<T>, UITableItem.IUITableItemOwn
     {
         get
         {
-            return mItems.Count;
+            return mCount;
         }
         set
         {
-            if (value > 0 && mItems.Count == 0)
-            {
-                mTemplate.gameObject.SetActiveRecursively(true);
-                mItems.Add(mTemplateItem);
-            }
-            else if (value == 0 && mItems.Count == 0)
-            {
-                // Showing the window again activates the hidden template with it.
-                mTemplate.gameObject.SetActiveRecursively(false);
-            }
             while (mItems.Count < value)
             {
                 GameObject obj = (GameObject)UnityEngine.Object.Instantiate(mTemplate.gameObject);
@@ -68,29 +62,25 @@ public class UITableItemManager<T> : IEnumerable<T>, UITableItem.IUITableItemOwn
                 obj.transform.parent = mTemplate.parent;
                 obj.transform.localPosition = mTemplate.localPosition;
                 obj.transform.localScale = mTemplate.localScale;
-                obj.SetActiveRecursively(true);
                 T item = new T();
                 item.Owner = this;
                 item.OnCreate(obj.transform);
                 mItems.Add(item);
             }
-            while (mItems.Count > value)
+            // Rows past the count are hidden, not destroyed, and keep what was written to them;
+            // showing the window again activates them with it, so each count hides them again.
+            for (int i = 0; i < mItems.Count; i++)
             {
-                T item = mItems[mItems.Count - 1];
-                mItems.RemoveAt(mItems.Count - 1);
-                if (item == mLastSelectedItem)
+                if (mItems[i].gameObject.active != i < value)
                 {
-                    mLastSelectedItem = null;
-                }
-                if (item == mTemplateItem)
-                {
-                    mTemplate.gameObject.SetActiveRecursively(false);
-                }
-                else
-                {
-                    UnityEngine.Object.Destroy(item.gameObject);
+                    mItems[i].gameObject.SetActiveRecursively(i < value);
                 }
             }
+            if (mItems.IndexOf(mLastSelectedItem) >= value)
+            {
+                mLastSelectedItem = null;
+            }
+            mCount = value;
             Reposition();
         }
     }
@@ -143,11 +133,11 @@ public class UITableItemManager<T> : IEnumerable<T>, UITableItem.IUITableItemOwn
 
     public IEnumerator<T> GetEnumerator()
     {
-        return mItems.GetEnumerator();
+        return mItems.GetRange(0, mCount).GetEnumerator();
     }
 
     IEnumerator IEnumerable.GetEnumerator()
     {
-        return mItems.GetEnumerator();
+        return GetEnumerator();
     }
 }

@@ -129,8 +129,8 @@ public class UIWindow
 
     public virtual void OnUpdate()
     {
-        // The show or hide is over once the effect player has nothing playing.
-        if (mEffectPlayer != null && mEffectPlayer.mCurPlayingExcludeEffect == PlayingExcludeEffectType.None)
+        // The show or hide is over once the effect player, if any, has nothing playing.
+        if (mEffectPlayer == null || mEffectPlayer.mCurPlayingExcludeEffect == PlayingExcludeEffectType.None)
         {
             if (uiWindowState == UIWindowStateEnum.Showing)
             {
@@ -156,8 +156,16 @@ public class UIWindow
         }
     }
 
+    /// <summary>
+    /// Shows a hidden window: OnShow, then UpdateUIData for a game window; OnShowEffectPlayOver
+    /// follows in a later frame, once the show effect is over. A shown window stays as it is.
+    /// </summary>
     public void ShowWindow()
     {
+        if (IsVisible)
+        {
+            return;
+        }
         if (mUIObject == null)
         {
             UIWindowManager.Singleton.CreatePrefab(this);
@@ -171,14 +179,13 @@ public class UIWindow
             // OnShow hid the window again.
             return;
         }
+        if (this is UIGameWindow)
+        {
+            ((UIGameWindow)this).UpdateUIData();
+        }
         if (mEffectPlayer != null)
         {
             mEffectPlayer.OnShow();
-        }
-        if (mEffectPlayer == null || mEffectPlayer.mCurPlayingExcludeEffect == PlayingExcludeEffectType.None)
-        {
-            uiWindowState = UIWindowStateEnum.Show;
-            OnShowEffectPlayOver();
         }
     }
 

@@ -89,6 +89,7 @@ public class UIWindowManager : MonoBehaviour
 
     private void Update()
     {
+        UIDrawer.Singleton.HideUndrawnTexts();
         foreach (UIWindow w in mWindows.ToArray())
         {
             if (w.mUIObject != null && (w.IsVisible || w.uiWindowState == UIWindowStateEnum.Hiding))

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 using UnityEngine;
 
 using Xunit;
@@ -51,5 +53,32 @@ public class WindowFrameworkTests
         rows.Count = 1;
         Assert.True(template.active);
         Assert.Same(template, rows[0].gameObject);
+    }
+
+    /// <summary>
+    /// A building window writes its benefit lines from the last to the first, then sets their
+    /// count: a Count that drops hides the rows past it and keeps their texts for the next rise.
+    /// </summary>
+    [Fact]
+    public void BenefitLinesWrittenLastToFirstAllShow()
+    {
+        GameObject panel = UIWindowManager.Singleton.InstancePreb("UI_UpgradeBenefits");
+        UI_UpgradeBenefits benefits = new UI_UpgradeBenefits();
+        benefits.OnCreate(panel);
+
+        benefits.benefits2 = "third";
+        benefits.benefits1 = "second";
+        benefits.benefits0 = "first";
+        benefits.BenefitsCount = 3;
+
+        List<string> shown = new List<string>();
+        foreach (Transform row in panel.transform.Find("benefits_table"))
+        {
+            if (row.gameObject.active)
+            {
+                shown.Add(row.GetComponent<UILabel>().text);
+            }
+        }
+        Assert.Equal(new[] { "first", "second", "third" }, shown);
     }
 }
