@@ -82,6 +82,26 @@ public class AccountJobTests
     }
 
     [Fact]
+    public void RegisteringATakenEmailShowsTheErrorInTheLabelledWindow()
+    {
+        string output = Play.Run(
+            "waitfor btn_login",
+            "click btn_create_account",
+            "type email rival@example.com",
+            "type account newcomer",
+            "type password secret1",
+            "type code 1234",
+            "click btn_ok",
+            "waitfor already registered 1200",
+            "show");
+
+        string shown = LastShown(output);
+        Assert.Contains("lbl_error  label \"This e-mail address is already registered.\"", shown);
+        Assert.Contains("lbl_title  label \"Create Account\"", shown);
+        Assert.Contains("lbl_password  label \"Password\"", shown);
+    }
+
+    [Fact]
     public void ResettingAPasswordShowsTheSuccessMessage()
     {
         string output = Play.Run(
