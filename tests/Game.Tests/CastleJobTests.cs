@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 
 using Xunit;
@@ -62,12 +63,12 @@ public class CastleJobTests
         Assert.Contains("group_panel/group_time/num  label \"0:10\"", shows[1]);
         Assert.Contains("wood  label \"1,000\"", shows[1]);
         // While the house is being built no second building starts.
-        Assert.Contains("lbl_panel/lbl_req  label \"OnlyBuildOneAtATime\"", shows[2]);
+        Assert.Contains("lbl_panel/lbl_req  label \"Only one building can be built or upgraded at a time.\"", shows[2]);
         Assert.DoesNotContain("btn_build", shows[2]);
         Assert.Contains("PoolRoot/House_0(Clone)  at (115.0, 4.9, 85.0)", shows[2]);
         Assert.Contains("wood  label \"900\"", shows[2]);
         // The food warehouse asks for 100 gems of the 50 held.
-        Assert.Contains("lbl_panel/lbl_req  label \"TEXTID_LABEL_NotEnoughResource\"", shows[3]);
+        Assert.Contains("lbl_panel/lbl_req  label \"Not enough resources.\"", shows[3]);
         Assert.Contains("PoolRoot/House_1(Clone)  at (115.0, 4.9, 85.0)", shows[3]);
         // The second building, after the first was sped up.
         Assert.Contains("PoolRoot/CropField_0(Clone)  at (115.0, 4.9, 95.0)", shows[4]);
@@ -159,8 +160,8 @@ public class CastleJobTests
         Assert.Contains("room_availability  label \"2/2\"", shows[3]);
         Assert.Contains("available  label \"2\"", shows[3]);
         Assert.Contains("panel/table/KnightItem001/lbl_name  label \"Sir Bertram\"", shows[3]);
-        Assert.Contains("lbl_status  label \"KNIGHT_ATTRIBUTE_Available: [cbfafa]Quartered\"", shows[3]);
-        Assert.Contains("lbl_cp  label \"KNIGHT_ATTRIBUTE_CP: [cbfafa]10\"", shows[3]);
+        Assert.Contains("lbl_status  label \"Status: [cbfafa]Quartered\"", shows[3]);
+        Assert.Contains("lbl_cp  label \"Command Points: [cbfafa]10\"", shows[3]);
         // Dismissed: the hall holds the starting knight alone.
         Assert.Contains("room_availability  label \"1/2\"", shows[4]);
         Assert.DoesNotContain("KnightItem001", shows[4]);
@@ -217,5 +218,70 @@ public class CastleJobTests
         Assert.Contains("lbl_text_texrate  label \"10%\"", shows[1]);
         Assert.Contains("lbl_text_texrate  label \"20%\"", shows[2]);
         Assert.DoesNotContain("window UI_TaxRateSlider", shows[2]);
+    }
+
+    [Fact]
+    public void TroopsAreTrainedCancelledAndDismissedInTheBarracks()
+    {
+        string output = Play.Run(Play.Register("castletroops").Concat(new[]
+        {
+            "tap PoolRoot/Barracks_1(Clone)",
+            "waitfor window UI_Barracks 60",
+            "show",
+            "click military/military_train/passable/btn_train",
+            "wait 10",
+            "slide UI_Barracks_Train/slider_group/Slider 0.5",
+            "wait 2",
+            "show",
+            "click UI_Barracks_Train/btn_ok",
+            "wait 30",
+            "show",
+            "click military/military_process/train_cancel",
+            "wait 10",
+            "click Image_Button_ok",
+            "wait 30",
+            "show",
+            "click military/military_train/passable/btn_train",
+            "wait 10",
+            "slide UI_Barracks_Train/slider_group/Slider 0.1",
+            "wait 2",
+            "click UI_Barracks_Train/btn_ok",
+            "waitfor military_num  label \"11\" 900",
+            "show",
+            "click btn_dismiss",
+            "wait 10",
+            "click military_group/slider_group/btn_add",
+            "wait 2",
+            "click UI_Barracks_Dismiss/btn_ok",
+            "wait 30",
+            "show",
+        }).ToArray());
+
+        string[] shows = Shows(output, 6);
+        // The level-1 barracks' 20 beds (listBuildingEffectMilitary) hold the 10 starting swordsmen.
+        Assert.Contains("title_group/total_used_beds  label \"10/20\"", shows[1]);
+        // The slider runs over the 10 free beds.
+        Assert.Contains("train  label \"5\"", shows[2]);
+        Assert.Contains("left_beds  label \"5\"", shows[2]);
+        Assert.Contains("time/time_num  label \"00:00:25\"", shows[2]);
+        Assert.Contains("military_process/military_process_info  label \"[c9c575]Train:  [-][cbfafa]5\"", shows[3]);
+        // Cancelled: the barracks offers training again.
+        Assert.DoesNotContain("military_process", shows[4]);
+        Assert.Contains("military/military_train/passable/btn_train  button", shows[4]);
+        Assert.Contains("military_item/military_num  label \"10\"", shows[4]);
+        // One swordsman trained, then one dismissed.
+        Assert.Contains("title_group/total_used_beds  label \"11/20\"", shows[5]);
+        Assert.Contains("military_item/military_num  label \"10\"", shows[6]);
+        Assert.Contains("title_group/total_used_beds  label \"10/20\"", shows[6]);
+    }
+
+    [Fact]
+    public void ServerTimesOneSecondApartAreOneSecondApartOnTheClient()
+    {
+        // Every countdown subtracts these floats; far from the epoch they would move in 32-second
+        // steps.
+        DateTime now = DateTime.UtcNow;
+        float step = TerritoryTime.GetClientTime(0, now.AddSeconds(1)) - TerritoryTime.GetClientTime(0, now);
+        Assert.InRange(step, 0.99f, 1.01f);
     }
 }
