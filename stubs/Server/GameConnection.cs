@@ -393,7 +393,6 @@ public partial class GameConnection
         mState.Upgradings.Remove(upgrading);
         building["Level"] = (int)building["Level"] + 1;
         building["Status"] = upgrading["NextStatus"];
-        Push("RPC_GS2C_BuildingUpgradeCompleted", "building", building.DeepClone());
         JObject military = mState.Military.FirstOrDefault(m => (int)m["BuildingID"] == buildingID);
         if (military != null)
         {
@@ -401,6 +400,7 @@ public partial class GameConnection
             World.SetBeds(mState, military);
             Push("RPC_GS2C_LoadMilitary", "listMilitary", new JArray(Copies(mState.Military)));
         }
+        Push("RPC_GS2C_BuildingUpgradeCompleted", "building", building.DeepClone());
     }
 
     /// <summary>
