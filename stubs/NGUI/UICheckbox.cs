@@ -11,6 +11,12 @@ public class UICheckbox : MonoBehaviour
     public GameObject eventReceiver;
     public string functionName = "OnActivate";
     public bool startsChecked = true;
+    /// <summary>
+    /// The root of the check box's group: checking a box unticks the other boxes under the root
+    /// that have the same root, and a click does not untick a ticked one (unless optionCanBeNone).
+    /// </summary>
+    public Transform radioButtonRoot;
+    public bool optionCanBeNone;
 
     private bool mChecked = true;
     private bool mStarted;
@@ -18,7 +24,10 @@ public class UICheckbox : MonoBehaviour
     public bool isChecked
     {
         get { return mChecked; }
-        set { Set(value); }
+        set
+        {
+            if (radioButtonRoot == null || value || optionCanBeNone || !mStarted) Set(value);
+        }
     }
 
     private void Start()
@@ -43,6 +52,13 @@ public class UICheckbox : MonoBehaviour
         }
         else if (mChecked != state)
         {
+            if (radioButtonRoot != null && state)
+            {
+                foreach (UICheckbox box in radioButtonRoot.GetComponentsInChildren<UICheckbox>(true))
+                {
+                    if (box != this && box.radioButtonRoot == radioButtonRoot) box.Set(false);
+                }
+            }
             mChecked = state;
             if (eventReceiver != null && !string.IsNullOrEmpty(functionName))
             {

@@ -109,6 +109,7 @@ namespace UnityEngine
                 GameObject go = new GameObject(name);
                 go.mPlaceholder = true;
                 go.mAsset = true;
+                LoadView(go);
                 return type == typeof(GameObject) ? go : go.GetComponent(type);
             }
             if (type == typeof(Texture))
@@ -122,6 +123,31 @@ namespace UnityEngine
             Object asset = (Object)Activator.CreateInstance(type);
             asset.name = name;
             return asset;
+        }
+
+        /// <summary>
+        /// Gives a placeholder prefab the children that its view names (data/Views/NAME.txt, where one
+        /// exists), for code that walks the children a prefab holds instead of asking for one by name: a
+        /// child's path from the root a line, and "PATH|Component.field=PATH2" also sets that component's
+        /// Transform field to the object at PATH2 (paths hold no '.', '|' or '=').
+        /// </summary>
+        private static void LoadView(GameObject go)
+        {
+            string file = Path.Combine(Application.dataPath, "Views", go.name + ".txt");
+            if (!File.Exists(file))
+            {
+                return;
+            }
+            foreach (string line in File.ReadAllLines(file))
+            {
+                string[] parts = line.Split('|', '.', '=');
+                Transform child = line.Length > 0 ? go.transform.Find(parts[0]) : null;
+                if (parts.Length == 4)
+                {
+                    Component c = child.gameObject.GetComponent(PlayerLoop.FindType(parts[1]));
+                    c.GetType().GetField(parts[2]).SetValue(c, go.transform.Find(parts[3]));
+                }
+            }
         }
 
         public static Object[] FindObjectsOfTypeAll(Type type)
