@@ -29,7 +29,7 @@ public class TapJobTests
         string[] shows = output.Split("> show");
         Assert.Equal(4, shows.Length);
         Assert.Contains("title  label \"Barracks Lv 1\"", shows[1]);
-        Assert.Contains("title  label \"TownCenter Lv 1\"", shows[2]);
+        Assert.Contains("title  label \"Town Center Lv 1\"", shows[2]);
         // The Town Center cannot be demolished: its button is shown disabled.
         Assert.Contains("btn_demolish  label \"Demolish\"; button (disabled)", shows[2]);
         Assert.Contains("window UI_BuildingList", shows[3]);
