@@ -27,11 +27,23 @@ public class S5NotificationManager
 	{
 	}
 	
+	/// <summary>
+	/// Back in the game: the reminders scheduled for the time away are cancelled.
+	/// </summary>
 	public void OnResumeApp()
 	{
+		NotificationServices.CancelAllLocalNotifications();
 	}
 	
 	public void scheduleLocalNotification(int secondsFromNow,string text,string action,int badgeCount,string sound,string launchImage,string id)
 	{
+		LocalNotification notification = new LocalNotification();
+		notification.fireDate = System.DateTime.Now.AddSeconds(secondsFromNow);
+		notification.alertBody = text;
+		notification.alertAction = action;
+		notification.applicationIconBadgeNumber = badgeCount;
+		notification.soundName = sound;
+		notification.alertLaunchImage = launchImage;
+		NotificationServices.ScheduleLocalNotification(notification);
 	}
 }

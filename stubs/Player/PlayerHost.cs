@@ -84,6 +84,7 @@ public class PlayerHost
         AOCSettings settings = global.AddComponent<AOCSettings>();
         settings.urlWebVersion = mOptions.WebUrl;
         settings.mBShowServerSet = false;
+        settings.mBNeedLoginWnd = mOptions.LoginWindow;
         settings.useFilePath = UseFilePath.LocalPath;
         settings.mFogofWarMaterial = new Material(Shader.Find("AOC/Fog-of-War"));
         global.AddComponent<GameData>();
@@ -191,6 +192,12 @@ public class PlayerHost
                 break;
             case "show":
                 mOut.Write(Show());
+                break;
+            case "pause":
+            case "resume":
+                PlayerLoop.SendToAll("OnApplicationPause", command == "pause");
+                mOut.WriteLine(command);
+                RunFrames(1);
                 break;
             case "quit":
                 Quit();

@@ -3,7 +3,7 @@ using System.IO;
 
 /// <summary>
 /// What the player is started with: the version query URL of the web service, the data folder
-/// (Application.dataPath), the preferences file and the frame rate.
+/// (Application.dataPath), the preferences file, the login window and the frame rate.
 /// </summary>
 public class PlayerOptions
 {
@@ -21,6 +21,11 @@ public class PlayerOptions
     /// The PlayerPrefs file; null keeps it in a new temporary folder.
     /// </summary>
     public string PrefsFile;
+
+    /// <summary>
+    /// AOCSettings.mBNeedLoginWnd: false starts without the login window (login-less, or the saved account).
+    /// </summary>
+    public bool LoginWindow = true;
 
     public int FrameRate = 60;
 

@@ -5,7 +5,7 @@ using System.Globalization;
 using System.Threading;
 
 /// <summary>
-/// Player [--web PORT | --web-url URL] [--data DIR] [--prefs FILE]. Frames run while no command
+/// Player [--web PORT | --web-url URL] [--data DIR] [--prefs FILE] [--login-window on|off]. Frames run while no command
 /// waits; end of input quits.
 /// </summary>
 public static class Program
@@ -28,6 +28,9 @@ public static class Program
                     break;
                 case "--prefs":
                     options.PrefsFile = args[++i];
+                    break;
+                case "--login-window":
+                    options.LoginWindow = args[++i] != "off";
                     break;
             }
         }

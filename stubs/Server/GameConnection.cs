@@ -192,6 +192,7 @@ public partial class GameConnection
         int territory = (int)q["territory"];
         int playerID;
         string playerName;
+        Account owner = null;
         lock (Accounts.Lock)
         {
             Account account = Accounts.FindBySessionKey((string)q["sessionKey"]);
@@ -202,14 +203,25 @@ public partial class GameConnection
             }
             playerID = account.UserID;
             playerName = account.UserName;
+            // Another player's home territory (-UserID): that player's castle, shown to a visitor.
+            if (territory < 0 && -territory != playerID)
+            {
+                owner = Accounts.FindByID(-territory);
+                if (owner == null)
+                {
+                    Respond(q, 1);
+                    return;
+                }
+                playerName = owner.UserName;
+            }
         }
-        mState = World.GetState(playerID, playerName, territory);
+        mState = World.GetState(owner != null ? owner.UserID : playerID, playerName, territory);
         mState.Player["PlayerName"] = playerName;
         Respond(q, 0);
 
         JObject information = new JObject();
-        // SessionType.ActorSession: the player's own session, not a viewer.
-        information["sessionType"] = 2;
+        // SessionType.ActorSession for the player's own session, ViewSession for a visitor.
+        information["sessionType"] = owner != null ? 1 : 2;
         information["sessionID"] = playerID;
         information["securityCode"] = (string)q["sessionKey"];
         information["priviledge"] = 0;
