@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 using Xunit;
 
@@ -57,6 +59,23 @@ public class AccountJobTests
         Assert.Contains("lbl_population  label \"50\"", castle);
         Assert.Contains("PoolRoot/TownCenter_1(Clone)  at (100.0, 4.9, 100.0)", castle);
         Assert.Contains("PoolRoot/CropField_1(Clone)  at (105.0, 4.9, 85.0)", castle);
+    }
+
+    [Fact]
+    public void StartingWithoutAnAccountMakesOneAndTheNextStartLogsInByItself()
+    {
+        string prefs = Path.Combine(Path.GetTempPath(), "loginless-" + Guid.NewGuid() + ".json");
+        string[] options = { "--prefs", prefs, "--login-window", "off" };
+        string first = Play.RunWith(options, "waitfor btn_Play", "click btn_Play", "waitfor UI_MainMenu 1200", "wait 30", "show");
+        string second = Play.RunWith(options, "waitfor unregistered Account", "waitfor UI_MainMenu 1200", "wait 30", "show");
+        File.Delete(prefs);
+
+        Assert.Contains("action=user_anonymous_reg", first);
+        string name = Regex.Match(LastShown(first), "lbl_name  label \"Player\\d+ Kingdom\"").Value;
+        Assert.NotEqual(string.Empty, name);
+        Assert.DoesNotContain("btn_login", second);
+        Assert.Contains("You  are  using  an  unregistered Account.", second);
+        Assert.Contains(name, LastShown(second));
     }
 
     [Fact]

@@ -61,4 +61,33 @@ public class FriendJobTests
         Assert.Contains("window UI_FriendList", shown);
         Assert.Contains("panel/table/item/name  label \"friendjob2\"", shown);
     }
+
+    [Fact]
+    public void AVisitShowsTheFriendsCastleAndTheHomeButtonReturns()
+    {
+        Play.Run(Play.Register("visitjob1"));
+        Play.Run(Play.Register("visitjob2").Concat(SendFriendRequest("visitjob1", "Come and see")).ToArray());
+        string output = Play.Run(AccountJobTests.Login("visitjob1").Concat(AcceptFriendRequest()).Concat(new[]
+        {
+            "click FriendMenuBtn",
+            "waitfor name  label \"visitjob2\" 600",
+            "click panel/table/item",
+            "click Visit",
+            "waitfor visitjob2 Kingdom 600",
+            "wait 30",
+            "show",
+            "click button0",
+            "waitfor visitjob1 Kingdom 600",
+            "show",
+        }).ToArray());
+
+        string[] shows = output.Split("> show");
+        Assert.Contains("SessionType=ViewSession", shows[1]);
+        Assert.Contains("lbl_name  label \"visitjob2 Kingdom\"", shows[2]);
+        Assert.Contains("PoolRoot/TownCenter_pro_1(Clone)", shows[2]);
+        Assert.Contains("button0  button", shows[2]);
+        Assert.DoesNotContain("window UI_MainMenu", shows[2]);
+        Assert.Contains("lbl_name  label \"visitjob1 Kingdom\"", shows[3]);
+        Assert.Contains("window UI_MainMenu", shows[3]);
+    }
 }

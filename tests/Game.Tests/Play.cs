@@ -43,12 +43,24 @@ public static class Play
 
     public static string Run(params string[] commands)
     {
+        return RunWith(new string[0], commands);
+    }
+
+    /// <summary>
+    /// Run with more player options (--prefs FILE, --login-window off).
+    /// </summary>
+    public static string RunWith(string[] options, params string[] commands)
+    {
         ProcessStartInfo start = new ProcessStartInfo("dotnet");
         start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
         start.ArgumentList.Add("--web");
         start.ArgumentList.Add(mWebPort.ToString());
         start.ArgumentList.Add("--data");
         start.ArgumentList.Add(Path.Combine(RepositoryRoot(), "data"));
+        foreach (string option in options)
+        {
+            start.ArgumentList.Add(option);
+        }
         start.RedirectStandardInput = true;
         start.RedirectStandardOutput = true;
         start.RedirectStandardError = true;
