@@ -77,30 +77,30 @@ public class CastleJobTests
     }
 
     [Fact]
-    public void AnUpgradeIsSpedUpAnotherCancelledAndTheHouseDemolished()
+    public void AnUpgradeIsSpedUpAnotherCancelledAndTheMarketDemolished()
     {
         string output = Play.Run(Play.Register("castleupgrade").Concat(new[]
         {
-            "tap 85 85",
-            "waitfor window UI_Housing 60",
+            "tap 105 125",
+            "waitfor window UI_Trader 60",
             "click btn_upgrade",
             "wait 30",
-            "tap 85 85",
+            "tap 105 125",
             "wait 10",
             "show",
             "click btn_speed",
-            "waitfor House_2(Clone) 120",
+            "waitfor Market_2(Clone) 120",
             "wait 5",
             "show",
             "click btn_upgrade",
             "wait 30",
-            "tap 85 85",
+            "tap 105 125",
             "wait 10",
             "click btn_demolish",
             "wait 5",
             "click Image_Button_ok",
             "wait 30",
-            "tap 85 85",
+            "tap 105 125",
             "wait 10",
             "show",
             "click btn_demolish",
@@ -114,11 +114,11 @@ public class CastleJobTests
         // Upgrading: the cost is paid and the button that demolished now cancels.
         Assert.Contains("btn_demolish  label \"Cancel\"", shows[1]);
         Assert.Contains("upgrading_req  label \"Upgrading\"", shows[1]);
-        Assert.Contains("title  label \"House Lv 2\"", shows[2]);
+        Assert.Contains("title  label \"Market Lv 2\"", shows[2]);
         // The cancelled upgrade to level 3 leaves level 2 (its cost is not given back).
-        Assert.Contains("title  label \"House Lv 2\"", shows[3]);
+        Assert.Contains("title  label \"Market Lv 2\"", shows[3]);
         Assert.Contains("btn_demolish  label \"Demolish\"", shows[3]);
-        Assert.DoesNotContain("PoolRoot/House_", shows[4]);
+        Assert.DoesNotContain("PoolRoot/Market_", shows[4]);
         // Both upgrades were paid: 200 and 300 wood.
         Assert.Contains("wood  label \"500\"", shows[4]);
         Assert.Contains("PoolRoot/Barracks_1(Clone)", shows[4]);
