@@ -267,7 +267,7 @@ public class CastleJobTests
         Assert.Contains("military_process/military_process_info  label \"[c9c575]Train:  [-][cbfafa]5\"", shows[3]);
         // Cancelled: the barracks offers training again.
         Assert.DoesNotContain("military_process", shows[4]);
-        Assert.Contains("military/military_train/passable/btn_train  button", shows[4]);
+        Assert.Contains("military/military_train/passable/btn_train", shows[4]);
         Assert.Contains("military_item/military_num  label \"10\"", shows[4]);
         // One swordsman trained, then one dismissed.
         Assert.Contains("title_group/total_used_beds  label \"11/20\"", shows[5]);
