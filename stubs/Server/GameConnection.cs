@@ -142,6 +142,8 @@ public partial class GameConnection
             case "RPC_C2GS_BuildingDemolish": BuildingDemolish(q); break;
             case "RPC_C2GS_BuildingTeleport": BuildingTeleport(q); break;
             case "RPC_C2GS_Pay": Pay(q); break;
+            // Plain rule: the quick speed-up, which the client offers only within QuickTimeLine seconds
+            // of the end, is free; the gem speed-up is RPC_C2GS_Pay.
             case "RPC_C2GS_BuildingQuickSpeedUp": Respond(q, 0); CompleteUpgrade((int)q["buildingId"]); break;
             case "RPC_C2GS_ProductMilitary": ProductMilitary(q); break;
             case "RPC_C2GS_ProductMilitaryComplete": Respond(q, 0); CompleteProduct((int)q["nBuildingID"], (int)q["nMilitaryType"]); break;
