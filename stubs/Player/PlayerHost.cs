@@ -12,7 +12,7 @@ using UnityEngine;
 /// GlobalObject with the client's scene components); Run executes one command line and returns
 /// what it printed (the client's console output included); Idle runs one frame; Stop quits.
 /// Commands: click PATH | click "Button text", type PATH TEXT, key KEYCODE, tap X Z | tap PATH,
-/// slide PATH VALUE, wait N, waitfor TEXT [N], show, quit.
+/// slide PATH VALUE, wait N, waitfor TEXT [N], show, pause, resume, quit.
 /// </summary>
 public class PlayerHost
 {
@@ -213,7 +213,7 @@ public class PlayerHost
                 Quit();
                 break;
             default:
-                mOut.WriteLine("error: unknown command " + command + " (click, type, key, tap, slide, wait, waitfor, show, quit)");
+                mOut.WriteLine("error: unknown command " + command + " (click, type, key, tap, slide, wait, waitfor, show, pause, resume, quit)");
                 break;
         }
     }
