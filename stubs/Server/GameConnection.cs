@@ -154,8 +154,13 @@ public partial class GameConnection
             case "RPC_C2GS_RenameKnight": RenameKnight(q); break;
             case "RPC_C2GS_ResetKnightMilitary": ResetKnightMilitary(q); break;
             case "RPC_C2GS_DispatchKnight": DispatchKnight(q); break;
-            case "RPC_C2GS_RecallKnight": SetKnightStatus(q, (int)q["knight"], 5); break;
-            case "RPC_C2GS_KnightArrivedTarget": SetKnightStatus(q, (int)q["knight"], 5); break;
+            case "RPC_C2GS_RecallKnight": RecallKnight(q); break;
+            // Arrivals are settled on the server's clock (UpdateExpeditions).
+            case "RPC_C2GS_KnightArrivedTarget": Respond(q, 0); break;
+            case "RPC_C2GS_Colonize": Colonize(q); break;
+            case "RPC_C2GS_QueryReportDataForScout": QueryReportDataForScout(q); break;
+            case "RPC_C2GS_OpenFog": OpenFog(q); break;
+            case "RPC_C2GS_BountyModify": BountyModify(q); break;
             case "RPC_C2GS_KnightReturned": KnightReturned(q); break;
             case "RPC_C2GS_SellResource": Trade(q, true); break;
             case "RPC_C2GS_BuyResource": Trade(q, false); break;
@@ -238,6 +243,8 @@ public partial class GameConnection
             .Select(a => new JObject(new JProperty("AllianceID", a.ID), new JProperty("AllianceName", a.Name)))));
         PushAlliance();
         Push("RPC_GS2C_UpdateMorale", "moraleBonus", Morale());
+        PushFog();
+        PushEmbassy();
         Push("RPC_GS2C_DefaultFirstScene", "scene", World.Data["firstScene"]);
         Send("RPC_GS2C_LoadDataOver", new JObject());
     }
@@ -611,6 +618,7 @@ public partial class GameConnection
                     CompleteProduct((int)product["Building"], (int)product["MilitaryType"]);
                 }
             }
+            UpdateExpeditions(now);
         }
     }
     #endregion
@@ -705,8 +713,8 @@ public partial class GameConnection
     }
 
     /// <summary>
-    /// The knight sets out: an expedition from its quarters to the target, lasting the data file's
-    /// expeditionSeconds.
+    /// The knight sets out: an expedition from the province's town center to the target, lasting the
+    /// data file's expeditionSeconds.
     /// </summary>
     private void DispatchKnight(JObject q)
     {
@@ -719,10 +727,10 @@ public partial class GameConnection
         mState.Expeditions.RemoveAll(e => (int)e["Knight"] == (int)knight["ID"]);
         JObject expedition = new JObject();
         expedition["Territory"] = mState.Territory;
-        expedition["Scene"] = knight["BelongScene"];
+        expedition["Scene"] = TargetScene((int)q["targetPosition"]);
         expedition["PlayerID"] = mState.PlayerID;
         expedition["Knight"] = knight["ID"];
-        expedition["OriginPosition"] = knight["QuarteredPosition"];
+        expedition["OriginPosition"] = World.Data["provinceOrigin"];
         expedition["TargetPosition"] = q["targetPosition"];
         expedition["Duration"] = (float)World.Data["expeditionSeconds"];
         expedition["Delay"] = 0f;
@@ -754,11 +762,17 @@ public partial class GameConnection
     }
 
     /// <summary>
-    /// The knight is home: its expedition ends and it is quartered again.
+    /// The knight is home: its expedition ends and it is quartered again. One still on the road by
+    /// the server's clock is left to UpdateExpeditions (the client's timer may run ahead).
     /// </summary>
     private void KnightReturned(JObject q)
     {
         int knightID = (int)q["knight"];
+        if (mState.Expeditions.Any(e => (int)e["Knight"] == knightID && ((int)e["Status"] == 0 || ((DateTime)e["BeginTime"]).AddSeconds((float)e["Duration"]) > DateTime.UtcNow)))
+        {
+            Respond(q, 0);
+            return;
+        }
         JObject knight = FindKnight(knightID);
         mState.Expeditions.RemoveAll(e => (int)e["Knight"] == knightID);
         if (knight != null)

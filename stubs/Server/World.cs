@@ -31,6 +31,8 @@ public class TerritoryState
     public List<JObject> Expeditions = new List<JObject>();
     /// <summary>Data_ReportData plus its Status (ReportStatus).</summary>
     public List<JObject> Reports = new List<JObject>();
+    /// <summary>Fog masks by scene: one byte a cell (x * height + z), 0 while fogged.</summary>
+    public Dictionary<int, byte[]> Fogs = new Dictionary<int, byte[]>();
     public int ExchangeNumber;
     public DateTime CandidateRefreshTime;
     public int NextID = 1;

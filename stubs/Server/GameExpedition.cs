@@ -1,0 +1,395 @@
+// Stand-in for the game server: knights on the map (arrival, settling, return, recall), the harvesters they build, scout data, bounties and the fog of war.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+/// <summary>
+/// The expeditions run on the server's clock (OnTick): at BeginTime + Duration an outbound
+/// expedition (Status 0) arrives and is settled, and the returning one (Status 2) is home after
+/// its Duration again.
+///
+/// Settling, a plain rule in place of the real server's battle: the attacker's troops are the
+/// knight's (all types together), the defender's are the barbarian village's row of
+/// "barbarianVillages" for its level. The side with more troops wins (a tie goes to the
+/// defender); the loser loses all its troops, the winner half as many as the loser had (rounded
+/// down), taken from its troop types in Enum_MilitaryType order. A won attack brings the
+/// village's resources and experience home and ends its bounty. A scout brings back what the
+/// target holds; an expedition to uncharted land opens the fog on its cell.
+/// </summary>
+public partial class GameConnection
+{
+    private static readonly string[] mForceKeys = { "S", "H", "A", "C", "CY", "K", "CS", "B" };
+
+    /// <summary>
+    /// The scene a dispatch goes to: its target building's, else the province (uncharted land).
+    /// </summary>
+    private int TargetScene(int position)
+    {
+        JObject target = mState.Buildings.FirstOrDefault(b => (int)b["Position"] == position && (int)b["Scene"] != 2);
+        return target != null ? (int)target["Scene"] : 3;
+    }
+
+    /// <summary>
+    /// The recalled knight turns back now: the expedition returns from its target to its origin,
+    /// taking as long as it has been on the road.
+    /// </summary>
+    private void RecallKnight(JObject q)
+    {
+        int knightID = (int)q["knight"];
+        JObject expedition = mState.Expeditions.FirstOrDefault(e => (int)e["Knight"] == knightID && (int)e["Status"] == 0);
+        if (expedition == null)
+        {
+            SetKnightStatus(q, knightID, 5);
+            return;
+        }
+        DateTime now = DateTime.UtcNow;
+        double elapsed = Math.Min((now - (DateTime)expedition["BeginTime"]).TotalSeconds, (float)expedition["Duration"]);
+        TurnBack(expedition, now, (float)Math.Max(0, elapsed));
+        JObject knight = FindKnight(knightID);
+        knight["Status"] = 5;
+        Respond(q, 0);
+        Push("RPC_GS2C_LoadExpedition", "expedition", expedition.DeepClone());
+        Push("RPC_GS2C_UpdateKnightData", "knight", knight.DeepClone());
+    }
+
+    /// <summary>
+    /// Status 2 (on the way back): the client reads OriginPosition as where the knight is and
+    /// TargetPosition as home.
+    /// </summary>
+    private static void TurnBack(JObject expedition, DateTime now, float duration)
+    {
+        JToken origin = expedition["OriginPosition"];
+        expedition["OriginPosition"] = expedition["TargetPosition"];
+        expedition["TargetPosition"] = origin;
+        expedition["BeginTime"] = now;
+        expedition["Duration"] = duration;
+        expedition["Delay"] = 0f;
+        expedition["Status"] = 2;
+    }
+
+    /// <summary>
+    /// Called every second: arrivals are settled and returned knights are quartered again.
+    /// </summary>
+    private void UpdateExpeditions(DateTime now)
+    {
+        foreach (JObject expedition in mState.Expeditions.ToList())
+        {
+            if (((DateTime)expedition["BeginTime"]).AddSeconds((float)expedition["Duration"]) > now)
+            {
+                continue;
+            }
+            JObject knight = FindKnight((int)expedition["Knight"]);
+            if ((int)expedition["Status"] == 0)
+            {
+                Arrive(expedition, knight);
+                TurnBack(expedition, now, (float)World.Data["expeditionSeconds"]);
+            }
+            else
+            {
+                mState.Expeditions.Remove(expedition);
+                if (knight != null && (int)knight["Status"] != 7)
+                {
+                    knight["Status"] = 3;
+                    Push("RPC_GS2C_UpdateKnightData", "knight", knight.DeepClone());
+                }
+            }
+        }
+    }
+
+    private void Arrive(JObject expedition, JObject knight)
+    {
+        int scene = (int)expedition["Scene"];
+        int position = (int)expedition["TargetPosition"];
+        JObject target = mState.Buildings.FirstOrDefault(b => (int)b["Scene"] == scene && (int)b["Position"] == position);
+        switch ((int)expedition["SchemaAction"])
+        {
+            case 1:
+                if (target != null && knight != null)
+                {
+                    Attack(knight, target);
+                }
+                break;
+            case 3:
+                if (target != null && knight != null)
+                {
+                    Scout(knight, target);
+                }
+                break;
+            case 5:
+                OpenFogCell(scene, position);
+                break;
+        }
+    }
+
+    private JObject VillageRow(JObject target)
+    {
+        return ((JArray)World.Data["barbarianVillages"]).OfType<JObject>().FirstOrDefault(r => (int)r["Level"] == (int)target["Level"])
+            ?? new JObject(new JProperty("Barbarians", 0));
+    }
+
+    private static JObject ReportTitle(JObject target, int result, int attacker)
+    {
+        JObject title = new JObject();
+        title["R"] = result;
+        title["S"] = 0;
+        title["A"] = attacker;
+        // A barbarian village has no defending player.
+        title["D"] = 0;
+        title["P"] = target["Position"];
+        title["I"] = target["ID"];
+        title["T"] = target["Type"];
+        title["L"] = target["Level"];
+        title["N"] = target["Name"];
+        return title;
+    }
+
+    private static JObject KnightInfo(JObject knight)
+    {
+        return new JObject(new JProperty("P", knight["Portrait"]), new JProperty("L", knight["Level"]), new JProperty("N", knight["Name"]));
+    }
+
+    /// <summary>
+    /// Takes a number of losses from a side's troops in type order; the force (S, SL, ...) of the
+    /// report records each type's number before and its losses.
+    /// </summary>
+    private static JObject TakeLosses(int[] troops, int losses)
+    {
+        JObject force = new JObject();
+        for (int i = 0; i < troops.Length; i++)
+        {
+            int lost = Math.Min(troops[i], losses);
+            losses -= lost;
+            force[mForceKeys[i]] = troops[i];
+            force[mForceKeys[i] + "L"] = lost;
+            troops[i] -= lost;
+        }
+        return force;
+    }
+
+    private void Attack(JObject knight, JObject target)
+    {
+        JObject row = VillageRow(target);
+        int[] attack = World.MilitaryNames.Select(n => (int)knight[n]).ToArray();
+        int[] defence = new int[World.MilitaryNames.Length];
+        defence[7] = (int)row["Barbarians"];
+        int a = attack.Sum();
+        int d = defence.Sum();
+        bool won = a > d;
+        JObject content = new JObject();
+        content["T"] = ReportTitle(target, won ? 1 : 2, mState.PlayerID);
+        content["AK"] = KnightInfo(knight);
+        content["AF"] = TakeLosses(attack, won ? d / 2 : a);
+        content["DF"] = TakeLosses(defence, won ? d : a / 2);
+        JObject spoils = new JObject();
+        if (won)
+        {
+            foreach (string name in new[] { "Gold", "Food", "Wood", "Ore", "PreciousStone" })
+            {
+                int amount = row[name] != null ? (int)row[name] : 0;
+                mState.Player[name] = (int)mState.Player[name] + amount;
+                spoils[name == "PreciousStone" ? "PS" : name.Substring(0, 1)] = amount;
+            }
+            spoils["E"] = row["Experience"] ?? 0;
+            knight["Experience"] = (int)knight["Experience"] + (int)spoils["E"];
+            target["Bounty"] = 0;
+            target["BountyCount"] = 0;
+            Push("RPC_GS2C_UpdateBuilding", "building", target.DeepClone());
+        }
+        content["AR"] = spoils;
+        // The knight's losses leave its troops and the garrison they were drawn from.
+        for (int i = 0; i < attack.Length; i++)
+        {
+            string name = World.MilitaryNames[i];
+            int lost = (int)knight[name] - attack[i];
+            knight[name] = attack[i];
+            JObject military = mState.Military.FirstOrDefault(m => (int)m[name] >= lost);
+            if (lost > 0 && military != null)
+            {
+                military[name] = (int)military[name] - lost;
+            }
+        }
+        AddReport(1, target, content);
+        PushPlayer();
+        Push("RPC_GS2C_LoadMilitary", "listMilitary", new JArray(Copies(mState.Military)));
+        Push("RPC_GS2C_UpdateKnightData", "knight", knight.DeepClone());
+    }
+
+    private void Scout(JObject knight, JObject target)
+    {
+        JObject row = VillageRow(target);
+        JObject content = new JObject();
+        content["T"] = ReportTitle(target, 1, mState.PlayerID);
+        content["TN"] = new JObject(new[] { "H", "B", "A", "S", "F", "W", "O", "P" }.Select(k => new JProperty(k, 0)));
+        content["K"] = KnightInfo(knight);
+        JObject seen = new JObject();
+        seen["G"] = row["Gold"] ?? 0;
+        seen["F"] = row["Food"] ?? 0;
+        seen["W"] = row["Wood"] ?? 0;
+        seen["B"] = row["Barbarians"];
+        content["R"] = seen;
+        AddReport(12, target, content);
+    }
+
+    /// <summary>
+    /// A new unread report of the player's, pushed as its title.
+    /// </summary>
+    private void AddReport(int type, JObject target, JObject content)
+    {
+        JObject report = new JObject();
+        report["Index"] = mState.NextReportIndex++;
+        report["Type"] = type;
+        report["Status"] = 1;
+        report["Location"] = target["Position"];
+        report["TargetID"] = target["ID"];
+        report["CreateTime"] = DateTime.UtcNow;
+        report["Content"] = content.ToString(Newtonsoft.Json.Formatting.None);
+        mState.Reports.Add(report);
+        JObject title = (JObject)report.DeepClone();
+        title.Remove("Content");
+        Push("RPC_GS2C_NewReport", "reportTitle", title);
+    }
+
+    /// <summary>
+    /// The newest scout report of a target building (the request's position is the building id).
+    /// </summary>
+    private void QueryReportDataForScout(JObject q)
+    {
+        int targetID = (int)q["position"];
+        JObject report = mState.Reports.LastOrDefault(r => (int)r["Type"] == 12 && (int)r["TargetID"] == targetID);
+        Respond(q, 0);
+        if (report != null)
+        {
+            JObject data = (JObject)report.DeepClone();
+            data.Remove("Status");
+            Push("RPC_GS2C_ReportDataForScout", "reportData", data);
+        }
+    }
+
+    /// <summary>
+    /// A knight builds a harvester on a province cell: it is paid and started as a new building
+    /// is, and the knight stays there (Construct).
+    /// </summary>
+    private void Colonize(JObject q)
+    {
+        JObject knight = FindKnight((int)q["knight"]);
+        int scene = (int)q["targetScene"];
+        int position = (int)q["targetPosition"];
+        JObject row = World.LevelUpRow(mState, (int)q["buildingType"], 1);
+        if (knight == null || row == null || mState.Buildings.Any(b => (int)b["Scene"] == scene && (int)b["Position"] == position))
+        {
+            Respond(q, 1);
+            return;
+        }
+        if (!World.PayCosts(mState, row, 1))
+        {
+            Respond(q, 2);
+            return;
+        }
+        JObject building = World.NewBuilding(mState, (int)q["buildingType"], scene, position);
+        JObject upgrading = StartUpgrading(building, row);
+        knight["Status"] = 7;
+        Respond(q, 0);
+        PushPlayer();
+        Push("RPC_GS2C_AddBuilding", "building", building.DeepClone());
+        Push("RPC_GS2C_AddBuildingUpgrading", "buildingUpgrading", upgrading.DeepClone());
+        Push("RPC_GS2C_UpdateKnightData", "knight", knight.DeepClone());
+    }
+
+    /// <summary>
+    /// The fog mask of a scene: made on first use from "provinceFog", every cell fogged (0) but
+    /// the Open rectangle (x0, z0, x1, z1) around the town center.
+    /// </summary>
+    private byte[] Fog(int scene)
+    {
+        JObject data = (JObject)World.Data["provinceFog"];
+        if (scene != (int)data["Scene"])
+        {
+            return null;
+        }
+        byte[] mask;
+        if (!mState.Fogs.TryGetValue(scene, out mask))
+        {
+            int height = (int)data["Height"];
+            int[] open = data["Open"].Select(t => (int)t).ToArray();
+            mask = new byte[height * height];
+            for (int x = open[0]; x <= open[2]; x++)
+            {
+                for (int z = open[1]; z <= open[3]; z++)
+                {
+                    mask[x * height + z] = 1;
+                }
+            }
+            mState.Fogs[scene] = mask;
+        }
+        return mask;
+    }
+
+    private void PushFog()
+    {
+        int scene = (int)World.Data["provinceFog"]["Scene"];
+        JObject fog = new JObject();
+        fog["Territory"] = mState.Territory;
+        fog["Player"] = mState.PlayerID;
+        fog["Mask"] = new JArray(Fog(scene).Select(b => (int)b));
+        JObject message = new JObject();
+        message["scene"] = scene;
+        message["fog"] = fog;
+        Send("RPC_GS2C_Fog", message);
+    }
+
+    private void OpenFogCell(int scene, int position)
+    {
+        byte[] mask = Fog(scene);
+        if (mask == null || position < 0 || position >= mask.Length || mask[position] != 0)
+        {
+            return;
+        }
+        mask[position] = 1;
+        JObject message = new JObject();
+        message["scene"] = scene;
+        message["listFogUpdate"] = new JArray(new JObject(new JProperty("Pos", position), new JProperty("Mask", 1)));
+        Send("RPC_GS2C_FogUpdate", message);
+    }
+
+    private void OpenFog(JObject q)
+    {
+        OpenFogCell((int)q["scene"], (int)q["position"]);
+        Respond(q, 0);
+    }
+
+    /// <summary>
+    /// The level of the player's embassy (0 without one), as the client's EmbassyCode.
+    /// </summary>
+    private void PushEmbassy()
+    {
+        int level = mState.Buildings.Where(b => (int)b["Type"] == 20).Select(b => (int)b["Level"]).DefaultIfEmpty(0).Max();
+        JObject message = new JObject();
+        message["type"] = 2;
+        message["value"] = level;
+        Send("RPC_GS2C_UpdateValue", message);
+    }
+
+    /// <summary>
+    /// Method 1 posts a bounty on the player's barbarian village (within the embassy's Bounties),
+    /// method 2 withdraws it; either way nobody has taken it yet.
+    /// </summary>
+    private void BountyModify(JObject q)
+    {
+        JObject building = FindBuilding((int)q["buildingID"]);
+        int method = (int)q["method"];
+        int level = mState.Buildings.Where(b => (int)b["Type"] == 20).Select(b => (int)b["Level"]).DefaultIfEmpty(0).Max();
+        JObject limit = World.Table("listEmbassyLimit").OfType<JObject>().FirstOrDefault(l => (int)l["Level"] == level);
+        int posted = mState.Buildings.Count(b => (int)b["Bounty"] == 1);
+        if (building == null || (int)building["Type"] != 23 || (method == 1 && (limit == null || posted >= (int)limit["Bounties"])))
+        {
+            Respond(q, 1);
+            return;
+        }
+        building["Bounty"] = method == 1 ? 1 : 0;
+        building["BountyCount"] = 0;
+        building["BountyPlayer"] = string.Empty;
+        Respond(q, 0);
+        Push("RPC_GS2C_UpdateBuilding", "building", building.DeepClone());
+    }
+}
