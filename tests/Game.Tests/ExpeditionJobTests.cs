@@ -58,4 +58,113 @@ public class ExpeditionJobTests
         Assert.Contains("SpoilsItem001/Label  label \"100\"", shows[2]);
         Assert.Contains("gold  label \"2,100\"", shows[2]);
     }
+
+    [Fact]
+    public void AScoutLeavesAScoutReport()
+    {
+        string output = Play.Run(ToTheVillage("expeditionjob2").Concat(new[]
+        {
+            "click Image_Button_2_Scout",
+            "waitfor window UI_KnightBattleBase 60",
+            "click knight_list/table/knight_avatar",
+            "click btn_fight",
+            "wait 480",
+            "click reports_btn",
+            "waitfor lb_territory 600",
+            "click table/ReportItem",
+            "waitfor window UI_ReportScoutReport 600",
+            "wait 10",
+            "show",
+        }).ToArray());
+
+        string shown = AccountJobTests.LastShown(output);
+        Assert.Contains("window UI_ReportScoutReport", shown);
+        Assert.Contains("_1_SumaryPanel/Sumary  label \"Success\"", shown);
+        Assert.Contains("_3_KnightPanel/knight_avatar/name  label \"Sir Aldric\"", shown);
+        // What the village holds: 100 gold.
+        Assert.Contains("SpoilsItem001/Label  label \"100\"", shown);
+    }
+
+    [Fact]
+    public void ARecalledKnightIsHomeBeforeItArrives()
+    {
+        string output = Play.Run(ToTheVillage("expeditionjob3").Concat(new[]
+        {
+            "click Image_Button_3_Attack",
+            "waitfor window UI_KnightBattle 60",
+            "click knight_list/table/knight_avatar",
+            "click btn_fight",
+            "waitfor TroopEffect 60",
+            "click KnightListBtn",
+            "waitfor knight_list/table/knight_avatar 600",
+            "click knight_list/table/knight_avatar",
+            "wait 10",
+            "click btn_recall",
+            "wait 120",
+            "click knight_list/table/knight_avatar",
+            "waitfor window UI_KnightListInfo 60",
+            "show",
+            "wait 480",
+            "click reports_btn",
+            "waitfor lb_territory 600",
+            "wait 30",
+            "show",
+        }).ToArray());
+
+        string[] shows = output.Split("> show");
+        Assert.Equal(3, shows.Length);
+        Assert.Contains("CreateTroopReturn originalPos=(170.0, 0.0, 160.0) , targetPos=(200.0, 0.0, 230.0)", shows[0]);
+        Assert.Contains("knight_info/lbl_status_data  label \"Quartered\"", shows[1]);
+        // It never reached the village: no attack report, only the starting scout report.
+        Assert.Contains("window UI_Reports", shows[2]);
+        Assert.DoesNotContain("AttackReport", shows[2]);
+    }
+
+    [Fact]
+    public void AHarvestBuildsTheHarvesterOnTheForestCell()
+    {
+        string output = Play.Run(Play.Register("expeditionjob4").Concat(new[]
+        {
+            "click ChangeSceneBtn",
+            "waitfor goto_castle_normal 600",
+            "wait 30",
+            "tap 145 145",
+            "waitfor window UI_Harvester_Build 60",
+            "show",
+            "click Image_Button_construction",
+            "waitfor window UI_KnightBattleBase 60",
+            "click knight_list/table/knight_avatar",
+            "click btn_fight",
+            "waitfor LumberMill_0 300",
+            "wait 10",
+            "show",
+        }).ToArray());
+
+        string[] shows = output.Split("> show");
+        Assert.Equal(3, shows.Length);
+        Assert.Contains("lbl_title  label \"TEXTID_BUILDING_NAME_LumberMill  Lv1 (14,14) \"", shows[1]);
+        Assert.Contains("PoolRoot/LumberMill_0(Clone)  at (145.0, 0.0, 145.0)", shows[2]);
+        Assert.Contains("lbl_name  label \"LumberMill\"", shows[2]);
+    }
+
+    [Fact]
+    public void AnExpeditionClearsTheTappedFogAndItStaysClear()
+    {
+        string[] toTheFog = { "click ChangeSceneBtn", "waitfor goto_castle_normal 600", "wait 30", "tap 135 155", "wait 20", "show" };
+        string first = Play.Run(Play.Register("expeditionjob5").Concat(toTheFog).Concat(new[]
+        {
+            "click Image_Button_Expedition",
+            "waitfor window UI_KnightBattleBase 60",
+            "click knight_list/table/knight_avatar",
+            "click btn_fight",
+            "wait 420",
+        }).ToArray());
+        string again = Play.Run(AccountJobTests.Login("expeditionjob5").Concat(toTheFog).ToArray());
+
+        // Fogged, the cell offers an expedition; cleared, it is plain land to build on.
+        Assert.Contains("window UI_Barbarian_Info", AccountJobTests.LastShown(first));
+        Assert.Contains("lbl_title  label \"TEXTID_BUILDING_NAME_UnknownLand (13,15)\"", AccountJobTests.LastShown(first));
+        Assert.Contains("window UI_BuildingList", AccountJobTests.LastShown(again));
+        Assert.DoesNotContain("UI_Barbarian_Info", AccountJobTests.LastShown(again));
+    }
 }
