@@ -161,6 +161,7 @@ public partial class GameConnection
             case "RPC_C2GS_QueryReportDataForScout": QueryReportDataForScout(q); break;
             case "RPC_C2GS_OpenFog": OpenFog(q); break;
             case "RPC_C2GS_BountyModify": BountyModify(q); break;
+            case "RPC_C2GS_BountyEvent": BountyEvent(q); break;
             case "RPC_C2GS_KnightReturned": KnightReturned(q); break;
             case "RPC_C2GS_SellResource": Trade(q, true); break;
             case "RPC_C2GS_BuyResource": Trade(q, false); break;

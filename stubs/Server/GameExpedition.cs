@@ -392,4 +392,24 @@ public partial class GameConnection
         Respond(q, 0);
         Push("RPC_GS2C_UpdateBuilding", "building", building.DeepClone());
     }
+
+    /// <summary>
+    /// A helper's bounty event on a village of the territory viewed: type 1 completes the helper's
+    /// share (the village's BountyCount grows, up to its level); type 0 only accepts.
+    /// </summary>
+    private void BountyEvent(JObject q)
+    {
+        JObject building = FindBuilding((int)q["buildingID"]);
+        if (building == null || (int)building["Bounty"] != 1 || (int)building["BountyCount"] >= (int)building["Level"])
+        {
+            Respond(q, 1);
+            return;
+        }
+        Respond(q, 0);
+        if ((int)q["type"] == 1)
+        {
+            building["BountyCount"] = (int)building["BountyCount"] + 1;
+            Push("RPC_GS2C_UpdateBuilding", "building", building.DeepClone());
+        }
+    }
 }
