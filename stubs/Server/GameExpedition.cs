@@ -359,11 +359,20 @@ public partial class GameConnection
     }
 
     /// <summary>
-    /// The level of the player's embassy (0 without one), as the client's EmbassyCode.
+    /// The level of the player's embassy (0 without one), as the client's EmbassyCode; the web
+    /// service's account answers it too.
     /// </summary>
     private void PushEmbassy()
     {
         int level = mState.Buildings.Where(b => (int)b["Type"] == 20).Select(b => (int)b["Level"]).DefaultIfEmpty(0).Max();
+        lock (Accounts.Lock)
+        {
+            Account account = Accounts.FindByID(mState.PlayerID);
+            if (account != null)
+            {
+                account.Embassy = level;
+            }
+        }
         JObject message = new JObject();
         message["type"] = 2;
         message["value"] = level;
