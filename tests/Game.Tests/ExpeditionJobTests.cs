@@ -68,7 +68,7 @@ public class ExpeditionJobTests
             "waitfor window UI_KnightBattleBase 60",
             "click knight_list/table/knight_avatar",
             "click btn_fight",
-            "wait 480",
+            "wait 540",
             "click reports_btn",
             "waitfor lb_territory 600",
             "click table/ReportItem",
@@ -157,7 +157,7 @@ public class ExpeditionJobTests
             "waitfor window UI_KnightBattleBase 60",
             "click knight_list/table/knight_avatar",
             "click btn_fight",
-            "wait 420",
+            "wait 540",
         }).ToArray());
         string again = Play.Run(AccountJobTests.Login("expeditionjob5").Concat(toTheFog).ToArray());
 
