@@ -1,6 +1,5 @@
 // Stand-in for the game server: knights on the map (arrival, settling, return, recall), the harvesters they build, scout data, bounties and the fog of war.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -31,8 +30,8 @@ public partial class GameConnection
     }
 
     /// <summary>
-    /// The recalled knight turns back now: the expedition returns from its target to its origin,
-    /// taking as long as it has been on the road.
+    /// The recalled knight turns back now: the expedition becomes its return leg (which the client
+    /// draws from the target, the only point the record holds), as long as it has been on the road.
     /// </summary>
     private void RecallKnight(JObject q)
     {
