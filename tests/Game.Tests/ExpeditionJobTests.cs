@@ -142,9 +142,9 @@ public class ExpeditionJobTests
 
         string[] shows = output.Split("> show");
         Assert.Equal(3, shows.Length);
-        Assert.Contains("lbl_title  label \"TEXTID_BUILDING_NAME_LumberMill  Lv1 (14,14) \"", shows[1]);
+        Assert.Contains("lbl_title  label \"Lumber Mill  Lv1 (14,14) \"", shows[1]);
         Assert.Contains("PoolRoot/LumberMill_0(Clone)  at (145.0, 0.0, 145.0)", shows[2]);
-        Assert.Contains("lbl_name  label \"LumberMill\"", shows[2]);
+        Assert.Contains("lbl_name  label \"Lumber Mill\"", shows[2]);
     }
 
     [Fact]
@@ -163,7 +163,7 @@ public class ExpeditionJobTests
 
         // Fogged, the cell offers an expedition; cleared, it is plain land to build on.
         Assert.Contains("window UI_Barbarian_Info", AccountJobTests.LastShown(first));
-        Assert.Contains("lbl_title  label \"TEXTID_BUILDING_NAME_UnknownLand (13,15)\"", AccountJobTests.LastShown(first));
+        Assert.Contains("lbl_title  label \"Unknown Land (13,15)\"", AccountJobTests.LastShown(first));
         Assert.Contains("window UI_BuildingList", AccountJobTests.LastShown(again));
         Assert.DoesNotContain("UI_Barbarian_Info", AccountJobTests.LastShown(again));
     }
@@ -193,6 +193,6 @@ public class ExpeditionJobTests
         // Posted, it waits for helpers: it can be withdrawn, and the village is not attacked.
         Assert.Contains("Image_Button_1_CloseBounty  button", shows[2]);
         Assert.Contains("Image_Button_3_Attack  button (disabled)", shows[2]);
-        Assert.Contains("lbl_tex_message  label \"UI_Bounty_not_completed\"", shows[2]);
+        Assert.Contains("lbl_tex_message  label \"The bounty is not completed yet.\"", shows[2]);
     }
 }
