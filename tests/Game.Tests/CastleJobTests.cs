@@ -31,7 +31,7 @@ public class CastleJobTests
             "wait 10",
             "tap 115 95",
             "waitfor window UI_BuildingList 60",
-            "click group_list/39_group",
+            "click group_list/15_group",
             "wait 5",
             "show",
             "click UI_Building_Require/close",
@@ -48,10 +48,10 @@ public class CastleJobTests
             "click group_list/14_group",
             "wait 5",
             "show",
-            "click group_list/39_group",
+            "click group_list/15_group",
             "wait 5",
             "click btn_build",
-            "waitfor CropField_0(Clone) 120",
+            "waitfor Wood_Warehouse_0(Clone) 120",
             // The resource bar refreshes once a second.
             "wait 70",
             "show",
@@ -71,7 +71,7 @@ public class CastleJobTests
         Assert.Contains("lbl_panel/lbl_req  label \"Not enough resources.\"", shows[3]);
         Assert.Contains("PoolRoot/House_1(Clone)  at (115.0, 4.9, 85.0)", shows[3]);
         // The second building, after the first was sped up.
-        Assert.Contains("PoolRoot/CropField_0(Clone)  at (115.0, 4.9, 95.0)", shows[4]);
+        Assert.Contains("PoolRoot/Wood_Warehouse_0(Clone)  at (115.0, 4.9, 95.0)", shows[4]);
         Assert.Contains("gold  label \"1,900\"", shows[4]);
         Assert.Contains("wood  label \"800\"", shows[4]);
     }
