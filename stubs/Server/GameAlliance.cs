@@ -23,6 +23,7 @@ public partial class GameConnection
         string message = string.Empty;
         JToken value = new JObject();
         AllianceState alliance = World.FindAlliance(IntParam(p, "AllianceID"));
+        HashSet<int> touched = Touched(alliance);
         switch (api)
         {
             case "AllianceFormPage":
@@ -114,9 +115,97 @@ public partial class GameConnection
         if (success && api != "AllianceFormPage" && api != "AllianceList" && api != "AllianceMainData"
             && api != "AllianceMemberList" && api != "AllianceApplyList")
         {
-            PushPlayer();
-            PushAlliance();
+            PushChange(touched);
         }
+    }
+
+    /// <summary>
+    /// The players an alliance change reaches: the player, the alliance's members and its
+    /// applicants, taken before the change (a dismissed member is still among them).
+    /// </summary>
+    private HashSet<int> Touched(AllianceState alliance)
+    {
+        HashSet<int> touched = new HashSet<int>() { mState.PlayerID };
+        if (alliance != null)
+        {
+            touched.UnionWith(alliance.Members.Select(m => m.PlayerID));
+            touched.UnionWith(alliance.Applicants.Select(x => x.PlayerID));
+        }
+        return touched;
+    }
+
+    /// <summary>
+    /// Every connection of this territory gets its players and alliances again; the touched
+    /// players' connections get their own player record and alliance too.
+    /// </summary>
+    private void PushChange(HashSet<int> touched)
+    {
+        JArray alliances = new JArray(World.Alliances.Where(a => a.Territory == mState.Territory)
+            .Select(a => new JObject(new JProperty("AllianceID", a.ID), new JProperty("AllianceName", a.Name))));
+        foreach (GameConnection connection in GameServer.Connections)
+        {
+            TerritoryState state = connection.mState;
+            if (state == null || state.Territory != mState.Territory)
+            {
+                continue;
+            }
+            connection.Push("RPC_GS2C_LoadAllPlayerList", "listPlayer", PlayerList(state.Territory));
+            connection.Push("RPC_GS2C_LoadAllianceList", "listAlliance", alliances.DeepClone());
+            if (touched.Contains(state.PlayerID))
+            {
+                connection.PushPlayer();
+                connection.PushAlliance();
+            }
+        }
+    }
+
+    /// <summary>
+    /// RPC_GS2C_SendRank: the territory's players with their TerritoryPoint (list), and the
+    /// standings (Rank): one row an alliance with its members' points summed, one row a player
+    /// without an alliance, ranked by points with ties sharing a rank. The stand-in ends no
+    /// conquest: State 0 and no winner.
+    /// </summary>
+    private void GetRankVictory(JObject q)
+    {
+        List<TerritoryState> players = World.States.Where(s => s.Territory == mState.Territory).ToList();
+        JArray list = new JArray(players.Select(s => new JObject(
+            new JProperty("PlayerID", s.PlayerID),
+            new JProperty("VictoryPoint", MemberPoints(s.PlayerID)),
+            new JProperty("PlayerName", s.Player["PlayerName"]),
+            new JProperty("AllianceID", s.Player["AllianceID"] ?? 0))));
+        List<JObject> rows = World.Alliances.Where(a => a.Territory == mState.Territory)
+            .Select(a => RankRow(a.Name, VictoryPoints(a), 0, a.ID))
+            .Concat(players.Where(s => World.FindAlliance((int)(s.Player["AllianceID"] ?? 0)) == null)
+                .Select(s => RankRow((string)s.Player["PlayerName"], MemberPoints(s.PlayerID), s.PlayerID, 0)))
+            .OrderByDescending(r => (float)r["VictoryPoint"]).ToList();
+        foreach (JObject row in rows)
+        {
+            int rank = rows.Count(r => (float)r["VictoryPoint"] > (float)row["VictoryPoint"]) + 1;
+            row["Rank"] = rank;
+            row["R"] = rank.ToString();
+        }
+        JObject mapState = new JObject();
+        mapState["list"] = list;
+        mapState["WinCondition"] = World.Data["rankWinCondition"];
+        mapState["WinPlayerID"] = 0;
+        mapState["WinAllianceID"] = 0;
+        mapState["WinTime"] = 0;
+        mapState["State"] = 0;
+        mapState["BeginTime"] = World.TerritoryData(mState.Territory)["StartTime"];
+        mapState["Rank"] = new JArray(rows);
+        Respond(q, 0);
+        Push("RPC_GS2C_SendRank", "mapState", mapState);
+    }
+
+    private static JObject RankRow(string name, float points, int playerID, int allianceID)
+    {
+        JObject row = new JObject();
+        row["Name"] = name;
+        row["VictoryPoint"] = points;
+        row["VP"] = ((int)points).ToString();
+        row["PlayerID"] = playerID;
+        row["AllianceID"] = allianceID;
+        return row;
     }
 
     /// <summary>

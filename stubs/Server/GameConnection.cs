@@ -170,6 +170,7 @@ public partial class GameConnection
             case "RPC_C2GS_GetMorale": Respond(q, 0); Push("RPC_GS2C_UpdateMorale", "moraleBonus", Morale()); break;
             case "RPC_C2GS_SyncMorale": SyncMorale(q); break;
             case "RPC_C2GS_JsonRequest": JsonRequest(q); break;
+            case "RPC_C2GS_GetRankVictory": GetRankVictory(q); break;
             case "RPC_C2GS_ClearPlayerAllData":
                 // The player's territories start over from the data file at the next login.
                 World.States.RemoveAll(st => st.PlayerID == mState.PlayerID);

@@ -1,8 +1,11 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 
 // The engine stand-in's scene and the game's singletons are static: the tests run one at a time.
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -41,7 +44,7 @@ public static class Play
         return dir.FullName;
     }
 
-    public static string Run(params string[] commands)
+    private static Process Start()
     {
         ProcessStartInfo start = new ProcessStartInfo("dotnet");
         start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
@@ -54,10 +57,16 @@ public static class Play
         start.RedirectStandardError = true;
         start.UseShellExecute = false;
 
-        using (Process player = Process.Start(start))
+        Process player = Process.Start(start);
+        player.ErrorDataReceived += (s, e) => { };
+        player.BeginErrorReadLine();
+        return player;
+    }
+
+    public static string Run(params string[] commands)
+    {
+        using (Process player = Start())
         {
-            player.ErrorDataReceived += (s, e) => { };
-            player.BeginErrorReadLine();
             foreach (string command in commands)
             {
                 player.StandardInput.WriteLine(command);
@@ -71,6 +80,58 @@ public static class Play
             }
             return output;
         }
+    }
+
+    /// <summary>
+    /// Runs two players at once against the one server: the steps go to the first player, the
+    /// second, the first... in turn, and a step's commands have all run before the next step is
+    /// typed. Returns what each player printed.
+    /// </summary>
+    public static string[] RunTwo(params string[][] steps)
+    {
+        Process[] players = { Start(), Start() };
+        StringBuilder[] outputs = { new StringBuilder(), new StringBuilder() };
+        int[] typed = new int[2];
+        int[] echoed = new int[2];
+        for (int n = 0; n < 2; n++)
+        {
+            int i = n;
+            players[i].OutputDataReceived += (s, e) =>
+            {
+                lock (outputs[i])
+                {
+                    outputs[i].AppendLine(e.Data);
+                    echoed[i] += e.Data != null && e.Data.StartsWith("> ") ? 1 : 0;
+                }
+            };
+            players[i].BeginOutputReadLine();
+        }
+        for (int step = 0; step < steps.Length; step++)
+        {
+            int i = step % 2;
+            // The echo of the last line, "wait 1", shows that the step's commands have run.
+            foreach (string command in steps[step].Append("wait 1"))
+            {
+                players[i].StandardInput.WriteLine(command);
+                typed[i]++;
+            }
+            while (!players[i].HasExited && Volatile.Read(ref echoed[i]) < typed[i])
+            {
+                Thread.Sleep(50);
+            }
+        }
+        foreach (Process player in players)
+        {
+            player.StandardInput.WriteLine("quit");
+            player.StandardInput.Close();
+            if (!player.WaitForExit(120000))
+            {
+                player.Kill();
+            }
+            player.WaitForExit();
+            player.Dispose();
+        }
+        return new[] { outputs[0].ToString(), outputs[1].ToString() };
     }
 
     /// <summary>
