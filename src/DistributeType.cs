@@ -1,5 +1,7 @@
 /// <summary>
-/// Implicit values are Home 0, Campaign 1 and FriendHome 2, so Home is the default.
+/// Implicit values are Home 0, Campaign 1 and FriendHome 2, so Home is the default. World and
+/// Random are the names GameUser.LoadTerritory gives the player's own first territory and the
+/// campaigns after it.
 /// </summary>
 public enum DistributeType
 {
@@ -17,6 +19,6 @@ public enum DistributeType
     /// 好友驻军
     /// </summary>
     FriendHome,
-    Random,
-    World,
+    Random = Campaign,
+    World = Home,
 }

@@ -549,12 +549,12 @@ public class Territory : ITerritoryFogLogic
     }
 
     /// <summary>
-    /// True when the building's owner is in the player's alliance (-1 is no alliance).
+    /// True when the building's owner is in the player's alliance (0 is no alliance).
     /// </summary>
     public bool IsTargetAlliance(Data_Building building)
     {
         Data_PlayerSimple owner = GetPlayerByID(building.Owner);
-        return owner != null && owner.AllianceID != -1 && owner.AllianceID == mProtagonist.mData.AllianceID;
+        return owner != null && owner.AllianceID != 0 && owner.AllianceID == mProtagonist.mData.AllianceID;
     }
     #endregion
 

@@ -24,6 +24,7 @@ public partial class GameConnection
     {
         mClient = client;
         mStream = client.GetStream();
+        Register(this, true);
     }
 
     public void Close()
@@ -32,6 +33,7 @@ public partial class GameConnection
         {
             mTimer.Dispose();
         }
+        Register(this, false);
         mClient.Close();
     }
 
@@ -170,6 +172,11 @@ public partial class GameConnection
             case "RPC_C2GS_GetMorale": Respond(q, 0); Push("RPC_GS2C_UpdateMorale", "moraleBonus", Morale()); break;
             case "RPC_C2GS_SyncMorale": SyncMorale(q); break;
             case "RPC_C2GS_JsonRequest": JsonRequest(q); break;
+            case "RPC_C2GS_SendResourcesToCampaign": SendResourcesToCampaign(q); break;
+            case "RPC_C2GS_GetPlayerOutRecord": Respond(q, 0); PushOutRecords(); break;
+            case "RPC_C2GS_PullOutPlayer": PullOutPlayer(q); break;
+            case "RPC_C2GS_ExecuteMessage": ExecuteMessage(q); break;
+            case "RPC_C2GS_UpdatePlayerStatus": UpdatePlayerStatus(q); break;
             case "RPC_C2GS_ClearPlayerAllData":
                 // The player's territories start over from the data file at the next login.
                 World.States.RemoveAll(st => st.PlayerID == mState.PlayerID);
@@ -216,15 +223,13 @@ public partial class GameConnection
         information["config"] = World.Data["config"].DeepClone();
         Send("RPC_GS2C_SessionInformation", information);
 
+        // Every campaign's start-up rows: the home session's window lists what a join sends.
         JObject metadata = (JObject)World.Data["metadata"].DeepClone();
-        JArray campaign = new JArray(((JArray)metadata["listCampaignInitialize"] ?? new JArray()).OfType<JObject>()
-            .Where(c => (int)c["Territory"] == territory));
-        metadata["listCampaignInitialize"] = campaign;
         Send("RPC_GS2C_MetadataData", metadata);
 
         Push("RPC_GS2C_LoadTerritory", "territoryData", World.TerritoryData(territory));
         Push("RPC_GS2C_LoginData", "player", mState.Player.DeepClone());
-        Push("RPC_GS2C_LoadBuildingList", "listBuilding", new JArray(Copies(mState.Buildings)));
+        Push("RPC_GS2C_LoadBuildingList", "listBuilding", new JArray(Copies(mState.Buildings.Concat(OthersWorldBuildings()))));
         Push("RPC_GS2C_LoadBuildingUpgradingList", "listBuildingUpgrading", new JArray(Copies(mState.Upgradings)));
         Push("RPC_GS2C_LoadMilitary", "listMilitary", new JArray(Copies(mState.Military)));
         Push("RPC_GS2C_LoadMilitaryProduction", "listMilitaryProduct", new JArray(Copies(mState.Products)));
@@ -602,6 +607,7 @@ public partial class GameConnection
             {
                 return;
             }
+            DeliverConvoys();
             DateTime now = DateTime.UtcNow;
             foreach (JObject product in mState.Products.ToList())
             {

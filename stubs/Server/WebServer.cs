@@ -611,6 +611,8 @@ public class WebServer
         int joins = Joins(t);
         JObject json = TerritoryJson(t.ID, t.Name, t.Limit, joins);
         json["isfull"] = joins >= t.Limit ? 2 : 0;
+        // 0: the campaign runs (the join list and the war institute's convoy button want it).
+        json["status"] = 0;
         return json;
     }
 

@@ -33,7 +33,18 @@ public class TerritoryState
     public List<JObject> Reports = new List<JObject>();
     public int ExchangeNumber;
     public DateTime CandidateRefreshTime;
-    public int NextID = 1;
+
+    /// <summary>
+    /// The server's one ID counter (buildings, knights), shared by every state so that no two
+    /// players' records take one ID.
+    /// </summary>
+    public int NextID
+    {
+        get { return mNextID; }
+        set { mNextID = value; }
+    }
+
+    private static int mNextID = 1;
     public long NextReportIndex = 1;
 }
 
@@ -152,6 +163,16 @@ public static class World
         state.Player["BalanceDate"] = DateTime.UtcNow;
         state.Player["LastStarvedTime"] = DateTime.UtcNow;
         state.Player["PeacePeriodTime"] = DateTime.UtcNow;
+        if (((JArray)Data["territories"]).Any(t => (int)t["ID"] == territory))
+        {
+            // A campaign starts empty: what the player has there comes from the home territory.
+            foreach (string name in new[] { "Gold", "Wood", "Food", "Ore", "PreciousStone", "Population" })
+            {
+                state.Player[name] = 0;
+            }
+            mStates.Add(state);
+            return state;
+        }
 
         foreach (JObject b in (JArray)start["buildings"])
         {
