@@ -14,7 +14,7 @@ public class UIHideController
     public bool hideResourceUI;
     public bool hideQuestUI;
     public bool hideKnightUI;
-    public bool hideFortressUI;
+    public bool hideFortressUI = true;
 
     /// <summary>
     /// Set by a quest that takes the input over: locks the camera and taps on the ground.
@@ -84,7 +84,7 @@ public class UIHideController
     }
 
     /// <summary>
-    /// Shows or hides each main window as the flags say.
+    /// Shows or hides each main window as the flags say, and sets the menus for the current scene.
     /// </summary>
     public void RefreshUI()
     {
@@ -99,9 +99,14 @@ public class UIHideController
         UI_Main.Instance.SetRightMainUIVIsible(!(all || hideRightMainUI));
         UI_Main.Instance.SetPlayerInfoUIVIsible(!(all || hidePlayerUI));
         UI_Main.Instance.SetResourceUIVIsible(!(all || hideResourceUI));
+        UI_Main.Instance.UpdateMenuType();
         if (all || hideQuestUI)
         {
             UIWindowManager.Singleton.TryToHideWindow<UI_QuestList>();
+        }
+        else if (!GameState.Instance.mQuestList.IsVisible)
+        {
+            GameState.Instance.mQuestList.ShowWindow();
         }
         if (all || hideKnightUI)
         {
@@ -110,11 +115,14 @@ public class UIHideController
         else if (!GameState.Instance.mKnightList.IsVisible)
         {
             GameState.Instance.mKnightList.ShowWindow();
-            GameState.Instance.mKnightList.UpdateUIData();
         }
         if (all || hideFortressUI)
         {
             UIWindowManager.Singleton.TryToHideWindow<UI_FortressList>();
+        }
+        else if (!GameState.Instance.mFortressList.IsVisible)
+        {
+            GameState.Instance.mFortressList.ShowWindow();
         }
     }
 
