@@ -142,13 +142,9 @@ public partial class GameConnection
     {
         JArray alliances = new JArray(World.Alliances.Where(a => a.Territory == mState.Territory)
             .Select(a => new JObject(new JProperty("AllianceID", a.ID), new JProperty("AllianceName", a.Name))));
-        foreach (GameConnection connection in GameServer.Connections)
+        foreach (GameConnection connection in Sessions(mState.Territory, 0))
         {
             TerritoryState state = connection.mState;
-            if (state == null || state.Territory != mState.Territory)
-            {
-                continue;
-            }
             connection.Push("RPC_GS2C_LoadAllPlayerList", "listPlayer", PlayerList(state.Territory));
             connection.Push("RPC_GS2C_LoadAllianceList", "listAlliance", alliances.DeepClone());
             if (touched.Contains(state.PlayerID))

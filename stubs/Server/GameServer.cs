@@ -22,25 +22,11 @@ public class GameServer
     private TcpListener mListener;
     private Thread mThread;
     private volatile bool mStopping;
-    private static List<GameConnection> mConnections = new List<GameConnection>();
+    private List<GameConnection> mConnections = new List<GameConnection>();
 
     public GameServer(int port)
     {
         mPort = port;
-    }
-
-    /// <summary>
-    /// A copy of the open connections, for pushing a change to every player it touches.
-    /// </summary>
-    public static List<GameConnection> Connections
-    {
-        get
-        {
-            lock (mConnections)
-            {
-                return new List<GameConnection>(mConnections);
-            }
-        }
     }
 
     public void Start()
