@@ -27,6 +27,7 @@ public partial class GameConnection
     /// <summary>Knights (home IDs) of a pulled-out campaign that ExecuteMessage brings home.</summary>
     private static readonly List<KeyValuePair<int, int>> sReturningKnights = new List<KeyValuePair<int, int>>();
 
+    private static WebData sWebData;
     private readonly DateTime mStartTime = DateTime.UtcNow;
 
     private static readonly string[] sResourceFields = { "food", "wood", "ore", "preciousStone", "gold", "population" };
@@ -78,10 +79,29 @@ public partial class GameConnection
     }
 
     /// <summary>
+    /// The player's first login to a campaign makes its fortress on the world map (the next free
+    /// position of the data file's fortressPositions), empty until the first load; the territory's
+    /// other sessions get it.
+    /// </summary>
+    private void JoinCampaign()
+    {
+        if (!IsCampaign(mState.Territory) || mState.Buildings.Any(b => (int)b["Type"] == 25))
+        {
+            return;
+        }
+        JObject fortress = NewFortress(mState);
+        foreach (GameConnection other in Sessions(mState.Territory, 0).Where(c => c != this))
+        {
+            other.Push("RPC_GS2C_AddBuilding", "building", fortress.DeepClone());
+            other.Push("RPC_GS2C_LoadAllPlayerList", "listPlayer", other.PlayerList(mState.Territory));
+        }
+    }
+
+    /// <summary>
     /// Resources and troops from the home territory to a campaign the account joined: 5 when it
-    /// did not join, 8 when the home holds less than the load. The first load makes the player's
-    /// fortress on the world map (the next free position of the data file's fortressPositions) and
-    /// arrives at once, with the knight; later loads travel as a convoy for convoySeconds.
+    /// did not join, 8 when the home holds less than the load. The first load (player state 0)
+    /// arrives at once, with the knight, and the state becomes 1 (sent, the intro not seen); later
+    /// loads travel as a convoy for convoySeconds.
     /// </summary>
     private void SendResourcesToCampaign(JObject q)
     {
@@ -92,7 +112,9 @@ public partial class GameConnection
             Account account = Accounts.FindByID(mState.PlayerID);
             joined = account != null && account.JoinedTerritories.Contains(campaign);
         }
-        if (!joined || campaign == mState.Territory || !IsCampaign(campaign))
+        // The campaign's state is made by the player's login to it (the client joins, then sends).
+        TerritoryState target = World.States.FirstOrDefault(s => s.PlayerID == mState.PlayerID && s.Territory == campaign);
+        if (!joined || target == null || campaign == mState.Territory)
         {
             Respond(q, 5);
             return;
@@ -123,20 +145,12 @@ public partial class GameConnection
             knight["Status"] = 6;
         }
 
-        TerritoryState target = World.GetState(mState.PlayerID, (string)mState.Player["PlayerName"], campaign);
-        JObject fortress = target.Buildings.FirstOrDefault(b => (int)b["Type"] == 25);
         Respond(q, 0);
         PushPlayer();
         Push("RPC_GS2C_LoadMilitary", "listMilitary", new JArray(Copies(mState.Military)));
-        if (fortress == null)
+        if ((int)target.Player["State"] == 0)
         {
-            fortress = NewFortress(target);
             target.Player["State"] = 1;
-            foreach (GameConnection other in Sessions(campaign, 0))
-            {
-                other.Push("RPC_GS2C_AddBuilding", "building", fortress.DeepClone());
-                other.Push("RPC_GS2C_LoadAllPlayerList", "listPlayer", other.PlayerList(campaign));
-            }
             Deliver(target, load, knight);
             return;
         }
@@ -341,6 +355,52 @@ public partial class GameConnection
             done++;
         }
         Respond(q, done);
+    }
+
+    /// <summary>
+    /// One of the account's items whose effect (listItemEffect) has that ItemEffectType is used
+    /// up, and UpdateItem carries the quantity left; false when the account holds none.
+    /// </summary>
+    private bool UseItemOfEffect(int effectType)
+    {
+        if (sWebData == null)
+        {
+            sWebData = WebData.Load();
+        }
+        List<int> effects = World.Table("listItemEffect").Where(e => (int)e["Type"] == effectType).Select(e => (int)e["EffectID"]).ToList();
+        int itemID;
+        int left;
+        lock (Accounts.Lock)
+        {
+            Account account = Accounts.FindByID(mState.PlayerID);
+            if (account == null)
+            {
+                return false;
+            }
+            itemID = account.Inventory.Where(i => i.Value > 0).Select(i => i.Key).FirstOrDefault(id =>
+            {
+                JObject item = sWebData.FindItem(id);
+                return item != null && effects.Contains((int)item["effectid"]);
+            });
+            if (itemID == 0)
+            {
+                return false;
+            }
+            left = account.Inventory[itemID] - 1;
+            if (left > 0)
+            {
+                account.Inventory[itemID] = left;
+            }
+            else
+            {
+                account.Inventory.Remove(itemID);
+            }
+        }
+        JObject update = new JObject();
+        update["itemID"] = itemID;
+        update["quantity"] = left;
+        Send("RPC_GS2C_UpdateItem", update);
+        return true;
     }
 
     /// <summary>

@@ -212,6 +212,7 @@ public partial class GameConnection
         }
         mState = World.GetState(playerID, playerName, territory);
         mState.Player["PlayerName"] = playerName;
+        JoinCampaign();
         Respond(q, 0);
 
         JObject information = new JObject();
@@ -482,6 +483,11 @@ public partial class GameConnection
         if (building == null)
         {
             Respond(q, 1);
+            return;
+        }
+        if (!UseItemOfEffect(7))
+        {
+            Respond(q, 2);
             return;
         }
         building["Name"] = q["newName"];
