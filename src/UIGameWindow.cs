@@ -72,7 +72,9 @@ public class UIGameWindow : UIWindowNGUI
     }
 
     /// <summary>
-    /// Shows the window over parent; with hideParent the parent is hidden until this one hides.
+    /// Shows the window over parent; with hideParent the parent is out of sight until this one
+    /// hides. The parent stays shown meanwhile (no OnHide, and no OnShow when it comes back), so
+    /// what the child hands back to it (UI_SendConvoy's load) is kept.
     /// </summary>
     public void ShowAsChildWindow(bool hideParent, UIGameWindow parent)
     {
@@ -81,7 +83,7 @@ public class UIGameWindow : UIWindowNGUI
         ShowOnStack();
         if (mHideParent)
         {
-            Parent.HideWindow();
+            Parent.mUIObject.SetActiveRecursively(false);
         }
     }
 
@@ -126,7 +128,7 @@ public class UIGameWindow : UIWindowNGUI
         if (mHideParent)
         {
             mHideParent = false;
-            Parent.ShowOnStack();
+            Parent.mUIObject.SetActiveRecursively(true);
         }
         if (DeleteAfterHideInSmallMemMode && AOCSettings.Singleton != null && AOCSettings.Singleton.IsSmallMemoryMode)
         {
