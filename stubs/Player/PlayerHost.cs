@@ -250,12 +250,12 @@ public class PlayerHost
 
     private void Click(string arg)
     {
-        if (arg.StartsWith("\""))
+        GameObject target = arg.StartsWith("\"") ? LabelledWidget(arg) : FindWidget(arg);
+        if (arg.StartsWith("\"") && target == null)
         {
             ClickButton(Unquote(arg));
             return;
         }
-        GameObject target = FindWidget(arg);
         if (target == null)
         {
             if (IsButtonDrawn(arg))
@@ -277,6 +277,38 @@ public class PlayerHost
         target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
         target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
         RunFrames(1);
+    }
+
+    /// <summary>
+    /// click "TEXT" [NAME]: unless OnGUI drew a button with that text, the label showing TEXT in
+    /// a visible window, or its sibling called NAME (a list's rows share their names, the text
+    /// tells them apart); null if none.
+    /// </summary>
+    private static GameObject LabelledWidget(string arg)
+    {
+        string name;
+        string text = TakeToken(arg, out name);
+        if (IsButtonDrawn(text))
+        {
+            return null;
+        }
+        foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(UILabel)))
+        {
+            UILabel label = (UILabel)o;
+            Transform row = label.transform.parent;
+            if (label.enabled && label.text == text && label.gameObject.activeInHierarchy && VisibleWindowOf(label.transform) != null)
+            {
+                for (int i = 0; name.Length > 0 && i < row.GetChildCount(); i++)
+                {
+                    if (row.GetChild(i).name == name)
+                    {
+                        return row.GetChild(i).gameObject;
+                    }
+                }
+                return name.Length == 0 ? label.gameObject : null;
+            }
+        }
+        return null;
     }
 
     private void ClickButton(string text)
