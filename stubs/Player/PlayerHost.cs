@@ -298,14 +298,17 @@ public class PlayerHost
             Transform row = label.transform.parent;
             if (label.enabled && label.text == text && label.gameObject.activeInHierarchy && VisibleWindowOf(label.transform) != null)
             {
-                for (int i = 0; name.Length > 0 && i < row.GetChildCount(); i++)
+                if (name.Length == 0)
+                {
+                    return label.gameObject;
+                }
+                for (int i = 0; i < row.GetChildCount(); i++)
                 {
                     if (row.GetChild(i).name == name)
                     {
                         return row.GetChild(i).gameObject;
                     }
                 }
-                return name.Length == 0 ? label.gameObject : null;
             }
         }
         return null;
