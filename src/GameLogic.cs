@@ -939,6 +939,19 @@ public class GameLogic : MonoBehaviour, MessageProxy
     }
 
     /// <summary>
+    /// The retry timer that LaunchExecuteMessage starts: the empire is asked again until
+    /// CompleteExecuteMessage stops it.
+    /// </summary>
+    private void DealDelayExecuteMessage()
+    {
+        Territory empire = GetEmpire();
+        if (empire != null)
+        {
+            empire.Session.Request(new RPC_C2GS_ExecuteMessage());
+        }
+    }
+
+    /// <summary>
     /// Only completion from the empire counts. The counter is clamped at 0 and the timer stops when
     /// none remain.
     /// </summary>
