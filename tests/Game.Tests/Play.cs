@@ -44,7 +44,7 @@ public static class Play
         return dir.FullName;
     }
 
-    private static Process Start()
+    public static string Run(params string[] commands)
     {
         return RunWith(new string[0], commands);
     }
@@ -53,6 +53,25 @@ public static class Play
     /// Run with more player options (--prefs FILE, --login-window off).
     /// </summary>
     public static string RunWith(string[] options, params string[] commands)
+    {
+        using (Process player = Start(options))
+        {
+            foreach (string command in commands)
+            {
+                player.StandardInput.WriteLine(command);
+            }
+            player.StandardInput.WriteLine("quit");
+            player.StandardInput.Close();
+            string output = player.StandardOutput.ReadToEnd();
+            if (!player.WaitForExit(120000))
+            {
+                player.Kill();
+            }
+            return output;
+        }
+    }
+
+    private static Process Start(string[] options)
     {
         ProcessStartInfo start = new ProcessStartInfo("dotnet");
         start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
@@ -75,25 +94,6 @@ public static class Play
         return player;
     }
 
-    public static string Run(params string[] commands)
-    {
-        using (Process player = Start())
-        {
-            foreach (string command in commands)
-            {
-                player.StandardInput.WriteLine(command);
-            }
-            player.StandardInput.WriteLine("quit");
-            player.StandardInput.Close();
-            string output = player.StandardOutput.ReadToEnd();
-            if (!player.WaitForExit(120000))
-            {
-                player.Kill();
-            }
-            return output;
-        }
-    }
-
     /// <summary>
     /// Runs two players at once against the one server: the steps go to the first player, the
     /// second, the first... in turn, and a step's commands have all run before the next step is
@@ -101,7 +101,7 @@ public static class Play
     /// </summary>
     public static string[] RunTwo(params string[][] steps)
     {
-        Process[] players = { Start(), Start() };
+        Process[] players = { Start(new string[0]), Start(new string[0]) };
         StringBuilder[] outputs = { new StringBuilder(), new StringBuilder() };
         int[] typed = new int[2];
         int[] echoed = new int[2];
