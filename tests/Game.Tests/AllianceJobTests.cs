@@ -10,12 +10,13 @@ using Xunit;
 public class AllianceJobTests
 {
     /// <summary>
-    /// Registers, joins the campaign at the War Institute with the starting knight, goes to the
-    /// world map past its welcome pages and founds an alliance there.
+    /// Registers, does what is asked in the castle, joins the campaign at the War Institute with
+    /// the starting knight, goes to the world map past its welcome pages and founds an alliance
+    /// there.
     /// </summary>
-    private static string[] Found(string name, string alliance)
+    private static string[] Found(string name, string alliance, params string[] inCastle)
     {
-        return ToWorld(name).Concat(new[]
+        return ToWorld(name, inCastle).Concat(new[]
         {
             "click alliance",
             "waitfor Create",
@@ -30,9 +31,9 @@ public class AllianceJobTests
         }).ToArray();
     }
 
-    private static string[] ToWorld(string name)
+    private static string[] ToWorld(string name, params string[] inCastle)
     {
-        return Play.Register(name).Concat(new[]
+        return Play.Register(name).Concat(inCastle).Concat(new[]
         {
             "tap PoolRoot/WarInstitute_1(Clone)",
             "waitfor btn_joinconquest",
@@ -59,7 +60,7 @@ public class AllianceJobTests
     public void TwoPlayersGoThroughAnAllianceSeeingEachOthersChanges()
     {
         string[] outputs = Play.RunTwo(
-            Found("allyjob1", "Wolves"),
+            Found("allyjob1", "Wolves", "tap PoolRoot/Embassy_1(Clone)", "waitfor window UI_Embassy", "show", "click UI_Embassy/close"),
             ToWorld("allyjob2").Concat(new[]
             {
                 "click alliance",
@@ -128,6 +129,9 @@ public class AllianceJobTests
         {
             Assert.DoesNotContain("error: ", output);
         }
+        // The starting embassy, level 1: two actions and one bounty.
+        Assert.Contains("summary/actions  label \"0/2\"", outputs[0]);
+        Assert.Contains("summary/bounties  label \"0/1\"", outputs[0]);
         // Disbanded: the old lord may found again and Wolves is listed no more.
         string last = outputs[0].Substring(outputs[0].LastIndexOf("> show", StringComparison.Ordinal));
         Assert.Contains("window UI_AllianceList", last);
