@@ -27,7 +27,6 @@ public partial class GameConnection
     /// <summary>Knights (home IDs) of a pulled-out campaign that ExecuteMessage brings home.</summary>
     private static readonly List<KeyValuePair<int, int>> sReturningKnights = new List<KeyValuePair<int, int>>();
 
-    private static WebData sWebData;
     private readonly DateTime mStartTime = DateTime.UtcNow;
 
     private static readonly string[] sResourceFields = { "food", "wood", "ore", "preciousStone", "gold", "population" };
@@ -355,52 +354,6 @@ public partial class GameConnection
             done++;
         }
         Respond(q, done);
-    }
-
-    /// <summary>
-    /// One of the account's items whose effect (listItemEffect) has that ItemEffectType is used
-    /// up, and UpdateItem carries the quantity left; false when the account holds none.
-    /// </summary>
-    private bool UseItemOfEffect(int effectType)
-    {
-        if (sWebData == null)
-        {
-            sWebData = WebData.Load();
-        }
-        List<int> effects = World.Table("listItemEffect").Where(e => (int)e["Type"] == effectType).Select(e => (int)e["EffectID"]).ToList();
-        int itemID;
-        int left;
-        lock (Accounts.Lock)
-        {
-            Account account = Accounts.FindByID(mState.PlayerID);
-            if (account == null)
-            {
-                return false;
-            }
-            itemID = account.Inventory.Where(i => i.Value > 0).Select(i => i.Key).FirstOrDefault(id =>
-            {
-                JObject item = sWebData.FindItem(id);
-                return item != null && effects.Contains((int)item["effectid"]);
-            });
-            if (itemID == 0)
-            {
-                return false;
-            }
-            left = account.Inventory[itemID] - 1;
-            if (left > 0)
-            {
-                account.Inventory[itemID] = left;
-            }
-            else
-            {
-                account.Inventory.Remove(itemID);
-            }
-        }
-        JObject update = new JObject();
-        update["itemID"] = itemID;
-        update["quantity"] = left;
-        Send("RPC_GS2C_UpdateItem", update);
-        return true;
     }
 
     /// <summary>

@@ -497,11 +497,6 @@ public partial class GameConnection
             Respond(q, 1);
             return;
         }
-        if (!UseItemOfEffect(7))
-        {
-            Respond(q, 2);
-            return;
-        }
         building["Name"] = q["newName"];
         Respond(q, 0);
     }

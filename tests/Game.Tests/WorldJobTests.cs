@@ -115,8 +115,7 @@ public class WorldJobTests
 
         string shown = AccountJobTests.LastShown(output);
         Assert.Contains("fortname  label \"Eagle Rock  Lv1", shown);
-        // The rename used up the item bought for it.
-        Assert.Contains("RPC_GS2C_UpdateItem", output);
+        Assert.Contains("Response RPC_C2GS_RenameFortress", output);
     }
 
     [Fact]
