@@ -42,6 +42,21 @@ public class TerritoryTests
     }
 
     [Fact]
+    public void OnlyAnAllianceSharedWithTheOwnerProtectsAFortress()
+    {
+        Territory territory = NewTerritory();
+        territory.PlayerList.Add(new Data_PlayerSimple { PlayerID = 8, AllianceID = 0 });
+        Data_Building fortress = new Data_Building { ID = 2, Owner = 8, Type = BuildingType.Fortress };
+
+        // Alliance 0 is none, on both sides.
+        Assert.False(territory.IsTargetAlliance(fortress));
+
+        territory.PlayerList[0].AllianceID = 3;
+        territory.mProtagonist.mData.AllianceID = 3;
+        Assert.True(territory.IsTargetAlliance(fortress));
+    }
+
+    [Fact]
     public void DependencyNeedsTheRequiredLevel()
     {
         Territory territory = NewTerritory();

@@ -146,11 +146,11 @@ public class WorldJobTests
     }
 
     [Fact]
-    public void AQuitConquestIsGoneAtTheNextLogin()
+    public void AJoinedConquestStaysUntilItIsQuit()
     {
-        string first = Play.Run(Join("worldjob4").Concat(new[]
+        Play.Run(Join("worldjob4"));
+        string first = Play.Run(AccountJobTests.Login("worldjob4").Concat(new[]
         {
-            "click UI_WarInstitute/close",
             "show",
             "tap PoolRoot/WarInstitute_1(Clone)",
             "waitfor window UI_WarInstitute 60",
@@ -162,6 +162,8 @@ public class WorldJobTests
             "click Image_Button_ok",
             "wait 60",
         }).ToArray());
+        // Logged in again, the campaign is back (typed as a campaign, so the quit window lists it)
+        // with its world button.
         Assert.Contains("buttonPVPPVE  button", AccountJobTests.LastShown(first));
         Assert.Contains("Response RPC_C2GS_PullOutPlayer", first);
 
