@@ -138,10 +138,15 @@ public static class Global_Func
     }
 
     /// <summary>
-    /// Where a knight is: the fortress or building it belongs to, or the scene name.
+    /// Where a knight is: the fortress or building it belongs to, or the scene name; a knight of no
+    /// scene (Enum_Scene.None) is at home in the castle.
     /// </summary>
     public static string GetKnightLocation(Data_Knight knight)
     {
+        if (knight.BelongScene == TerritoryMessage.Enum_Scene.None)
+        {
+            return GameData.GetSceneName((int)TerritoryMessage.Enum_Scene.Castle);
+        }
         if ((int)knight.BelongScene > (int)TerritoryMessage.Enum_Scene.Province)
         {
             Data_Building building = GameData.GameLogic.CurrentTerritory.GetBuildingByID((int)knight.BelongScene);

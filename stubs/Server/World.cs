@@ -347,7 +347,9 @@ public static class World
             knight[name] = 0;
         }
         knight["Portrait"] = 1;
-        knight["BelongScene"] = 2;
+        // Enum_Scene.None: at home in the player's own land (the knights hall of a territory of
+        // type 1 lists those); a campaign's knights belong to its world scene.
+        knight["BelongScene"] = 0;
         knight["OriginalKnightID"] = 0;
         // 0: the territory's own knight (the client lists only those in castle and province).
         knight["OriginalTerritory"] = 0;

@@ -31,7 +31,7 @@ public class CastleJobTests
             "wait 10",
             "tap 115 95",
             "waitfor window UI_BuildingList 60",
-            "click group_list/15_group",
+            "click group_list/01_group",
             "wait 5",
             "show",
             "click UI_Building_Require/close",
@@ -45,13 +45,13 @@ public class CastleJobTests
             "wait 10",
             "tap 115 95",
             "waitfor window UI_BuildingList 60",
-            "click group_list/14_group",
+            "click group_list/13_group",
             "wait 5",
             "show",
-            "click group_list/15_group",
+            "click group_list/01_group",
             "wait 5",
             "click btn_build",
-            "waitfor Wood_Warehouse_0(Clone) 120",
+            "waitfor Barracks_0(Clone) 120",
             // The resource bar refreshes once a second.
             "wait 70",
             "show",
@@ -67,11 +67,11 @@ public class CastleJobTests
         Assert.DoesNotContain("btn_build", shows[2]);
         Assert.Contains("PoolRoot/House_0(Clone)  at (115.0, 4.9, 85.0)", shows[2]);
         Assert.Contains("wood  label \"900\"", shows[2]);
-        // The food warehouse asks for 100 gems of the 50 held.
+        // A second tavern would ask for 100 gems of the 50 held.
         Assert.Contains("lbl_panel/lbl_req  label \"Not enough resources.\"", shows[3]);
         Assert.Contains("PoolRoot/House_1(Clone)  at (115.0, 4.9, 85.0)", shows[3]);
         // The second building, after the first was sped up.
-        Assert.Contains("PoolRoot/Wood_Warehouse_0(Clone)  at (115.0, 4.9, 95.0)", shows[4]);
+        Assert.Contains("PoolRoot/Barracks_0(Clone)  at (115.0, 4.9, 95.0)", shows[4]);
         Assert.Contains("gold  label \"1,900\"", shows[4]);
         Assert.Contains("wood  label \"800\"", shows[4]);
     }
