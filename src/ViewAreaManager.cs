@@ -65,8 +65,9 @@ public class ViewAreaManager
             {
                 continue;
             }
-            mShownBuildings.Add(union.mData.ID);
+            // Recorded after the creation: creating a fortress releases what is shown at its position.
             NewBuildingMgr.Mgr.AsyncCreateBuilding(union);
+            mShownBuildings.Add(union.mData.ID);
         }
     }
 

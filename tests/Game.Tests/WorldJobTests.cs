@@ -59,7 +59,9 @@ public class WorldJobTests
         string other = Play.Run(Join("worldjob1b").Concat(ToWorld).Concat(new[] { "click ChangeSceneBtn", "wait 10", "show" }).ToArray());
         Match position = Regex.Match(AccountJobTests.LastShown(other), "fortress/lbl_position  label \"\\((\\d+),(\\d+)\\)\"");
         Assert.True(position.Success, other);
-        string otherFortress = string.Format("tap {0} {1}", int.Parse(position.Groups[1].Value) * 10 + 5, int.Parse(position.Groups[2].Value) * 10 + 5);
+        int x = int.Parse(position.Groups[1].Value) * 10 + 5;
+        int z = int.Parse(position.Groups[2].Value) * 10 + 5;
+        string otherFortress = string.Format("tap {0} {1}", x, z);
 
         string output = Play.Run(Join("worldjob1a").Concat(new[] { "show" }).Concat(ToWorld).Concat(new[]
         {
@@ -85,6 +87,7 @@ public class WorldJobTests
         Assert.Contains("buttonPVPPVE/Background  sprite button_pve_Normal", shows[3]);
         Assert.Contains("gold  label \"500\"", shows[3]);
         Assert.DoesNotContain("UI_CombatFailureReport", shows[3]);
+        Assert.Single(Regex.Matches(shows[3], Regex.Escape(string.Format("PoolRoot/Fortress_1(Clone)  at ({0}.0, -0.3, {1}.0)", x, z))));
         Assert.Matches("fortress/lbl_name  label \"Fortress_\\d+\"", shows[4]);
         Assert.Contains("fortress_data  label \"1/", shows[4]);
         Assert.Contains("window UI_MineFortressInfo", shows[5]);
