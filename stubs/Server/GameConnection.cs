@@ -183,6 +183,7 @@ public partial class GameConnection
             case "RPC_C2GS_PullOutPlayer": PullOutPlayer(q); break;
             case "RPC_C2GS_ExecuteMessage": ExecuteMessage(q); break;
             case "RPC_C2GS_UpdatePlayerStatus": UpdatePlayerStatus(q); break;
+            case "RPC_C2GS_GetRankVictory": GetRankVictory(q); break;
             case "RPC_C2GS_ClearPlayerAllData":
                 // The player's territories start over from the data file at the next login.
                 World.States.RemoveAll(st => st.PlayerID == mState.PlayerID);
