@@ -26,6 +26,12 @@ namespace SessionMessage
             session.mSessionType = sessionType;
             session.mSecutiryCode = securityCode;
             session.mPriviledge = priviledge;
+            // The cheat window and its keys are open to a session with the cheat privilege.
+            BrowseSession browse = session as BrowseSession;
+            if (browse != null && browse.Territory != null)
+            {
+                browse.Territory.mCanCheat = priviledge == (int)enumPriviledge.Cheat;
+            }
             GameData.Config = config;
 
             Debug.Log("RPC_GS2C_SessionInformation SessionID=" +sessionID +" SessionType="+sessionType+" Priviledge="+priviledge);

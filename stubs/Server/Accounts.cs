@@ -49,6 +49,8 @@ public class Account
     /// <summary>Player level, the "rank" of the client's player replies.</summary>
     public int Rank;
     public int Embassy;
+    /// <summary>Marked "cheater" in web.json: its game sessions may use the cheat window.</summary>
+    public bool Cheater;
     /// <summary>Item id to quantity owned.</summary>
     public Dictionary<int, int> Inventory = new Dictionary<int, int>();
     /// <summary>Player ids of accepted friends.</summary>

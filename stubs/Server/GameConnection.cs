@@ -176,9 +176,45 @@ public partial class GameConnection
                 mState = null;
                 Respond(q, 0);
                 break;
-            default:
-                // Requests that keep no state here still get their success reply.
+            case "RPC_C2GS_SetCheatData": SetCheatData(q); break;
+            case "RPC_C2GS_SetCheatTime": SetCheatTime(q); break;
+            case "RPC_C2GS_SetCheatConstructBuilding": SetCheatConstructBuilding(q); break;
+            case "RPC_C2GS_ClearFog": ClearFog(q); break;
+            case "RPC_C2GS_RecalculatePlayerBuildingEffect": if (Cheater(q)) { Respond(q, 0); PushPlayer(); } break;
+            case "RPC_C2GS_BoostMorale": BoostMorale(q); break;
+            case "RPC_C2GS_GetRankVictory": Respond(q, 0); Push("RPC_GS2C_SendRank", "mapState", MapState()); break;
+            case "RPC_C2GS_StopPraceTreaty": Respond(q, 0); mState.Player["PeacePeriodTime"] = DateTime.UtcNow; PushPlayer(); break;
+            case "RPC_C2GS_GetQuestList": Respond(q, 0); PushQuests(); break;
+            case "RPC_C2GS_AcceptQuest": AcceptQuest(q); break;
+            case "RPC_C2GS_BrowseQuest": BrowseQuest(q); break;
+            case "RPC_C2GS_TriggerQuest": TriggerQuest(q); break;
+            case "RPC_C2GS_OpenNewQuest": OpenNewQuest(q); break;
+            case "RPC_C2GS_CheckQuestFinish": CheckQuestFinish(q); break;
+            case "RPC_C2GS_FinishTask": FinishTask(q); break;
+            case "RPC_C2GS_PickupReward": PickupReward(q); break;
+            case "RPC_C2GS_AddQuestEncounter": AddQuestEncounter(q); break;
+            case "RPC_C2GS_BountyEvent":
+            case "RPC_C2GS_Colonize":
+            case "RPC_C2GS_QueryReportDataForScout":
+            case "RPC_C2GS_OpenFog":
+            case "RPC_C2GS_Incoming":
+            case "RPC_C2GS_SendResourcesToCampaign":
+            case "RPC_C2GS_GetPlayerOutRecord":
+            case "RPC_C2GS_PullOutPlayer":
+            case "RPC_C2GS_UpdatePlayerStatus":
+            case "RPC_C2GS_ExecuteMessage":
+                // The world and conquest requests keep no state here yet: their success reply.
                 Respond(q, 0);
+                break;
+            default:
+                if (command.StartsWith("RPC_C2GS_AddTask_"))
+                {
+                    AddTask(q);
+                    break;
+                }
+                // A request this stand-in does not know: an error reply and a log line.
+                Console.WriteLine("[game] unknown request " + command);
+                Respond(q, -1);
                 break;
         }
     }
@@ -192,6 +228,7 @@ public partial class GameConnection
         int territory = (int)q["territory"];
         int playerID;
         string playerName;
+        bool cheater;
         lock (Accounts.Lock)
         {
             Account account = Accounts.FindBySessionKey((string)q["sessionKey"]);
@@ -202,6 +239,7 @@ public partial class GameConnection
             }
             playerID = account.UserID;
             playerName = account.UserName;
+            cheater = account.Cheater;
         }
         mState = World.GetState(playerID, playerName, territory);
         mState.Player["PlayerName"] = playerName;
@@ -212,7 +250,7 @@ public partial class GameConnection
         information["sessionType"] = 2;
         information["sessionID"] = playerID;
         information["securityCode"] = (string)q["sessionKey"];
-        information["priviledge"] = 0;
+        information["priviledge"] = cheater ? PRIVILEDGE_CHEAT : 0;
         information["config"] = World.Data["config"].DeepClone();
         Send("RPC_GS2C_SessionInformation", information);
 
@@ -275,8 +313,10 @@ public partial class GameConnection
         morale["PlayerID"] = mState.PlayerID;
         morale["GoldForGetBonus"] = 0;
         morale["Morale"] = (double)(int)mState.Player["Morale"];
-        morale["MoraleBonus"] = 0.0;
-        morale["MoraleBonusRemainingTime"] = 0.0;
+        // A temple bonus (BoostMorale) lasts until its end time.
+        double left = mState.Player["MoraleBonusEnd"] != null ? ((DateTime)mState.Player["MoraleBonusEnd"] - DateTime.UtcNow).TotalSeconds : 0;
+        morale["MoraleBonus"] = left > 0 ? (double)mState.Player["MoraleBonus"] : 0.0;
+        morale["MoraleBonusRemainingTime"] = Math.Max(0, left);
         return morale;
     }
 
@@ -316,7 +356,7 @@ public partial class GameConnection
             Respond(q, -6);
             return;
         }
-        if (!World.PayCosts(mState, row, 1))
+        if (!mState.ConstructCheat && !World.PayCosts(mState, row, 1))
         {
             Respond(q, 1);
             return;
@@ -340,7 +380,7 @@ public partial class GameConnection
         upgrading["Territory"] = mState.Territory;
         upgrading["Building"] = building["ID"];
         upgrading["BeginTime"] = DateTime.UtcNow;
-        upgrading["Duration"] = row["Duration"];
+        upgrading["Duration"] = mState.TimeCheat ? 3 : row["Duration"];
         upgrading["PreviousStatus"] = building["Status"];
         upgrading["NextStatus"] = row["NextLevelInitialStatus"] ?? 0;
         building["Status"] = 1;
@@ -365,7 +405,7 @@ public partial class GameConnection
             Respond(q, -6);
             return;
         }
-        if (!World.PayCosts(mState, row, 1))
+        if (!mState.ConstructCheat && !World.PayCosts(mState, row, 1))
         {
             Respond(q, 2);
             return;
@@ -393,6 +433,7 @@ public partial class GameConnection
         building["Level"] = (int)building["Level"] + 1;
         building["Status"] = upgrading["NextStatus"];
         Push("RPC_GS2C_BuildingUpgradeCompleted", "building", building.DeepClone());
+        QuestBuilt(building);
     }
 
     /// <summary>
@@ -477,6 +518,10 @@ public partial class GameConnection
         if (building == null)
         {
             Respond(q, 1);
+            return;
+        }
+        if (!TakeItemOfEffect(q, EFFECT_RENAME_FORTRESS))
+        {
             return;
         }
         building["Name"] = q["newName"];
@@ -681,6 +726,10 @@ public partial class GameConnection
             Respond(q, 1);
             return;
         }
+        if (!TakeItemOfEffect(q, EFFECT_RENAME_KNIGHT))
+        {
+            return;
+        }
         knight["Name"] = q["knightName"];
         Respond(q, 0);
         Push("RPC_GS2C_UpdateKnightData", "knight", knight.DeepClone());
@@ -824,12 +873,76 @@ public partial class GameConnection
     }
 
     /// <summary>
-    /// One of the account's items is used up (UpdateItem carries the quantity left); a building
-    /// speed-up (type 1, param1 the building) ends its timer.
+    /// One of the account's items is used up (UpdateItem carries the quantity left) and its effect
+    /// applies (data/game.json listItemEffect, by the item's effectid in data/web.json): a
+    /// speed-up (type 1, param1 the building) ends the building's timer; a resource pack adds its
+    /// Amount of its ResourceType; a knight refresh gives new tavern candidates; a market refresh
+    /// starts the exchange count over. Result 1 for an item not held, 2 for one not used so (a
+    /// rename item goes with its rename request).
     /// </summary>
     private void UseItem(JObject q)
     {
         int itemID = (int)q["itemid"];
+        JObject effect = ItemEffect(itemID);
+        int type = effect != null ? (int)effect["Type"] : 0;
+        bool speedUp = type == EFFECT_TIME_SPEED && (int)q["type"] == 1
+            && mState.Upgradings.Any(u => (int)u["Building"] == (int)q["param1"]);
+        if (!speedUp && type != EFFECT_RESOURCE && type != EFFECT_REFRESH_KNIGHT && type != EFFECT_REFRESH_MARKET)
+        {
+            Respond(q, 2);
+            return;
+        }
+        if (!TakeItem(itemID))
+        {
+            Respond(q, 1);
+            return;
+        }
+        Respond(q, 0);
+        switch (type)
+        {
+            case EFFECT_TIME_SPEED:
+                CompleteUpgrade((int)q["param1"]);
+                break;
+            case EFFECT_RESOURCE:
+                string name = World.ResourceName((int)effect["ResourceType"]);
+                mState.Player[name] = (int)mState.Player[name] + (int)effect["Amount"];
+                PushPlayer();
+                break;
+            case EFFECT_REFRESH_KNIGHT:
+                World.RefreshCandidates(mState);
+                Push("RPC_GS2C_LoadPlayerCandidateKnightList", "listCandidateKnight", new JArray(Copies(mState.Candidates)));
+                Push("RPC_GS2C_LoadPlayerCandidateKnightRefreshTime", "refreshTime", CandidateRefreshLeft());
+                break;
+            case EFFECT_REFRESH_MARKET:
+                mState.ExchangeNumber = 0;
+                break;
+        }
+    }
+
+    /// <summary>ItemEffectType values that the stand-in applies.</summary>
+    private const int EFFECT_TIME_SPEED = 2;
+    private const int EFFECT_RESOURCE = 3;
+    private const int EFFECT_REFRESH_KNIGHT = 4;
+    private const int EFFECT_REFRESH_MARKET = 5;
+    private const int EFFECT_RENAME_KNIGHT = 6;
+    private const int EFFECT_RENAME_FORTRESS = 7;
+
+    /// <summary>
+    /// The listItemEffect row of a shop item, null when it has none.
+    /// </summary>
+    private static JObject ItemEffect(int itemID)
+    {
+        JObject item = WebData.Load().FindItem(itemID);
+        int effectID = item != null ? (int)item["effectid"] : 0;
+        return World.Table("listItemEffect").OfType<JObject>().FirstOrDefault(e => (int)e["EffectID"] == effectID && effectID != 0);
+    }
+
+    /// <summary>
+    /// One of the account's items goes and UpdateItem pushes the quantity left; false when it
+    /// holds none.
+    /// </summary>
+    private bool TakeItem(int itemID)
+    {
         int left;
         lock (Accounts.Lock)
         {
@@ -837,8 +950,7 @@ public partial class GameConnection
             int quantity;
             if (account == null || !account.Inventory.TryGetValue(itemID, out quantity) || quantity <= 0)
             {
-                Respond(q, 1);
-                return;
+                return false;
             }
             left = quantity - 1;
             if (left > 0)
@@ -850,15 +962,34 @@ public partial class GameConnection
                 account.Inventory.Remove(itemID);
             }
         }
-        Respond(q, 0);
         JObject item = new JObject();
         item["itemID"] = itemID;
         item["quantity"] = left;
         Send("RPC_GS2C_UpdateItem", item);
-        if ((int)q["type"] == 1)
+        return true;
+    }
+
+    /// <summary>
+    /// Uses up one held item of that effect type (a rename); else result 2 and false.
+    /// </summary>
+    private bool TakeItemOfEffect(JObject q, int effectType)
+    {
+        List<int> held;
+        lock (Accounts.Lock)
         {
-            CompleteUpgrade((int)q["param1"]);
+            Account account = Accounts.FindByID(mState.PlayerID);
+            held = account != null ? account.Inventory.Where(i => i.Value > 0).Select(i => i.Key).ToList() : new List<int>();
         }
+        foreach (int itemID in held)
+        {
+            JObject effect = ItemEffect(itemID);
+            if (effect != null && (int)effect["Type"] == effectType && TakeItem(itemID))
+            {
+                return true;
+            }
+        }
+        Respond(q, 2);
+        return false;
     }
     #endregion
 

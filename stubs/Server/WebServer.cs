@@ -75,6 +75,7 @@ public class WebServer
                 account.PrestigeFriend = (int?)seed["friend"] ?? 0;
                 account.PrestigeAchievements = (int?)seed["achievements"] ?? 0;
                 account.Rank = (int?)seed["rank"] ?? 0;
+                account.Cheater = (bool?)seed["cheater"] ?? false;
             }
         }
 

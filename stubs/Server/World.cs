@@ -35,6 +35,14 @@ public class TerritoryState
     public DateTime CandidateRefreshTime;
     public int NextID = 1;
     public long NextReportIndex = 1;
+    /// <summary>The cheat window's switches: upgrades last 3 seconds; building costs nothing.</summary>
+    public bool TimeCheat;
+    public bool ConstructCheat;
+    /// <summary>Data_Quest of the player's open quests (nameKey, state, isBrowsed, taskRecordList).</summary>
+    public List<JObject> Quests = new List<JObject>();
+    public List<string> FinishedQuests = new List<string>();
+    /// <summary>"questKey,triggerKey" of the triggers met.</summary>
+    public List<string> QuestTriggers = new List<string>();
 }
 
 /// <summary>

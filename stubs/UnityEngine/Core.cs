@@ -773,7 +773,8 @@ namespace UnityEngine
                     return c;
                 }
             }
-            return null;
+            // A placeholder prefab holds whatever the code looks for.
+            return mPlaceholder ? GetComponent(type) : null;
         }
 
         public T GetComponentInParent<T>() where T : Component

@@ -1,0 +1,185 @@
+// Stand-in for the game server: the cheat window's requests (for accounts that web.json marks as cheaters), the temple's morale boost and the conquest standings.
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
+
+public partial class GameConnection
+{
+    /// <summary>
+    /// enumPriviledge.Cheat: the session privilege of an account marked "cheater" in web.json.
+    /// </summary>
+    private const int PRIVILEDGE_CHEAT = 2;
+
+    /// <summary>
+    /// True for a cheater's session; else the request gets result 1 and a log line.
+    /// </summary>
+    private bool Cheater(JObject q)
+    {
+        lock (Accounts.Lock)
+        {
+            Account account = Accounts.FindByID(mState.PlayerID);
+            if (account != null && account.Cheater)
+            {
+                return true;
+            }
+        }
+        Console.WriteLine("[game] " + q["Command"] + " refused: player " + mState.PlayerID + " is no cheater");
+        Respond(q, 1);
+        return false;
+    }
+
+    /// <summary>
+    /// The expression is "`Name`=value" or "`Name`=`Name`+N" (or -N), comma separated, over the
+    /// player's members; each named member takes its new value. Result 2 for an expression that
+    /// does not read so, and nothing changes.
+    /// </summary>
+    private void SetCheatData(JObject q)
+    {
+        if (!Cheater(q))
+        {
+            return;
+        }
+        Regex part = new Regex(@"^`(\w+)`=(?:`(\w+)`)?([+-]?\d+(?:\.\d+)?)$");
+        JObject player = (JObject)mState.Player.DeepClone();
+        foreach (string text in ((string)q["expression"] ?? string.Empty).Split(','))
+        {
+            Match m = part.Match(text.Trim());
+            if (!m.Success || player[m.Groups[1].Value] == null
+                || (m.Groups[2].Success && player[m.Groups[2].Value] == null))
+            {
+                Respond(q, 2);
+                return;
+            }
+            double value = double.Parse(m.Groups[3].Value, System.Globalization.CultureInfo.InvariantCulture);
+            if (m.Groups[2].Success)
+            {
+                value += (double)player[m.Groups[2].Value];
+            }
+            JToken old = player[m.Groups[1].Value];
+            player[m.Groups[1].Value] = old.Type == JTokenType.Integer ? new JValue((int)value) : new JValue(value);
+        }
+        mState.Player = player;
+        Respond(q, 0);
+        PushPlayer();
+    }
+
+    /// <summary>
+    /// While on, every upgrade lasts 3 seconds, those running included (as the client's reply
+    /// handler shortens them too).
+    /// </summary>
+    private void SetCheatTime(JObject q)
+    {
+        if (!Cheater(q))
+        {
+            return;
+        }
+        mState.TimeCheat = (bool)q["beTimeCheat"];
+        if (mState.TimeCheat)
+        {
+            foreach (JObject upgrading in mState.Upgradings)
+            {
+                upgrading["Duration"] = 3;
+            }
+        }
+        Respond(q, 0);
+    }
+
+    /// <summary>
+    /// While on, buildings are built and upgraded for nothing.
+    /// </summary>
+    private void SetCheatConstructBuilding(JObject q)
+    {
+        if (!Cheater(q))
+        {
+            return;
+        }
+        mState.ConstructCheat = (bool)q["beCheat"];
+        Respond(q, 0);
+    }
+
+    /// <summary>
+    /// The scene's whole fog mask is pushed open: one byte a cell of the data file's "sceneCells".
+    /// </summary>
+    private void ClearFog(JObject q)
+    {
+        if (!Cheater(q))
+        {
+            return;
+        }
+        int scene = (int)q["scene"];
+        JToken cells = World.Data["sceneCells"] != null ? World.Data["sceneCells"][scene.ToString()] : null;
+        if (cells == null)
+        {
+            Respond(q, 2);
+            return;
+        }
+        Respond(q, 0);
+        JObject fog = new JObject();
+        fog["Territory"] = mState.Territory;
+        fog["Player"] = mState.PlayerID;
+        fog["Mask"] = new JArray(Enumerable.Repeat(1, (int)cells));
+        JObject message = new JObject();
+        message["scene"] = scene;
+        message["fog"] = fog;
+        Send("RPC_GS2C_Fog", message);
+    }
+
+    /// <summary>
+    /// The temple: the gold given buys a morale bonus (plain rule: one percent a hundred gold)
+    /// for an hour. Result 1 when the gold is short.
+    /// </summary>
+    private void BoostMorale(JObject q)
+    {
+        int gold = (int)q["gold"];
+        if (gold <= 0 || (int)mState.Player["Gold"] < gold)
+        {
+            Respond(q, 1);
+            return;
+        }
+        mState.Player["Gold"] = (int)mState.Player["Gold"] - gold;
+        mState.Player["MoraleBonus"] = gold / 100 * 0.01;
+        mState.Player["MoraleBonusEnd"] = DateTime.UtcNow.AddHours(1);
+        Respond(q, 0);
+        PushPlayer();
+        Push("RPC_GS2C_UpdateMorale", "moraleBonus", Morale());
+    }
+
+    /// <summary>
+    /// PvpMapState: the territory's players by victory points, highest first.
+    /// </summary>
+    private JObject MapState()
+    {
+        JArray list = PlayerList(mState.Territory);
+        JArray rank = new JArray();
+        int place = 1;
+        foreach (JObject p in list.OfType<JObject>().OrderByDescending(p => (double)p["VictoryPoint"]))
+        {
+            JObject row = new JObject();
+            row["Rank"] = place;
+            row["Name"] = p["PlayerName"];
+            row["VictoryPoint"] = p["VictoryPoint"];
+            row["PlayerID"] = p["PlayerID"];
+            row["VP"] = ((double)p["VictoryPoint"]).ToString();
+            row["R"] = place.ToString();
+            row["IsMe"] = (int)p["PlayerID"] == mState.PlayerID;
+            row["AllianceID"] = p["AllianceID"];
+            rank.Add(row);
+            place++;
+        }
+        JObject state = new JObject();
+        state["list"] = new JArray(list.OfType<JObject>().Select(p => new JObject(
+            new JProperty("PlayerID", p["PlayerID"]),
+            new JProperty("VictoryPoint", p["VictoryPoint"]),
+            new JProperty("PlayerName", p["PlayerName"]),
+            new JProperty("AllianceID", p["AllianceID"]))));
+        state["WinCondition"] = 0f;
+        state["WinPlayerID"] = 0;
+        state["WinAllianceID"] = 0;
+        state["WinTime"] = 0;
+        state["State"] = 0;
+        state["BeginTime"] = World.TerritoryData(mState.Territory)["StartTime"];
+        state["Rank"] = rank;
+        return state;
+    }
+}
