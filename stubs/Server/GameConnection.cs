@@ -176,6 +176,7 @@ public partial class GameConnection
                 mState = null;
                 Respond(q, 0);
                 break;
+            case "RPC_C2GS_Test": Respond(q, 0); break;
             case "RPC_C2GS_SetCheatData": SetCheatData(q); break;
             case "RPC_C2GS_SetCheatTime": SetCheatTime(q); break;
             case "RPC_C2GS_SetCheatConstructBuilding": SetCheatConstructBuilding(q); break;
