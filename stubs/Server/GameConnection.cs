@@ -876,7 +876,7 @@ public partial class GameConnection
     /// <summary>
     /// One of the account's items is used up (UpdateItem carries the quantity left) and its effect
     /// applies (data/game.json listItemEffect, by the item's effectid in data/web.json): a
-    /// speed-up (type 1, param1 the building) ends the building's timer; a resource pack adds its
+    /// speed-up (type 1, param1 the building) ends the building's timer, whatever is left (a plain rule); a resource pack adds its
     /// Amount of its ResourceType; a knight refresh gives new tavern candidates; a market refresh
     /// starts the exchange count over. Result 1 for an item not held, 2 for one not used so (a
     /// rename item goes with its rename request).

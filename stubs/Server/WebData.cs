@@ -24,6 +24,8 @@ public class WebData
     public int StartMoney;
     /// <summary>Shop items, each as the reply's item object; "contents" (bundles only) is kept out of replies.</summary>
     public List<JObject> Items = new List<JObject>();
+    /// <summary>Crown packages sold through the store: productid, crowns, cash, name.</summary>
+    public List<JObject> Products = new List<JObject>();
     public List<Territory> Territories = new List<Territory>();
     public List<JObject> Notifications = new List<JObject>();
     public List<JObject> SeedAccounts = new List<JObject>();
@@ -39,6 +41,10 @@ public class WebData
         foreach (JObject item in Array(root, "items"))
         {
             data.Items.Add(item);
+        }
+        foreach (JObject product in Array(root, "products"))
+        {
+            data.Products.Add(product);
         }
         foreach (JObject t in Array(root, "territories"))
         {

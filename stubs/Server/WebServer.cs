@@ -997,20 +997,29 @@ public class WebServer
     /// <summary>
     /// The billing stand-in sells nothing: empty parallel lists.
     /// </summary>
+    /// <summary>
+    /// The crown packages of data/web.json as parallel lists; the store (StoreKit) takes the
+    /// payment, and this stand-in's store takes none.
+    /// </summary>
     private JObject GetProductApp()
     {
         JObject reply = Code(CODE_OK);
-        reply["productids"] = new JArray();
-        reply["crowns"] = new JArray();
-        reply["cash"] = new JArray();
-        reply["productName"] = new JArray();
+        reply["productids"] = new JArray(mData.Products.Select(p => p["productid"]));
+        reply["crowns"] = new JArray(mData.Products.Select(p => p["crowns"]));
+        reply["cash"] = new JArray(mData.Products.Select(p => p["cash"]));
+        reply["productName"] = new JArray(mData.Products.Select(p => p["name"]));
         return reply;
     }
 
     private JObject GetProductFB()
     {
         JObject reply = Code(CODE_OK);
-        reply["products"] = new JArray();
+        reply["products"] = new JArray(mData.Products.Select(p => new JObject(
+            new JProperty("id", p["productid"]),
+            new JProperty("name", p["name"]),
+            new JProperty("dec", p["name"]),
+            new JProperty("cash", p["cash"]),
+            new JProperty("crown", ((int)p["crowns"]).ToString()))));
         return reply;
     }
 
