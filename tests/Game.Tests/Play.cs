@@ -74,7 +74,8 @@ public static class Play
     }
 
     /// <summary>
-    /// The commands that register a new account and wait for the castle screen.
+    /// The commands that register a new account, wait for the castle screen and accept the first
+    /// quest that its start dialog offers.
     /// </summary>
     public static string[] Register(string name)
     {
@@ -88,6 +89,8 @@ public static class Play
             "type code 1234",
             "click btn_ok",
             "waitfor UI_MainMenu 1200",
+            "waitfor btn_ok 600",
+            "click UI_TaskStart/btn_ok",
             "wait 30",
         };
     }

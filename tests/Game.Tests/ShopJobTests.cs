@@ -37,22 +37,27 @@ public class ShopJobTests
     }
 
     [Fact]
-    public void ThePaymentWindowListsNoProductsWhenNoneAreSold()
+    public void ThePaymentWindowListsTheProductsAndAPurchaseEndsUnpaid()
     {
         string output = Play.Run(Play.Register("shopjob2").Concat(new[]
         {
             "click shop_btn",
             "click BuyButton",
-            "waitfor window UI_Payment 600",
-            "wait 180",
+            "waitfor Digital_550 600",
+            "show",
+            "click Table/Payitem",
+            "waitfor Purchase Failed 600",
             "show",
         }).ToArray());
 
         Assert.Contains("action=get_product_app", output);
-        string shown = Last(output);
-        Assert.Contains("window UI_Payment", shown);
-        Assert.DoesNotContain("Payitem", shown);
-        Assert.DoesNotContain("window UI_Loading", shown);
-        Assert.Contains("lbl_money  label \"100\"", shown);
+        string list = output.Substring(output.IndexOf("> show", StringComparison.Ordinal));
+        Assert.Contains("Table/Payitem/Digital  sprite Digital_100", list);
+        Assert.Contains("Table/Payitem001/Digital  sprite Digital_550", list);
+        // The store stand-in takes no payment: the client's failure, no receipt, no crowns.
+        string failed = Last(output);
+        Assert.Contains("lbl_title  label \"Purchase Failed\"", failed);
+        Assert.Contains("lbl_money  label \"100\"", failed);
+        Assert.DoesNotContain("action=payment_receipt", output);
     }
 }
