@@ -12,7 +12,7 @@ using UnityEngine;
 /// GlobalObject with the client's scene components); Run executes one command line and returns
 /// what it printed (the client's console output included); Idle runs one frame; Stop quits.
 /// Commands: click PATH | click "Button text", type PATH TEXT, key KEYCODE, tap X Z | tap PATH,
-/// slide PATH VALUE, wait N, waitfor TEXT [N], show, quit.
+/// slide PATH VALUE, wait N, waitfor TEXT [N], show, pause, resume, quit.
 /// </summary>
 public class PlayerHost
 {
@@ -88,6 +88,7 @@ public class PlayerHost
         AOCSettings settings = global.AddComponent<AOCSettings>();
         settings.urlWebVersion = mOptions.WebUrl;
         settings.mBShowServerSet = false;
+        settings.mBNeedLoginWnd = mOptions.LoginWindow;
         settings.useFilePath = UseFilePath.LocalPath;
         settings.mFogofWarMaterial = new Material(Shader.Find("AOC/Fog-of-War"));
         global.AddComponent<GameData>();
@@ -202,11 +203,17 @@ public class PlayerHost
             case "show":
                 mOut.Write(Show());
                 break;
+            case "pause":
+            case "resume":
+                PlayerLoop.SendToAll("OnApplicationPause", command == "pause");
+                mOut.WriteLine(command);
+                RunFrames(1);
+                break;
             case "quit":
                 Quit();
                 break;
             default:
-                mOut.WriteLine("error: unknown command " + command + " (click, type, key, tap, slide, wait, waitfor, show, quit)");
+                mOut.WriteLine("error: unknown command " + command + " (click, type, key, tap, slide, wait, waitfor, show, pause, resume, quit)");
                 break;
         }
     }

@@ -230,6 +230,7 @@ public partial class GameConnection
         int playerID;
         string playerName;
         bool cheater;
+        Account owner = null;
         lock (Accounts.Lock)
         {
             Account account = Accounts.FindBySessionKey((string)q["sessionKey"]);
@@ -241,14 +242,25 @@ public partial class GameConnection
             playerID = account.UserID;
             playerName = account.UserName;
             cheater = account.Cheater;
+            // Another player's home territory (-UserID): that player's castle, shown to a visitor.
+            if (territory < 0 && -territory != playerID)
+            {
+                owner = Accounts.FindByID(-territory);
+                if (owner == null)
+                {
+                    Respond(q, 1);
+                    return;
+                }
+                playerName = owner.UserName;
+            }
         }
-        mState = World.GetState(playerID, playerName, territory);
+        mState = World.GetState(owner != null ? owner.UserID : playerID, playerName, territory);
         mState.Player["PlayerName"] = playerName;
         Respond(q, 0);
 
         JObject information = new JObject();
-        // SessionType.ActorSession: the player's own session, not a viewer.
-        information["sessionType"] = 2;
+        // SessionType.ActorSession for the player's own session, ViewSession for a visitor.
+        information["sessionType"] = owner != null ? 1 : 2;
         information["sessionID"] = playerID;
         information["securityCode"] = (string)q["sessionKey"];
         information["priviledge"] = cheater ? PRIVILEDGE_CHEAT : 0;
