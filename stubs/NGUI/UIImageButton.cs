@@ -52,7 +52,8 @@ public class UIImageButton : MonoBehaviour
     private void FindTarget()
     {
         if (target != null) return;
-        target = GetComponentInChildren<UISprite>();
+        UISprite[] sprites = GetComponentsInChildren<UISprite>();
+        target = sprites.Length > 0 ? sprites[0] : null;
         if (target == null)
         {
             Transform background = transform.FindChild("Background");

@@ -51,7 +51,8 @@ public class UIPopupList : MonoBehaviour
     {
         // The label the list's prefab links: the first label below the list, else its child
         // "Label" (which a placeholder prefab creates on lookup).
-        if (textLabel == null) textLabel = GetComponentInChildren<UILabel>();
+        UILabel[] labels = GetComponentsInChildren<UILabel>();
+        if (textLabel == null && labels.Length > 0) textLabel = labels[0];
         if (textLabel == null)
         {
             Transform label = transform.FindChild("Label");

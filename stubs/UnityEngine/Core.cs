@@ -749,9 +749,14 @@ namespace UnityEngine
             return list.ToArray();
         }
 
+        /// <summary>
+        /// The first component of the type on this object or below; a placeholder prefab that
+        /// holds none gets one on itself (it holds whatever the code looks for).
+        /// </summary>
         public T GetComponentInChildren<T>() where T : Component
         {
-            return (T)GetComponentInChildren(typeof(T));
+            Component c = GetComponentInChildren(typeof(T));
+            return (T)(c == null && mPlaceholder && activeInHierarchy ? GetComponent(typeof(T)) : c);
         }
 
         public Component GetComponentInChildren(Type type)
@@ -773,8 +778,7 @@ namespace UnityEngine
                     return c;
                 }
             }
-            // A placeholder prefab holds whatever the code looks for.
-            return mPlaceholder ? GetComponent(type) : null;
+            return null;
         }
 
         public T GetComponentInParent<T>() where T : Component

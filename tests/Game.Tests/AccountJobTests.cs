@@ -66,7 +66,8 @@ public class AccountJobTests
     {
         string prefs = Path.Combine(Path.GetTempPath(), "loginless-" + Guid.NewGuid() + ".json");
         string[] options = { "--prefs", prefs, "--login-window", "off" };
-        string first = Play.RunWith(options, "waitfor btn_Play", "click btn_Play", "waitfor UI_MainMenu 1200", "wait 30", "show");
+        string first = Play.RunWith(options, "waitfor btn_Play", "click btn_Play", "waitfor UI_MainMenu 1200",
+            "waitfor btn_ok 600", "click UI_TaskStart/btn_ok", "wait 30", "show");
         string second = Play.RunWith(options, "waitfor unregistered Account", "waitfor UI_MainMenu 1200", "wait 30", "show");
         File.Delete(prefs);
 
