@@ -99,7 +99,7 @@ public partial class GameConnection
     }
 
     /// <summary>
-    /// The scene's whole fog mask is pushed open: one byte a cell of the data file's "sceneCells".
+    /// The scene's whole fog mask opens and is pushed; result 2 for a scene without fog.
     /// </summary>
     private void ClearFog(JObject q)
     {
@@ -107,22 +107,18 @@ public partial class GameConnection
         {
             return;
         }
-        int scene = (int)q["scene"];
-        JToken cells = World.Data["sceneCells"] != null ? World.Data["sceneCells"][scene.ToString()] : null;
-        if (cells == null)
+        byte[] mask = Fog((int)q["scene"]);
+        if (mask == null)
         {
             Respond(q, 2);
             return;
         }
+        for (int i = 0; i < mask.Length; i++)
+        {
+            mask[i] = 1;
+        }
         Respond(q, 0);
-        JObject fog = new JObject();
-        fog["Territory"] = mState.Territory;
-        fog["Player"] = mState.PlayerID;
-        fog["Mask"] = new JArray(Enumerable.Repeat(1, (int)cells));
-        JObject message = new JObject();
-        message["scene"] = scene;
-        message["fog"] = fog;
-        Send("RPC_GS2C_Fog", message);
+        PushFog();
     }
 
     /// <summary>
