@@ -25,7 +25,7 @@ public class QuestJobTests
             "wait 30",
             "tap 115 85",
             "waitfor window UI_BuildingList 60",
-            "click group_list/39_group",
+            "click group_list/310_group",
             "waitfor btn_build 60",
             "click btn_build",
             "waitfor TaskEndBtn_OK 1200",
