@@ -12,19 +12,24 @@ public partial class GameConnection
     private const int PRIVILEDGE_CHEAT = 2;
 
     /// <summary>
+    /// The player of this session: the state's owner, or a visitor of another player's castle.
+    /// </summary>
+    private int mSessionPlayerID;
+
+    /// <summary>
     /// True for a cheater's session; else the request gets result 1 and a log line.
     /// </summary>
     private bool Cheater(JObject q)
     {
         lock (Accounts.Lock)
         {
-            Account account = Accounts.FindByID(mState.PlayerID);
+            Account account = Accounts.FindByID(mSessionPlayerID);
             if (account != null && account.Cheater)
             {
                 return true;
             }
         }
-        Console.WriteLine("[game] " + q["Command"] + " refused: player " + mState.PlayerID + " is no cheater");
+        Console.WriteLine("[game] " + q["Command"] + " refused: player " + mSessionPlayerID + " is no cheater");
         Respond(q, 1);
         return false;
     }

@@ -257,6 +257,7 @@ public partial class GameConnection
             }
         }
         mState = World.GetState(owner != null ? owner.UserID : playerID, playerName, territory);
+        mSessionPlayerID = playerID;
         mState.Player["PlayerName"] = playerName;
         Respond(q, 0);
 
@@ -970,7 +971,7 @@ public partial class GameConnection
         int left;
         lock (Accounts.Lock)
         {
-            Account account = Accounts.FindByID(mState.PlayerID);
+            Account account = Accounts.FindByID(mSessionPlayerID);
             int quantity;
             if (account == null || !account.Inventory.TryGetValue(itemID, out quantity) || quantity <= 0)
             {
@@ -1001,7 +1002,7 @@ public partial class GameConnection
         List<int> held;
         lock (Accounts.Lock)
         {
-            Account account = Accounts.FindByID(mState.PlayerID);
+            Account account = Accounts.FindByID(mSessionPlayerID);
             held = account != null ? account.Inventory.Where(i => i.Value > 0).Select(i => i.Key).ToList() : new List<int>();
         }
         foreach (int itemID in held)

@@ -48,11 +48,20 @@ public partial class GameConnection
     }
 
     /// <summary>
-    /// RPC_GS2C_SendQuest: the open quests, the finished keys and the triggers met. The data
-    /// file's first quests open when the player has none yet, open or done.
+    /// RPC_GS2C_SendQuest: the open quests, the finished keys and the triggers met (none for a
+    /// visitor of another player's castle). The data file's first quests open when the player
+    /// has none yet, open or done.
     /// </summary>
     private void PushQuests()
     {
+        JObject message = new JObject();
+        if (mSessionPlayerID != mState.PlayerID)
+        {
+            message["questList"] = new JArray();
+            message["finishedQuest"] = new JArray();
+            Send("RPC_GS2C_SendQuest", message);
+            return;
+        }
         if (mState.Quests.Count == 0 && mState.FinishedQuests.Count == 0)
         {
             foreach (JObject data in ((JArray)World.Data["quests"] ?? new JArray()).OfType<JObject>().Where(x => (bool?)x["first"] == true))
@@ -60,7 +69,6 @@ public partial class GameConnection
                 OpenQuest((string)data["nameKey"]);
             }
         }
-        JObject message = new JObject();
         message["questList"] = new JArray(Copies(mState.Quests));
         message["finishedQuest"] = new JArray(mState.FinishedQuests);
         message["currentTriggers"] = new JArray(mState.QuestTriggers);
