@@ -995,9 +995,6 @@ public class WebServer
     // Billing =========================================================
 
     /// <summary>
-    /// The billing stand-in sells nothing: empty parallel lists.
-    /// </summary>
-    /// <summary>
     /// The crown packages of data/web.json as parallel lists; the store (StoreKit) takes the
     /// payment, and this stand-in's store takes none.
     /// </summary>
