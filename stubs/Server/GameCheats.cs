@@ -1,4 +1,4 @@
-// Stand-in for the game server: the cheat window's requests (for accounts that web.json marks as cheaters), the temple's morale boost and the conquest standings.
+// Stand-in for the game server: the cheat window's requests (for accounts that web.json marks as cheaters) and the temple's morale boost.
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -144,43 +144,5 @@ public partial class GameConnection
         Respond(q, 0);
         PushPlayer();
         Push("RPC_GS2C_UpdateMorale", "moraleBonus", Morale());
-    }
-
-    /// <summary>
-    /// PvpMapState: the territory's players by victory points, highest first.
-    /// </summary>
-    private JObject MapState()
-    {
-        JArray list = PlayerList(mState.Territory);
-        JArray rank = new JArray();
-        int place = 1;
-        foreach (JObject p in list.OfType<JObject>().OrderByDescending(p => (double)p["VictoryPoint"]))
-        {
-            JObject row = new JObject();
-            row["Rank"] = place;
-            row["Name"] = p["PlayerName"];
-            row["VictoryPoint"] = p["VictoryPoint"];
-            row["PlayerID"] = p["PlayerID"];
-            row["VP"] = ((double)p["VictoryPoint"]).ToString();
-            row["R"] = place.ToString();
-            row["IsMe"] = (int)p["PlayerID"] == mState.PlayerID;
-            row["AllianceID"] = p["AllianceID"];
-            rank.Add(row);
-            place++;
-        }
-        JObject state = new JObject();
-        state["list"] = new JArray(list.OfType<JObject>().Select(p => new JObject(
-            new JProperty("PlayerID", p["PlayerID"]),
-            new JProperty("VictoryPoint", p["VictoryPoint"]),
-            new JProperty("PlayerName", p["PlayerName"]),
-            new JProperty("AllianceID", p["AllianceID"]))));
-        state["WinCondition"] = 0f;
-        state["WinPlayerID"] = 0;
-        state["WinAllianceID"] = 0;
-        state["WinTime"] = 0;
-        state["State"] = 0;
-        state["BeginTime"] = World.TerritoryData(mState.Territory)["StartTime"];
-        state["Rank"] = rank;
-        return state;
     }
 }
