@@ -144,6 +144,16 @@ public class CastleJobTests
             "click panel/table/KnightItem001",
             "wait 10",
             "show",
+            "click btn_change",
+            "wait 10",
+            "click Item0/btn_buy",
+            "wait 60",
+            "click Item0/btn_use",
+            "wait 10",
+            "type UI_Rename/lbl_text_name_bk Sir Brave",
+            "click UI_Rename/ok",
+            "wait 30",
+            "show",
             "click btn_dismiss",
             "wait 5",
             "click Image_Button_ok",
@@ -151,7 +161,7 @@ public class CastleJobTests
             "show",
         }).ToArray());
 
-        string[] shows = Shows(output, 4);
+        string[] shows = Shows(output, 5);
         Assert.Contains("content  label \"Recruit Sir Bertram for [cbfafa]100[-] Gold\"", shows[1]);
         // The recruited knight leaves the tavern's candidates.
         Assert.Contains("panel/table/KnightItem/Knight  label \"Dame Cyra\"", shows[2]);
@@ -162,9 +172,12 @@ public class CastleJobTests
         Assert.Contains("panel/table/KnightItem001/lbl_name  label \"Sir Bertram\"", shows[3]);
         Assert.Contains("lbl_status  label \"Status: [cbfafa]Quartered\"", shows[3]);
         Assert.Contains("lbl_cp  label \"Command Points: [cbfafa]10\"", shows[3]);
+        // Renamed with the rename item bought from the shop.
+        Assert.Contains("panel/table/KnightItem001/lbl_name  label \"Sir Brave\"", shows[4]);
+        Assert.Contains("name  label \"Sir Brave\"", shows[4]);
         // Dismissed: the hall holds the starting knight alone.
-        Assert.Contains("room_availability  label \"1/2\"", shows[4]);
-        Assert.DoesNotContain("KnightItem001", shows[4]);
+        Assert.Contains("room_availability  label \"1/2\"", shows[5]);
+        Assert.DoesNotContain("KnightItem001", shows[5]);
     }
 
     [Fact]
