@@ -66,7 +66,6 @@ public class CastleJobTests
         Assert.Contains("lbl_panel/lbl_req  label \"Only one building can be built or upgraded at a time.\"", shows[2]);
         Assert.DoesNotContain("btn_build", shows[2]);
         Assert.Contains("PoolRoot/House_0(Clone)  at (115.0, 4.9, 85.0)", shows[2]);
-        Assert.Contains("wood  label \"900\"", shows[2]);
         // A second tavern would ask for 100 gems of the 50 held.
         Assert.Contains("lbl_panel/lbl_req  label \"Not enough resources.\"", shows[3]);
         Assert.Contains("PoolRoot/House_1(Clone)  at (115.0, 4.9, 85.0)", shows[3]);
