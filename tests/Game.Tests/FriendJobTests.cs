@@ -76,6 +76,10 @@ public class FriendJobTests
             "waitfor visitjob2 Kingdom 600",
             "wait 30",
             "show",
+            "tap PoolRoot/TownCenter_pro_1(Clone)",
+            "click btn_enter",
+            "waitfor Barracks_1 600",
+            "show",
             "click button0",
             "waitfor visitjob1 Kingdom 600",
             "show",
@@ -87,7 +91,10 @@ public class FriendJobTests
         Assert.Contains("PoolRoot/TownCenter_pro_1(Clone)", shows[2]);
         Assert.Contains("button0  button", shows[2]);
         Assert.DoesNotContain("window UI_MainMenu", shows[2]);
-        Assert.Contains("lbl_name  label \"visitjob1 Kingdom\"", shows[3]);
-        Assert.Contains("window UI_MainMenu", shows[3]);
+        // The friend's castle, entered through the friend's province Town Center.
+        Assert.Contains("lbl_name  label \"visitjob2 Kingdom\"", shows[3]);
+        Assert.Contains("PoolRoot/Barracks_1(Clone)", shows[3]);
+        Assert.Contains("lbl_name  label \"visitjob1 Kingdom\"", shows[4]);
+        Assert.Contains("window UI_MainMenu", shows[4]);
     }
 }
