@@ -503,11 +503,38 @@ public partial class GameConnection
         Push("RPC_GS2C_RemoveBuilding", "buildingID", buildingID);
     }
 
+    /// <summary>
+    /// Target 0 is the fortress teleport (UI_MineFortressInfo): it uses up a teleport item and the
+    /// fortress moves to the first free cell of the data file's fortressPositions (a plain rule);
+    /// every session of the territory gets the moved building.
+    /// </summary>
     private void BuildingTeleport(JObject q)
     {
         JObject building = FindBuilding((int)q["buildingID"]);
         int scene = (int)q["scene"];
         int position = (int)q["targetPosition"];
+        if (building != null && position == 0)
+        {
+            List<int> taken = World.States.Where(s => s.Territory == mState.Territory)
+                .SelectMany(s => s.Buildings).Where(b => (int)b["Scene"] == scene).Select(b => (int)b["Position"]).ToList();
+            position = ((JArray)World.Data["fortressPositions"]).Select(p => (int)p).FirstOrDefault(p => !taken.Contains(p));
+            if (position == 0)
+            {
+                Respond(q, 1);
+                return;
+            }
+            if (!TakeItemOfEffect(q, EFFECT_TELEPORT_BUILDING))
+            {
+                return;
+            }
+            building["Position"] = position;
+            Respond(q, 0);
+            foreach (GameConnection session in Sessions(mState.Territory, 0))
+            {
+                session.Push("RPC_GS2C_UpdateBuilding", "building", building.DeepClone());
+            }
+            return;
+        }
         if (building == null || mState.Buildings.Any(b => (int)b["Scene"] == scene && (int)b["Position"] == position))
         {
             Respond(q, 1);
@@ -905,7 +932,7 @@ public partial class GameConnection
     /// speed-up (type 1, param1 the building) ends the building's timer, whatever is left (a plain rule); a resource pack adds its
     /// Amount of its ResourceType; a knight refresh gives new tavern candidates; a market refresh
     /// starts the exchange count over. Result 1 for an item not held, 2 for one not used so (a
-    /// rename item goes with its rename request).
+    /// rename or teleport item goes with its own request).
     /// </summary>
     private void UseItem(JObject q)
     {
@@ -953,6 +980,7 @@ public partial class GameConnection
     private const int EFFECT_REFRESH_MARKET = 5;
     private const int EFFECT_RENAME_KNIGHT = 6;
     private const int EFFECT_RENAME_FORTRESS = 7;
+    private const int EFFECT_TELEPORT_BUILDING = 11;
 
     /// <summary>
     /// The listItemEffect row of a shop item, null when it has none.

@@ -15,7 +15,7 @@ public class ItemJobTests
             "click shop_btn",
             "waitfor 1 Hour Speed-Up 600",
             "click ProductionButton",
-            "waitfor FoodPack 600",
+            "waitfor Food Pack 600",
             "click Item0/btn_buy",
             "waitfor Item0/lbl_count  label \"1\" 600",
             "click Item0/btn_use",
@@ -25,7 +25,7 @@ public class ItemJobTests
 
         Assert.Contains("Request RPC_C2GS_UseItem", output);
         string used = AccountJobTests.LastShown(output);
-        Assert.Contains("Item0/lbl_name  label \"FoodPack\"", used);
+        Assert.Contains("Item0/lbl_name  label \"Food Pack\"", used);
         Assert.Contains("Item0/lbl_count  label \"0\"", used);
         Assert.Contains("food  label \"2,000\"", used);
         Assert.Contains("lbl_money  label \"90\"", used);

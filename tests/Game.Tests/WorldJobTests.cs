@@ -122,6 +122,35 @@ public class WorldJobTests
     }
 
     [Fact]
+    public void ATeleportItemMovesTheFortress()
+    {
+        string output = Play.Run(Join("worldjob6").Concat(ToWorld).Concat(new[]
+        {
+            "click ChangeSceneBtn",
+            "wait 10",
+            "show",
+            "tap PoolRoot/Fortress_1(Clone)",
+            "waitfor window UI_MineFortressInfo 60",
+            "click btn_change",
+            "waitfor Item0001/btn_buy 60",
+            "click Item0001/btn_buy",
+            "waitfor Item0001/lbl_count  label \"1\" 120",
+            "click Item0001/btn_use",
+            "wait 30",
+            "show",
+        }).ToArray());
+
+        string[] shows = output.Split("> show");
+        string pattern = "fortress/lbl_position  label \"\\(\\d+,\\d+\\)\"";
+        Match before = Regex.Match(shows[2], pattern);
+        Match after = Regex.Match(shows[3], pattern);
+        Assert.True(before.Success && after.Success, output);
+        Assert.NotEqual(before.Value, after.Value);
+        // Target 0 asks the server for a free place; the fortress does not land on cell 0.
+        Assert.DoesNotContain("(0,0)", after.Value);
+    }
+
+    [Fact]
     public void AConvoyShowsItsTimerAtTheWarInstitute()
     {
         string output = Play.Run(Join("worldjob3").Concat(new[]
