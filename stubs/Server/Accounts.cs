@@ -49,6 +49,9 @@ public class Account
     /// <summary>Player level, the "rank" of the client's player replies.</summary>
     public int Rank;
     public int Embassy;
+    /// <summary>Diplomacy actions (bounty shares taken) on the day BountyActionsDay.</summary>
+    public int BountyActions;
+    public DateTime BountyActionsDay;
     /// <summary>Item id to quantity owned.</summary>
     public Dictionary<int, int> Inventory = new Dictionary<int, int>();
     /// <summary>Player ids of accepted friends.</summary>

@@ -222,6 +222,7 @@ public partial class GameConnection
             }
         }
         mState = World.GetState(owner != null ? owner.UserID : playerID, playerName, territory);
+        mSessionPlayerID = playerID;
         mState.Player["PlayerName"] = playerName;
         Respond(q, 0);
 

@@ -193,6 +193,7 @@ public partial class GameConnection
             knight["Experience"] = (int)knight["Experience"] + (int)spoils["E"];
             target["Bounty"] = 0;
             target["BountyCount"] = 0;
+            target["BountyPlayer"] = string.Empty;
             Push("RPC_GS2C_UpdateBuilding", "building", target.DeepClone());
         }
         content["AR"] = spoils;
@@ -358,12 +359,46 @@ public partial class GameConnection
     }
 
     /// <summary>
-    /// The level of the player's embassy (0 without one), as the client's EmbassyCode; the web
-    /// service's account answers it too.
+    /// The player of this connection: in a ViewSession the visitor, while mState is the owner's.
+    /// </summary>
+    private int mSessionPlayerID;
+
+    private static int EmbassyLevel(TerritoryState state)
+    {
+        return state.Buildings.Where(b => (int)b["Type"] == 20).Select(b => (int)b["Level"]).DefaultIfEmpty(0).Max();
+    }
+
+    /// <summary>
+    /// The diplomacy actions (bounty shares taken) of an account today: a plain rule, the count
+    /// starts again each UTC day.
+    /// </summary>
+    private static int BountyActions(Account account)
+    {
+        if (account.BountyActionsDay != DateTime.UtcNow.Date)
+        {
+            account.BountyActionsDay = DateTime.UtcNow.Date;
+            account.BountyActions = 0;
+        }
+        return account.BountyActions;
+    }
+
+    private void PushValue(int type, int value)
+    {
+        JObject message = new JObject();
+        message["type"] = type;
+        message["value"] = value;
+        Send("RPC_GS2C_UpdateValue", message);
+    }
+
+    /// <summary>
+    /// The level of the territory owner's embassy (0 without one) as the client's OwnerEmbassyCode,
+    /// and in the player's own session as its EmbassyCode too (a visitor keeps its own, which the
+    /// web service's account answers); and the session player's diplomacy actions (BountyCount).
     /// </summary>
     private void PushEmbassy()
     {
-        int level = mState.Buildings.Where(b => (int)b["Type"] == 20).Select(b => (int)b["Level"]).DefaultIfEmpty(0).Max();
+        int level = EmbassyLevel(mState);
+        int actions = 0;
         lock (Accounts.Lock)
         {
             Account account = Accounts.FindByID(mState.PlayerID);
@@ -371,11 +406,18 @@ public partial class GameConnection
             {
                 account.Embassy = level;
             }
+            Account player = Accounts.FindByID(mSessionPlayerID);
+            if (player != null)
+            {
+                actions = BountyActions(player);
+            }
         }
-        JObject message = new JObject();
-        message["type"] = 2;
-        message["value"] = level;
-        Send("RPC_GS2C_UpdateValue", message);
+        if (mSessionPlayerID == mState.PlayerID)
+        {
+            PushValue(2, level);
+        }
+        PushValue(4, level);
+        PushValue(3, actions);
     }
 
     /// <summary>
@@ -386,7 +428,7 @@ public partial class GameConnection
     {
         JObject building = FindBuilding((int)q["buildingID"]);
         int method = (int)q["method"];
-        int level = mState.Buildings.Where(b => (int)b["Type"] == 20).Select(b => (int)b["Level"]).DefaultIfEmpty(0).Max();
+        int level = EmbassyLevel(mState);
         JObject limit = World.Table("listEmbassyLimit").OfType<JObject>().FirstOrDefault(l => (int)l["Level"] == level);
         int posted = mState.Buildings.Count(b => (int)b["Bounty"] == 1);
         if (building == null || (int)building["Type"] != 23 || (method == 1 && (limit == null || posted >= (int)limit["Bounties"])))
@@ -402,22 +444,35 @@ public partial class GameConnection
     }
 
     /// <summary>
-    /// A helper's bounty event on a village of the territory viewed: type 1 completes the helper's
-    /// share (the village's BountyCount grows, up to its level); type 0 only accepts.
+    /// A helper's bounty event on a village of the territory viewed (not the helper's own): type 1
+    /// takes a share of the bounty, so the village's BountyCount grows (up to its level, when the
+    /// owner may attack it), the helper is listed in its BountyPlayer and one of the helper's
+    /// diplomacy actions (the Actions of its embassy's level) is used; type 0 only accepts.
     /// </summary>
     private void BountyEvent(JObject q)
     {
         JObject building = FindBuilding((int)q["buildingID"]);
-        if (building == null || (int)building["Bounty"] != 1 || (int)building["BountyCount"] >= (int)building["Level"])
+        lock (Accounts.Lock)
         {
-            Respond(q, 1);
-            return;
+            Account helper = Accounts.FindByID(mSessionPlayerID);
+            JObject limit = helper == null ? null : World.Table("listEmbassyLimit").OfType<JObject>().FirstOrDefault(l => (int)l["Level"] == helper.Embassy);
+            if (building == null || (int)building["Bounty"] != 1 || (int)building["BountyCount"] >= (int)building["Level"]
+                || mSessionPlayerID == mState.PlayerID || limit == null || BountyActions(helper) >= (int)limit["Actions"])
+            {
+                Respond(q, 1);
+                return;
+            }
+            Respond(q, 0);
+            if ((int)q["type"] != 1)
+            {
+                return;
+            }
+            helper.BountyActions++;
+            PushValue(3, helper.BountyActions);
         }
-        Respond(q, 0);
-        if ((int)q["type"] == 1)
-        {
-            building["BountyCount"] = (int)building["BountyCount"] + 1;
-            Push("RPC_GS2C_UpdateBuilding", "building", building.DeepClone());
-        }
+        string players = (string)building["BountyPlayer"];
+        building["BountyCount"] = (int)building["BountyCount"] + 1;
+        building["BountyPlayer"] = string.IsNullOrEmpty(players) ? mSessionPlayerID.ToString() : players + "," + mSessionPlayerID;
+        Push("RPC_GS2C_UpdateBuilding", "building", building.DeepClone());
     }
 }

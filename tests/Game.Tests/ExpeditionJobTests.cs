@@ -13,15 +13,17 @@ public class ExpeditionJobTests
     /// </summary>
     private static string[] ToTheVillage(string name)
     {
-        return Play.Register(name).Concat(new[]
-        {
-            "click ChangeSceneBtn",
-            "waitfor goto_castle_normal 600",
-            "wait 30",
-            "tap 165 155",
-            "waitfor window UI_BarbarianVillage 60",
-        }).ToArray();
+        return Play.Register(name).Concat(mToTheVillage).ToArray();
     }
+
+    private static readonly string[] mToTheVillage =
+    {
+        "click ChangeSceneBtn",
+        "waitfor goto_castle_normal 600",
+        "wait 30",
+        "tap 165 155",
+        "waitfor window UI_BarbarianVillage 60",
+    };
 
     [Fact]
     public void AnAttackOnTheVillageLeavesAReportOfWhatWasSent()
@@ -194,5 +196,51 @@ public class ExpeditionJobTests
         Assert.Contains("Image_Button_1_CloseBounty  button", shows[2]);
         Assert.Contains("Image_Button_3_Attack  button (disabled)", shows[2]);
         Assert.Contains("lbl_tex_message  label \"The bounty is not completed yet.\"", shows[2]);
+    }
+
+    [Fact]
+    public void ABountyIsTakenByAVisitingFriendAndTheAttackEndsIt()
+    {
+        Play.Run(Play.Register("bountyjob2"));
+        Play.Run(Play.Register("bountyjob1").Concat(FriendJobTests.SendFriendRequest("bountyjob2", "Help me")).Concat(mToTheVillage)
+            .Concat(new[] { "click Image_Button_1_OpenBounty", "wait 30" }).ToArray());
+        string helper = Play.Run(AccountJobTests.Login("bountyjob2").Concat(FriendJobTests.AcceptFriendRequest()).Concat(new[]
+        {
+            "click FriendMenuBtn",
+            "waitfor name  label \"bountyjob1\" 600",
+            "click panel/table/item",
+            "click Visit",
+            "waitfor bountyjob1 Kingdom 600",
+            "wait 30",
+            "tap 165 155",
+            "wait 30",
+            "tap 165 155",
+            "wait 10",
+            "show",
+        }).ToArray());
+        string owner = Play.Run(AccountJobTests.Login("bountyjob1").Concat(mToTheVillage).Concat(new[]
+        {
+            "wait 10",
+            "show",
+            "click Image_Button_3_Attack",
+            "waitfor window UI_KnightBattle 60",
+            "click knight_list/table/knight_avatar",
+            "click btn_fight",
+            "waitfor 2,100 900",
+            "tap 165 155",
+            "waitfor window UI_BarbarianVillage 60",
+            "wait 10",
+            "show",
+        }).ToArray());
+
+        Assert.Contains("No bounty is posted here.", AccountJobTests.LastShown(helper));
+        string[] shows = owner.Split("> show");
+        Assert.Equal(3, shows.Length);
+        // The helper's share completes the level-1 village's bounty: the owner may attack.
+        Assert.Contains("Image_Button_3_Attack  button", shows[1]);
+        Assert.DoesNotContain("Image_Button_3_Attack  button (disabled)", shows[1]);
+        Assert.DoesNotContain("CloseBounty", shows[1]);
+        // The won attack ends it: a bounty can be posted again.
+        Assert.Contains("Image_Button_1_OpenBounty  button", shows[2]);
     }
 }
