@@ -227,7 +227,7 @@ public partial class GameConnection
             knight["Master"] = target.PlayerID;
             knight["OriginalKnightID"] = homeKnight["ID"];
             knight["OriginalTerritory"] = homeKnight["Territory"];
-            knight["BelongScene"] = 1;
+            knight["BelongScene"] = fortress["ID"];
             knight["QuarteredScene"] = 1;
             knight["QuarteredPosition"] = fortress["Position"];
             knight["Status"] = 3;

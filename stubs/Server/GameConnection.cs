@@ -164,6 +164,7 @@ public partial class GameConnection
             case "RPC_C2GS_OpenFog": OpenFog(q); break;
             case "RPC_C2GS_BountyModify": BountyModify(q); break;
             case "RPC_C2GS_BountyEvent": BountyEvent(q); break;
+            case "RPC_C2GS_Incoming": Incoming(q); break;
             case "RPC_C2GS_KnightReturned": KnightReturned(q); break;
             case "RPC_C2GS_SellResource": Trade(q, true); break;
             case "RPC_C2GS_BuyResource": Trade(q, false); break;
@@ -256,7 +257,7 @@ public partial class GameConnection
         Push("RPC_GS2C_LoadPlayerKnightList", "listKnight", new JArray(Copies(mState.Knights)));
         Push("RPC_GS2C_LoadPlayerCandidateKnightList", "listCandidateKnight", new JArray(Copies(mState.Candidates)));
         Push("RPC_GS2C_LoadPlayerCandidateKnightRefreshTime", "refreshTime", CandidateRefreshLeft());
-        Push("RPC_GS2C_LoadPlayerExpeditionList", "listExpedition", new JArray(Copies(mState.Expeditions)));
+        Push("RPC_GS2C_LoadPlayerExpeditionList", "listExpedition", new JArray(Copies(mState.Expeditions.Concat(IncomingAttacks()))));
         PushReportTitles();
         Push("RPC_GS2C_LoadAllPlayerList", "listPlayer", PlayerList(territory));
         Push("RPC_GS2C_LoadAllianceList", "listAlliance", new JArray(World.Alliances.Where(a => a.Territory == territory)
@@ -751,14 +752,14 @@ public partial class GameConnection
         expedition["Scene"] = TargetScene((int)q["targetPosition"]);
         expedition["PlayerID"] = mState.PlayerID;
         expedition["Knight"] = knight["ID"];
-        expedition["OriginPosition"] = World.Data["provinceOrigin"];
+        expedition["OriginPosition"] = DispatchOrigin((int)expedition["Scene"]);
         expedition["TargetPosition"] = q["targetPosition"];
         expedition["Duration"] = (float)World.Data["expeditionSeconds"];
         expedition["Delay"] = 0f;
         expedition["BeginTime"] = DateTime.UtcNow;
-        expedition["SchemaAction"] = q["schemaAction"];
+        expedition["SchemaAction"] = SchemaAction((int)expedition["Scene"], (int)q["schemaAction"]);
         expedition["ActionData"] = 0;
-        expedition["Status"] = 0;
+        expedition["Status"] = 1;
         foreach (string name in new[] { "Gold", "Wood", "Food", "Ore", "PreciousStone", "Population" })
         {
             expedition[name] = 0;
@@ -767,6 +768,7 @@ public partial class GameConnection
         knight["Status"] = 4;
         Respond(q, 0);
         Push("RPC_GS2C_LoadExpedition", "expedition", expedition.DeepClone());
+        PushToDefender(expedition, (int)expedition["TargetPosition"]);
     }
 
     private void SetKnightStatus(JObject q, int knightID, int status)
@@ -789,7 +791,7 @@ public partial class GameConnection
     private void KnightReturned(JObject q)
     {
         int knightID = (int)q["knight"];
-        if (mState.Expeditions.Any(e => (int)e["Knight"] == knightID && ((int)e["Status"] == 0 || ((DateTime)e["BeginTime"]).AddSeconds((float)e["Duration"]) > DateTime.UtcNow)))
+        if (mState.Expeditions.Any(e => (int)e["Knight"] == knightID && ((int)e["Status"] == 1 || ((DateTime)e["BeginTime"]).AddSeconds((float)e["Duration"]) > DateTime.UtcNow)))
         {
             Respond(q, 0);
             return;

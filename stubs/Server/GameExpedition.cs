@@ -1,11 +1,12 @@
 // Stand-in for the game server: knights on the map (arrival, settling, return, recall), the harvesters they build, scout data, bounties and the fog of war.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
 /// <summary>
 /// The expeditions run on the server's clock (OnTick): at BeginTime + Duration an outbound
-/// expedition (Status 0) arrives and is settled, and the returning one (Status 2) is home after
+/// expedition (Status 1) arrives and is settled, and the returning one (Status 2) is home after
 /// its Duration again.
 ///
 /// Settling, a plain rule in place of the real server's battle: the attacker's troops are the
@@ -25,8 +26,99 @@ public partial class GameConnection
     /// </summary>
     private int TargetScene(int position)
     {
-        JObject target = mState.Buildings.FirstOrDefault(b => (int)b["Position"] == position && (int)b["Scene"] != 2);
+        JObject target = mState.Buildings.Concat(OthersWorldBuildings()).FirstOrDefault(b => (int)b["Position"] == position && (int)b["Scene"] != 2);
         return target != null ? (int)target["Scene"] : 3;
+    }
+
+    /// <summary>
+    /// The expedition's SchemaAction (ExpeditionSchemaAction) for a dispatch's schemaAction: the
+    /// world map's fortress windows send Enum_BattleAction (Attack 0, Scout 1, Defend 5), the
+    /// province's windows ExpeditionSchemaAction itself.
+    /// </summary>
+    private static int SchemaAction(int scene, int schemaAction)
+    {
+        if (scene != 1)
+        {
+            return schemaAction;
+        }
+        switch (schemaAction)
+        {
+            case 0: return 1;
+            case 1: return 3;
+            case 5: return 4;
+            default: return schemaAction;
+        }
+    }
+
+    /// <summary>
+    /// Where a dispatch sets out: on the world map the player's fortress, else the province's town
+    /// center.
+    /// </summary>
+    private JToken DispatchOrigin(int scene)
+    {
+        JObject fortress = mState.Buildings.FirstOrDefault(b => (int)b["Scene"] == 1 && (int)b["Type"] == 25);
+        return scene == 1 && fortress != null ? fortress["Position"] : World.Data["provinceOrigin"];
+    }
+
+    /// <summary>
+    /// An expedition against another player's building of the territory (its position before any
+    /// turn back) reaches that player's sessions there too, whose client counts an outbound
+    /// (Status 1) battle in its incoming-attack alert.
+    /// </summary>
+    private void PushToDefender(JObject expedition, int targetPosition)
+    {
+        JObject target = OthersWorldBuildings().FirstOrDefault(b => (int)b["Position"] == targetPosition);
+        if (target == null)
+        {
+            return;
+        }
+        foreach (GameConnection connection in Sessions(mState.Territory, (int)target["Owner"]))
+        {
+            connection.Push("RPC_GS2C_LoadExpedition", "expedition", expedition.DeepClone());
+        }
+    }
+
+    /// <summary>
+    /// The other players' outbound battle expeditions against this player's buildings.
+    /// </summary>
+    private IEnumerable<JObject> IncomingAttacks()
+    {
+        return World.States.Where(s => s.Territory == mState.Territory && s.PlayerID != mState.PlayerID).SelectMany(s => s.Expeditions)
+            .Where(e => (int)e["Status"] == 1 && (int)e["SchemaAction"] == 1
+                && mState.Buildings.Any(b => (int)b["Scene"] == (int)e["Scene"] && (int)b["Position"] == (int)e["TargetPosition"]))
+            .ToList();
+    }
+
+    /// <summary>
+    /// The attacks on their way (Data_IncomingAttack): seconds to arrival, the attacker, the
+    /// building attacked, where the attack comes from (a world map position: x * 32 + z, 32 the
+    /// mapHeightCount of data/Config/WORLD_MapConfig.xml) and the knight's level and troops.
+    /// </summary>
+    private void Incoming(JObject q)
+    {
+        JArray list = new JArray();
+        foreach (JObject expedition in IncomingAttacks())
+        {
+            TerritoryState attacker = World.States.First(s => s.Territory == mState.Territory && s.PlayerID == (int)expedition["PlayerID"]);
+            JObject knight = attacker.Knights.FirstOrDefault(k => (int)k["ID"] == (int)expedition["Knight"]);
+            JObject target = mState.Buildings.First(b => (int)b["Scene"] == (int)expedition["Scene"] && (int)b["Position"] == (int)expedition["TargetPosition"]);
+            JObject item = new JObject();
+            item["ETATime"] = (float)(((DateTime)expedition["BeginTime"]).AddSeconds((float)expedition["Duration"]) - DateTime.UtcNow).TotalSeconds;
+            item["PlayerID"] = attacker.PlayerID;
+            item["PlayerName"] = attacker.Player["PlayerName"];
+            item["BuildingType"] = target["Type"];
+            // The client shows the cell as (LocationX / 102, LocationX % 102).
+            item["LocationX"] = (int)expedition["OriginPosition"] / 32 * 102 + (int)expedition["OriginPosition"] % 32;
+            item["LocationY"] = (int)expedition["OriginPosition"] % 32;
+            item["KnightLevel"] = knight != null ? knight["Level"] : 0;
+            foreach (string name in World.MilitaryNames)
+            {
+                item[name] = knight != null ? knight[name] : 0;
+            }
+            list.Add(item);
+        }
+        Respond(q, 0);
+        Push("RPC_GS2C_Incoming", "listIncoming", list);
     }
 
     /// <summary>
@@ -36,7 +128,7 @@ public partial class GameConnection
     private void RecallKnight(JObject q)
     {
         int knightID = (int)q["knight"];
-        JObject expedition = mState.Expeditions.FirstOrDefault(e => (int)e["Knight"] == knightID && (int)e["Status"] == 0);
+        JObject expedition = mState.Expeditions.FirstOrDefault(e => (int)e["Knight"] == knightID && (int)e["Status"] == 1);
         if (expedition == null)
         {
             SetKnightStatus(q, knightID, 5);
@@ -44,7 +136,9 @@ public partial class GameConnection
         }
         DateTime now = DateTime.UtcNow;
         double elapsed = Math.Min((now - (DateTime)expedition["BeginTime"]).TotalSeconds, (float)expedition["Duration"]);
+        int targetPosition = (int)expedition["TargetPosition"];
         TurnBack(expedition, now, (float)Math.Max(0, elapsed));
+        PushToDefender(expedition, targetPosition);
         JObject knight = FindKnight(knightID);
         knight["Status"] = 5;
         Respond(q, 0);
@@ -79,10 +173,12 @@ public partial class GameConnection
                 continue;
             }
             JObject knight = FindKnight((int)expedition["Knight"]);
-            if ((int)expedition["Status"] == 0)
+            if ((int)expedition["Status"] == 1)
             {
+                int targetPosition = (int)expedition["TargetPosition"];
                 Arrive(expedition, knight);
                 TurnBack(expedition, now, (float)World.Data["expeditionSeconds"]);
+                PushToDefender(expedition, targetPosition);
             }
             else
             {

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 
 using Xunit;
 
@@ -242,5 +243,47 @@ public class ExpeditionJobTests
         Assert.DoesNotContain("CloseBounty", shows[1]);
         // The won attack ends it: a bounty can be posted again.
         Assert.Contains("Image_Button_1_OpenBounty  button", shows[2]);
+    }
+
+    /// <summary>
+    /// After the join, until the campaign's session has the fortress.
+    /// </summary>
+    private static readonly string[] mJoined = { "wait 90" };
+
+    [Fact]
+    public async System.Threading.Tasks.Task AnAttackOnAnotherPlayersFortressAlertsItsOwner()
+    {
+        string joined = Play.Run(WorldJobTests.Join("incomingjob1").Concat(mJoined).Concat(WorldJobTests.ToWorld).Concat(new[] { "click ChangeSceneBtn", "wait 10", "show" }).ToArray());
+        Match position = Regex.Match(AccountJobTests.LastShown(joined), "fortress/lbl_position  label \"\\((\\d+),(\\d+)\\)\"");
+        Assert.True(position.Success, joined);
+        System.Threading.Tasks.Task<string> defender = System.Threading.Tasks.Task.Run(() => Play.Run(AccountJobTests.Login("incomingjob1").Concat(new[]
+        {
+            "click buttonPVPPVE",
+            "waitfor show_fortress_list_normal 600",
+            "waitfor Incoming Attack 3000",
+            "show",
+            "click UI_AttackComingTip",
+            "waitfor window UI_IncomingAttacks 120",
+            "wait 10",
+            "show",
+        }).ToArray()));
+        Play.Run(WorldJobTests.Join("incomingjob2").Concat(mJoined).Concat(WorldJobTests.ToWorld).Concat(new[]
+        {
+            string.Format("tap {0} {1}", int.Parse(position.Groups[1].Value) * 10 + 5, int.Parse(position.Groups[2].Value) * 10 + 5),
+            "waitfor window UI_OtherFortressInfo 60",
+            "click btn_attack",
+            "waitfor window UI_KnightBattle 60",
+            "click knight_list/table/knight_avatar",
+            "click btn_fight",
+            "wait 30",
+        }).ToArray());
+
+        string[] shows = (await defender).Split("> show");
+        Assert.Equal(3, shows.Length);
+        Assert.Contains("lbl_IncomingAttackNum  label \"Incoming Attack[1]\"", shows[1]);
+        // The attacker's knight and troops, and the fortress attacked.
+        Assert.Contains("Item/lb_listplayer  label \"incomingjob2\"", shows[2]);
+        Assert.Contains("Item/lb_listswordsmen  label \"5\"", shows[2]);
+        Assert.Contains("Item/lb_listdes  label \"Fortress\"", shows[2]);
     }
 }

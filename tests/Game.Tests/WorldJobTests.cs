@@ -15,7 +15,7 @@ public class WorldJobTests
     /// Registers, then joins the campaign at the War Institute with the castle's knight; the War
     /// Institute window stays open.
     /// </summary>
-    private static string[] Join(string name)
+    public static string[] Join(string name)
     {
         return Play.Register(name).Concat(new[]
         {
@@ -38,7 +38,7 @@ public class WorldJobTests
     /// From the castle to the world (the War Institute closed), past the campaign intro's three
     /// pages.
     /// </summary>
-    private static readonly string[] ToWorld =
+    public static readonly string[] ToWorld =
     {
         "click UI_WarInstitute/close",
         "show",
