@@ -245,15 +245,10 @@ public class ExpeditionJobTests
         Assert.Contains("Image_Button_1_OpenBounty  button", shows[2]);
     }
 
-    /// <summary>
-    /// After the join, until the campaign's session has the fortress.
-    /// </summary>
-    private static readonly string[] mJoined = { "wait 90" };
-
     [Fact]
     public async System.Threading.Tasks.Task AnAttackOnAnotherPlayersFortressAlertsItsOwner()
     {
-        string joined = Play.Run(WorldJobTests.Join("incomingjob1").Concat(mJoined).Concat(WorldJobTests.ToWorld).Concat(new[] { "click ChangeSceneBtn", "wait 10", "show" }).ToArray());
+        string joined = Play.Run(WorldJobTests.Join("incomingjob1").Concat(WorldJobTests.ToWorld).Concat(new[] { "click ChangeSceneBtn", "wait 10", "show" }).ToArray());
         Match position = Regex.Match(AccountJobTests.LastShown(joined), "fortress/lbl_position  label \"\\((\\d+),(\\d+)\\)\"");
         Assert.True(position.Success, joined);
         System.Threading.Tasks.Task<string> defender = System.Threading.Tasks.Task.Run(() => Play.Run(AccountJobTests.Login("incomingjob1").Concat(new[]
@@ -267,7 +262,7 @@ public class ExpeditionJobTests
             "wait 10",
             "show",
         }).ToArray()));
-        Play.Run(WorldJobTests.Join("incomingjob2").Concat(mJoined).Concat(WorldJobTests.ToWorld).Concat(new[]
+        Play.Run(WorldJobTests.Join("incomingjob2").Concat(WorldJobTests.ToWorld).Concat(new[]
         {
             string.Format("tap {0} {1}", int.Parse(position.Groups[1].Value) * 10 + 5, int.Parse(position.Groups[2].Value) * 10 + 5),
             "waitfor window UI_OtherFortressInfo 60",

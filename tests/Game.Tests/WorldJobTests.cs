@@ -30,7 +30,9 @@ public class WorldJobTests
             "click UI_SendConvoyKnightList/panel/table/KnightItem",
             "click UI_SendConvoyKnightList/btn_ok",
             "waitfor btn_convoy 300",
-            "wait 30",
+            // The campaign's session then gets the first load (its player's state 1, which the
+            // world button waits for) a message a frame after its login's.
+            "wait 120",
         }).ToArray();
     }
 
