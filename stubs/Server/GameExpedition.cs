@@ -14,7 +14,9 @@ using Newtonsoft.Json.Linq;
 /// "barbarianVillages" for its level. The side with more troops wins (a tie goes to the
 /// defender); the loser loses all its troops, the winner half as many as the loser had (rounded
 /// down), taken from its troop types in Enum_MilitaryType order. A won attack brings the
-/// village's resources and experience home and ends its bounty. A scout brings back what the
+/// village's resources and experience home and ends its bounty. Another player's building is
+/// defended by its garrison (its Data_Military), which keeps what is left, and its owner gets the
+/// defence report; such a win brings nothing home. A scout brings back what the
 /// target holds; an expedition to uncharted land opens the fog on its cell.
 /// </summary>
 public partial class GameConnection
@@ -196,7 +198,7 @@ public partial class GameConnection
     {
         int scene = (int)expedition["Scene"];
         int position = (int)expedition["TargetPosition"];
-        JObject target = mState.Buildings.FirstOrDefault(b => (int)b["Scene"] == scene && (int)b["Position"] == position);
+        JObject target = mState.Buildings.Concat(OthersWorldBuildings()).FirstOrDefault(b => (int)b["Scene"] == scene && (int)b["Position"] == position);
         switch ((int)expedition["SchemaAction"])
         {
             case 1:
@@ -206,7 +208,8 @@ public partial class GameConnection
                 }
                 break;
             case 3:
-                if (target != null && knight != null)
+                // A scout reads a barbarian village's row: the player's own province targets.
+                if (target != null && knight != null && (int)target["Owner"] == mState.PlayerID)
                 {
                     Scout(knight, target);
                 }
@@ -223,14 +226,14 @@ public partial class GameConnection
             ?? new JObject(new JProperty("Barbarians", 0));
     }
 
-    private static JObject ReportTitle(JObject target, int result, int attacker)
+    private static JObject ReportTitle(JObject target, int result, int attacker, int defender = 0)
     {
         JObject title = new JObject();
         title["R"] = result;
         title["S"] = 0;
         title["A"] = attacker;
-        // A barbarian village has no defending player.
-        title["D"] = 0;
+        // A barbarian village has no defending player (0).
+        title["D"] = defender;
         title["P"] = target["Position"];
         title["I"] = target["ID"];
         title["T"] = target["Type"];
@@ -262,22 +265,35 @@ public partial class GameConnection
         return force;
     }
 
+    /// <summary>
+    /// An attack on a barbarian village, or on another player's building (its garrison defends;
+    /// no spoils; the defender gets the report as its defence report).
+    /// </summary>
     private void Attack(JObject knight, JObject target)
     {
+        TerritoryState defender = World.States.FirstOrDefault(s => s.Territory == mState.Territory && s.PlayerID == (int)target["Owner"] && s != mState);
         JObject row = VillageRow(target);
         int[] attack = World.MilitaryNames.Select(n => (int)knight[n]).ToArray();
         int[] defence = new int[World.MilitaryNames.Length];
-        defence[7] = (int)row["Barbarians"];
+        JObject garrison = defender == null ? null : World.GetMilitary(defender, (int)target["ID"]);
+        if (garrison != null)
+        {
+            defence = World.MilitaryNames.Select(n => (int)garrison[n]).ToArray();
+        }
+        else
+        {
+            defence[7] = (int)row["Barbarians"];
+        }
         int a = attack.Sum();
         int d = defence.Sum();
         bool won = a > d;
         JObject content = new JObject();
-        content["T"] = ReportTitle(target, won ? 1 : 2, mState.PlayerID);
+        content["T"] = ReportTitle(target, won ? 1 : 2, mState.PlayerID, defender == null ? 0 : defender.PlayerID);
         content["AK"] = KnightInfo(knight);
         content["AF"] = TakeLosses(attack, won ? d / 2 : a);
         content["DF"] = TakeLosses(defence, won ? d : a / 2);
         JObject spoils = new JObject();
-        if (won)
+        if (won && garrison == null)
         {
             foreach (string name in new[] { "Gold", "Food", "Wood", "Ore", "PreciousStone" })
             {
@@ -306,6 +322,21 @@ public partial class GameConnection
             }
         }
         AddReport(1, target, content);
+        if (garrison != null)
+        {
+            // The garrison keeps what the battle left; its owner's sessions get the defence report.
+            for (int i = 0; i < defence.Length; i++)
+            {
+                garrison[World.MilitaryNames[i]] = defence[i];
+            }
+            JObject defenceContent = (JObject)content.DeepClone();
+            defenceContent["T"]["R"] = won ? 2 : 1;
+            AddReport(2, target, defenceContent, defender);
+            foreach (GameConnection connection in Sessions(defender.Territory, defender.PlayerID))
+            {
+                connection.Push("RPC_GS2C_LoadMilitary", "listMilitary", new JArray(Copies(defender.Military)));
+            }
+        }
         PushPlayer();
         Push("RPC_GS2C_LoadMilitary", "listMilitary", new JArray(Copies(mState.Military)));
         Push("RPC_GS2C_UpdateKnightData", "knight", knight.DeepClone());
@@ -328,22 +359,32 @@ public partial class GameConnection
     }
 
     /// <summary>
-    /// A new unread report of the player's, pushed as its title.
+    /// A new unread report of the player's (or of another state's), pushed as its title to the
+    /// player's sessions.
     /// </summary>
-    private void AddReport(int type, JObject target, JObject content)
+    private void AddReport(int type, JObject target, JObject content, TerritoryState state = null)
     {
+        state = state ?? mState;
         JObject report = new JObject();
-        report["Index"] = mState.NextReportIndex++;
+        report["Index"] = state.NextReportIndex++;
         report["Type"] = type;
         report["Status"] = 1;
         report["Location"] = target["Position"];
         report["TargetID"] = target["ID"];
         report["CreateTime"] = DateTime.UtcNow;
         report["Content"] = content.ToString(Newtonsoft.Json.Formatting.None);
-        mState.Reports.Add(report);
+        state.Reports.Add(report);
         JObject title = (JObject)report.DeepClone();
         title.Remove("Content");
-        Push("RPC_GS2C_NewReport", "reportTitle", title);
+        if (state == mState)
+        {
+            Push("RPC_GS2C_NewReport", "reportTitle", title);
+            return;
+        }
+        foreach (GameConnection connection in Sessions(state.Territory, state.PlayerID))
+        {
+            connection.Push("RPC_GS2C_NewReport", "reportTitle", title.DeepClone());
+        }
     }
 
     /// <summary>

@@ -246,7 +246,7 @@ public class ExpeditionJobTests
     }
 
     [Fact]
-    public async System.Threading.Tasks.Task AnAttackOnAnotherPlayersFortressAlertsItsOwner()
+    public async System.Threading.Tasks.Task AnAttackOnAnotherPlayersFortressAlertsItsOwnerAndIsSettled()
     {
         string joined = Play.Run(WorldJobTests.Join("incomingjob1").Concat(WorldJobTests.ToWorld).Concat(new[] { "click ChangeSceneBtn", "wait 10", "show" }).ToArray());
         Match position = Regex.Match(AccountJobTests.LastShown(joined), "fortress/lbl_position  label \"\\((\\d+),(\\d+)\\)\"");
@@ -261,6 +261,13 @@ public class ExpeditionJobTests
             "waitfor window UI_IncomingAttacks 120",
             "wait 10",
             "show",
+            "click UI_IncomingAttacks/Close",
+            "wait 420",
+            "click reports_btn",
+            "waitfor lb_territory 600",
+            "click table/ReportItem",
+            "waitfor lb_result 600",
+            "show",
         }).ToArray()));
         Play.Run(WorldJobTests.Join("incomingjob2").Concat(WorldJobTests.ToWorld).Concat(new[]
         {
@@ -270,15 +277,22 @@ public class ExpeditionJobTests
             "waitfor window UI_KnightBattle 60",
             "click knight_list/table/knight_avatar",
             "click btn_fight",
-            "wait 30",
+            // The attack is settled on arrival while its sender is online.
+            "wait 480",
         }).ToArray());
 
         string[] shows = (await defender).Split("> show");
-        Assert.Equal(3, shows.Length);
+        Assert.Equal(4, shows.Length);
         Assert.Contains("lbl_IncomingAttackNum  label \"Incoming Attack[1]\"", shows[1]);
         // The attacker's knight and troops, and the fortress attacked.
         Assert.Contains("Item/lb_listplayer  label \"incomingjob2\"", shows[2]);
         Assert.Contains("Item/lb_listswordsmen  label \"5\"", shows[2]);
         Assert.Contains("Item/lb_listdes  label \"Fortress\"", shows[2]);
+        // The fortress's 10 swordsmen beat the 5 that came: its owner's defence report.
+        Assert.Contains("Title  label \"Defense Report\"", shows[3]);
+        Assert.Contains("lb_result  label \"Total Victory!\"", shows[3]);
+        Assert.Contains("BattleItemLeft/ArmyTable/ArmyItem/lb_total  label \"10\"", shows[3]);
+        Assert.Contains("BattleItemLeft/ArmyTable/ArmyItem/lb_losses  label \"2\"", shows[3]);
+        Assert.Contains("BattleItemRight/ArmyTable/ArmyItem/lb_losses  label \"5\"", shows[3]);
     }
 }
