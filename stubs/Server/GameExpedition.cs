@@ -610,6 +610,10 @@ public partial class GameConnection
         string players = (string)building["BountyPlayer"];
         building["BountyCount"] = (int)building["BountyCount"] + 1;
         building["BountyPlayer"] = string.IsNullOrEmpty(players) ? mSessionPlayerID.ToString() : players + "," + mSessionPlayerID;
-        Push("RPC_GS2C_UpdateBuilding", "building", building.DeepClone());
+        // The helper's session and the owner's, which hold the owner's state.
+        foreach (GameConnection connection in Sessions(mState.Territory, mState.PlayerID))
+        {
+            connection.Push("RPC_GS2C_UpdateBuilding", "building", building.DeepClone());
+        }
     }
 }
