@@ -51,6 +51,9 @@ public class Account
     public int Embassy;
     /// <summary>Marked "cheater" in web.json: its game sessions may use the cheat window.</summary>
     public bool Cheater;
+    /// <summary>Diplomacy actions (bounty shares taken) on the day BountyActionsDay.</summary>
+    public int BountyActions;
+    public DateTime BountyActionsDay;
     /// <summary>Item id to quantity owned.</summary>
     public Dictionary<int, int> Inventory = new Dictionary<int, int>();
     /// <summary>Player ids of accepted friends.</summary>

@@ -1,11 +1,12 @@
 // Stand-in for the game server: knights on the map (arrival, settling, return, recall), the harvesters they build, scout data, bounties and the fog of war.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
 /// <summary>
 /// The expeditions run on the server's clock (OnTick): at BeginTime + Duration an outbound
-/// expedition (Status 0) arrives and is settled, and the returning one (Status 2) is home after
+/// expedition (Status 1) arrives and is settled, and the returning one (Status 2) is home after
 /// its Duration again.
 ///
 /// Settling, a plain rule in place of the real server's battle: the attacker's troops are the
@@ -13,7 +14,9 @@ using Newtonsoft.Json.Linq;
 /// "barbarianVillages" for its level. The side with more troops wins (a tie goes to the
 /// defender); the loser loses all its troops, the winner half as many as the loser had (rounded
 /// down), taken from its troop types in Enum_MilitaryType order. A won attack brings the
-/// village's resources and experience home and ends its bounty. A scout brings back what the
+/// village's resources and experience home and ends its bounty. Another player's building is
+/// defended by its garrison (its Data_Military), which keeps what is left, and its owner gets the
+/// defence report; such a win brings nothing home. A scout brings back what the
 /// target holds; an expedition to uncharted land opens the fog on its cell.
 /// </summary>
 public partial class GameConnection
@@ -25,8 +28,99 @@ public partial class GameConnection
     /// </summary>
     private int TargetScene(int position)
     {
-        JObject target = mState.Buildings.FirstOrDefault(b => (int)b["Position"] == position && (int)b["Scene"] != 2);
+        JObject target = mState.Buildings.Concat(OthersWorldBuildings()).FirstOrDefault(b => (int)b["Position"] == position && (int)b["Scene"] != 2);
         return target != null ? (int)target["Scene"] : 3;
+    }
+
+    /// <summary>
+    /// The expedition's SchemaAction (ExpeditionSchemaAction) for a dispatch's schemaAction: the
+    /// world map's fortress windows send Enum_BattleAction (Attack 0, Scout 1, Defend 5), the
+    /// province's windows ExpeditionSchemaAction itself.
+    /// </summary>
+    private static int SchemaAction(int scene, int schemaAction)
+    {
+        if (scene != 1)
+        {
+            return schemaAction;
+        }
+        switch (schemaAction)
+        {
+            case 0: return 1;
+            case 1: return 3;
+            case 5: return 4;
+            default: return schemaAction;
+        }
+    }
+
+    /// <summary>
+    /// Where a dispatch sets out: on the world map the player's fortress, else the province's town
+    /// center.
+    /// </summary>
+    private JToken DispatchOrigin(int scene)
+    {
+        JObject fortress = mState.Buildings.FirstOrDefault(b => (int)b["Scene"] == 1 && (int)b["Type"] == 25);
+        return scene == 1 && fortress != null ? fortress["Position"] : World.Data["provinceOrigin"];
+    }
+
+    /// <summary>
+    /// An expedition against another player's building of the territory (its position before any
+    /// turn back) reaches that player's sessions there too, whose client counts an outbound
+    /// (Status 1) battle in its incoming-attack alert.
+    /// </summary>
+    private void PushToDefender(JObject expedition, int targetPosition)
+    {
+        JObject target = OthersWorldBuildings().FirstOrDefault(b => (int)b["Position"] == targetPosition);
+        if (target == null)
+        {
+            return;
+        }
+        foreach (GameConnection connection in Sessions(mState.Territory, (int)target["Owner"]))
+        {
+            connection.Push("RPC_GS2C_LoadExpedition", "expedition", expedition.DeepClone());
+        }
+    }
+
+    /// <summary>
+    /// The other players' outbound battle expeditions against this player's buildings.
+    /// </summary>
+    private IEnumerable<JObject> IncomingAttacks()
+    {
+        return World.States.Where(s => s.Territory == mState.Territory && s.PlayerID != mState.PlayerID).SelectMany(s => s.Expeditions)
+            .Where(e => (int)e["Status"] == 1 && (int)e["SchemaAction"] == 1
+                && mState.Buildings.Any(b => (int)b["Scene"] == (int)e["Scene"] && (int)b["Position"] == (int)e["TargetPosition"]))
+            .ToList();
+    }
+
+    /// <summary>
+    /// The attacks on their way (Data_IncomingAttack): seconds to arrival, the attacker, the
+    /// building attacked, where the attack comes from (a world map position: x * 32 + z, 32 the
+    /// mapHeightCount of data/Config/WORLD_MapConfig.xml) and the knight's level and troops.
+    /// </summary>
+    private void Incoming(JObject q)
+    {
+        JArray list = new JArray();
+        foreach (JObject expedition in IncomingAttacks())
+        {
+            TerritoryState attacker = World.States.First(s => s.Territory == mState.Territory && s.PlayerID == (int)expedition["PlayerID"]);
+            JObject knight = attacker.Knights.FirstOrDefault(k => (int)k["ID"] == (int)expedition["Knight"]);
+            JObject target = mState.Buildings.First(b => (int)b["Scene"] == (int)expedition["Scene"] && (int)b["Position"] == (int)expedition["TargetPosition"]);
+            JObject item = new JObject();
+            item["ETATime"] = (float)(((DateTime)expedition["BeginTime"]).AddSeconds((float)expedition["Duration"]) - DateTime.UtcNow).TotalSeconds;
+            item["PlayerID"] = attacker.PlayerID;
+            item["PlayerName"] = attacker.Player["PlayerName"];
+            item["BuildingType"] = target["Type"];
+            // The client shows the cell as (LocationX / 102, LocationX % 102).
+            item["LocationX"] = (int)expedition["OriginPosition"] / 32 * 102 + (int)expedition["OriginPosition"] % 32;
+            item["LocationY"] = (int)expedition["OriginPosition"] % 32;
+            item["KnightLevel"] = knight != null ? knight["Level"] : 0;
+            foreach (string name in World.MilitaryNames)
+            {
+                item[name] = knight != null ? knight[name] : 0;
+            }
+            list.Add(item);
+        }
+        Respond(q, 0);
+        Push("RPC_GS2C_Incoming", "listIncoming", list);
     }
 
     /// <summary>
@@ -36,7 +130,7 @@ public partial class GameConnection
     private void RecallKnight(JObject q)
     {
         int knightID = (int)q["knight"];
-        JObject expedition = mState.Expeditions.FirstOrDefault(e => (int)e["Knight"] == knightID && (int)e["Status"] == 0);
+        JObject expedition = mState.Expeditions.FirstOrDefault(e => (int)e["Knight"] == knightID && (int)e["Status"] == 1);
         if (expedition == null)
         {
             SetKnightStatus(q, knightID, 5);
@@ -44,7 +138,9 @@ public partial class GameConnection
         }
         DateTime now = DateTime.UtcNow;
         double elapsed = Math.Min((now - (DateTime)expedition["BeginTime"]).TotalSeconds, (float)expedition["Duration"]);
+        int targetPosition = (int)expedition["TargetPosition"];
         TurnBack(expedition, now, (float)Math.Max(0, elapsed));
+        PushToDefender(expedition, targetPosition);
         JObject knight = FindKnight(knightID);
         knight["Status"] = 5;
         Respond(q, 0);
@@ -79,10 +175,12 @@ public partial class GameConnection
                 continue;
             }
             JObject knight = FindKnight((int)expedition["Knight"]);
-            if ((int)expedition["Status"] == 0)
+            if ((int)expedition["Status"] == 1)
             {
+                int targetPosition = (int)expedition["TargetPosition"];
                 Arrive(expedition, knight);
                 TurnBack(expedition, now, (float)World.Data["expeditionSeconds"]);
+                PushToDefender(expedition, targetPosition);
             }
             else
             {
@@ -100,7 +198,7 @@ public partial class GameConnection
     {
         int scene = (int)expedition["Scene"];
         int position = (int)expedition["TargetPosition"];
-        JObject target = mState.Buildings.FirstOrDefault(b => (int)b["Scene"] == scene && (int)b["Position"] == position);
+        JObject target = mState.Buildings.Concat(OthersWorldBuildings()).FirstOrDefault(b => (int)b["Scene"] == scene && (int)b["Position"] == position);
         switch ((int)expedition["SchemaAction"])
         {
             case 1:
@@ -110,7 +208,8 @@ public partial class GameConnection
                 }
                 break;
             case 3:
-                if (target != null && knight != null)
+                // A scout reads a barbarian village's row: the player's own province targets.
+                if (target != null && knight != null && (int)target["Owner"] == mState.PlayerID)
                 {
                     Scout(knight, target);
                 }
@@ -127,14 +226,14 @@ public partial class GameConnection
             ?? new JObject(new JProperty("Barbarians", 0));
     }
 
-    private static JObject ReportTitle(JObject target, int result, int attacker)
+    private static JObject ReportTitle(JObject target, int result, int attacker, int defender = 0)
     {
         JObject title = new JObject();
         title["R"] = result;
         title["S"] = 0;
         title["A"] = attacker;
-        // A barbarian village has no defending player.
-        title["D"] = 0;
+        // A barbarian village has no defending player (0).
+        title["D"] = defender;
         title["P"] = target["Position"];
         title["I"] = target["ID"];
         title["T"] = target["Type"];
@@ -166,22 +265,35 @@ public partial class GameConnection
         return force;
     }
 
+    /// <summary>
+    /// An attack on a barbarian village, or on another player's building (its garrison defends;
+    /// no spoils; the defender gets the report as its defence report).
+    /// </summary>
     private void Attack(JObject knight, JObject target)
     {
+        TerritoryState defender = World.States.FirstOrDefault(s => s.Territory == mState.Territory && s.PlayerID == (int)target["Owner"] && s != mState);
         JObject row = VillageRow(target);
         int[] attack = World.MilitaryNames.Select(n => (int)knight[n]).ToArray();
         int[] defence = new int[World.MilitaryNames.Length];
-        defence[7] = (int)row["Barbarians"];
+        JObject garrison = defender == null ? null : World.GetMilitary(defender, (int)target["ID"]);
+        if (garrison != null)
+        {
+            defence = World.MilitaryNames.Select(n => (int)garrison[n]).ToArray();
+        }
+        else
+        {
+            defence[7] = (int)row["Barbarians"];
+        }
         int a = attack.Sum();
         int d = defence.Sum();
         bool won = a > d;
         JObject content = new JObject();
-        content["T"] = ReportTitle(target, won ? 1 : 2, mState.PlayerID);
+        content["T"] = ReportTitle(target, won ? 1 : 2, mState.PlayerID, defender == null ? 0 : defender.PlayerID);
         content["AK"] = KnightInfo(knight);
         content["AF"] = TakeLosses(attack, won ? d / 2 : a);
         content["DF"] = TakeLosses(defence, won ? d : a / 2);
         JObject spoils = new JObject();
-        if (won)
+        if (won && garrison == null)
         {
             foreach (string name in new[] { "Gold", "Food", "Wood", "Ore", "PreciousStone" })
             {
@@ -193,6 +305,7 @@ public partial class GameConnection
             knight["Experience"] = (int)knight["Experience"] + (int)spoils["E"];
             target["Bounty"] = 0;
             target["BountyCount"] = 0;
+            target["BountyPlayer"] = string.Empty;
             Push("RPC_GS2C_UpdateBuilding", "building", target.DeepClone());
         }
         content["AR"] = spoils;
@@ -209,6 +322,21 @@ public partial class GameConnection
             }
         }
         AddReport(1, target, content);
+        if (garrison != null)
+        {
+            // The garrison keeps what the battle left; its owner's sessions get the defence report.
+            for (int i = 0; i < defence.Length; i++)
+            {
+                garrison[World.MilitaryNames[i]] = defence[i];
+            }
+            JObject defenceContent = (JObject)content.DeepClone();
+            defenceContent["T"]["R"] = won ? 2 : 1;
+            AddReport(2, target, defenceContent, defender);
+            foreach (GameConnection connection in Sessions(defender.Territory, defender.PlayerID))
+            {
+                connection.Push("RPC_GS2C_LoadMilitary", "listMilitary", new JArray(Copies(defender.Military)));
+            }
+        }
         PushPlayer();
         Push("RPC_GS2C_LoadMilitary", "listMilitary", new JArray(Copies(mState.Military)));
         Push("RPC_GS2C_UpdateKnightData", "knight", knight.DeepClone());
@@ -231,22 +359,32 @@ public partial class GameConnection
     }
 
     /// <summary>
-    /// A new unread report of the player's, pushed as its title.
+    /// A new unread report of the player's (or of another state's), pushed as its title to the
+    /// player's sessions.
     /// </summary>
-    private void AddReport(int type, JObject target, JObject content)
+    private void AddReport(int type, JObject target, JObject content, TerritoryState state = null)
     {
+        state = state ?? mState;
         JObject report = new JObject();
-        report["Index"] = mState.NextReportIndex++;
+        report["Index"] = state.NextReportIndex++;
         report["Type"] = type;
         report["Status"] = 1;
         report["Location"] = target["Position"];
         report["TargetID"] = target["ID"];
         report["CreateTime"] = DateTime.UtcNow;
         report["Content"] = content.ToString(Newtonsoft.Json.Formatting.None);
-        mState.Reports.Add(report);
+        state.Reports.Add(report);
         JObject title = (JObject)report.DeepClone();
         title.Remove("Content");
-        Push("RPC_GS2C_NewReport", "reportTitle", title);
+        if (state == mState)
+        {
+            Push("RPC_GS2C_NewReport", "reportTitle", title);
+            return;
+        }
+        foreach (GameConnection connection in Sessions(state.Territory, state.PlayerID))
+        {
+            connection.Push("RPC_GS2C_NewReport", "reportTitle", title.DeepClone());
+        }
     }
 
     /// <summary>
@@ -357,13 +495,42 @@ public partial class GameConnection
         Respond(q, 0);
     }
 
+    private static int EmbassyLevel(TerritoryState state)
+    {
+        return state.Buildings.Where(b => (int)b["Type"] == 20).Select(b => (int)b["Level"]).DefaultIfEmpty(0).Max();
+    }
+
     /// <summary>
-    /// The level of the player's embassy (0 without one), as the client's EmbassyCode; the web
-    /// service's account answers it too.
+    /// The diplomacy actions (bounty shares taken) of an account today: a plain rule, the count
+    /// starts again each UTC day.
+    /// </summary>
+    private static int BountyActions(Account account)
+    {
+        if (account.BountyActionsDay != DateTime.UtcNow.Date)
+        {
+            account.BountyActionsDay = DateTime.UtcNow.Date;
+            account.BountyActions = 0;
+        }
+        return account.BountyActions;
+    }
+
+    private void PushValue(int type, int value)
+    {
+        JObject message = new JObject();
+        message["type"] = type;
+        message["value"] = value;
+        Send("RPC_GS2C_UpdateValue", message);
+    }
+
+    /// <summary>
+    /// The level of the territory owner's embassy (0 without one) as the client's OwnerEmbassyCode,
+    /// and in the player's own session as its EmbassyCode too (a visitor keeps its own, which the
+    /// web service's account answers); and the session player's diplomacy actions (BountyCount).
     /// </summary>
     private void PushEmbassy()
     {
-        int level = mState.Buildings.Where(b => (int)b["Type"] == 20).Select(b => (int)b["Level"]).DefaultIfEmpty(0).Max();
+        int level = EmbassyLevel(mState);
+        int actions = 0;
         lock (Accounts.Lock)
         {
             Account account = Accounts.FindByID(mState.PlayerID);
@@ -371,11 +538,18 @@ public partial class GameConnection
             {
                 account.Embassy = level;
             }
+            Account player = Accounts.FindByID(mSessionPlayerID);
+            if (player != null)
+            {
+                actions = BountyActions(player);
+            }
         }
-        JObject message = new JObject();
-        message["type"] = 2;
-        message["value"] = level;
-        Send("RPC_GS2C_UpdateValue", message);
+        if (mSessionPlayerID == mState.PlayerID)
+        {
+            PushValue(2, level);
+        }
+        PushValue(4, level);
+        PushValue(3, actions);
     }
 
     /// <summary>
@@ -386,7 +560,7 @@ public partial class GameConnection
     {
         JObject building = FindBuilding((int)q["buildingID"]);
         int method = (int)q["method"];
-        int level = mState.Buildings.Where(b => (int)b["Type"] == 20).Select(b => (int)b["Level"]).DefaultIfEmpty(0).Max();
+        int level = EmbassyLevel(mState);
         JObject limit = World.Table("listEmbassyLimit").OfType<JObject>().FirstOrDefault(l => (int)l["Level"] == level);
         int posted = mState.Buildings.Count(b => (int)b["Bounty"] == 1);
         if (building == null || (int)building["Type"] != 23 || (method == 1 && (limit == null || posted >= (int)limit["Bounties"])))
@@ -402,22 +576,39 @@ public partial class GameConnection
     }
 
     /// <summary>
-    /// A helper's bounty event on a village of the territory viewed: type 1 completes the helper's
-    /// share (the village's BountyCount grows, up to its level); type 0 only accepts.
+    /// A helper's bounty event on a village of the territory viewed (not the helper's own): type 1
+    /// takes a share of the bounty, so the village's BountyCount grows (up to its level, when the
+    /// owner may attack it), the helper is listed in its BountyPlayer and one of the helper's
+    /// diplomacy actions (the Actions of its embassy's level) is used; type 0 only accepts.
     /// </summary>
     private void BountyEvent(JObject q)
     {
         JObject building = FindBuilding((int)q["buildingID"]);
-        if (building == null || (int)building["Bounty"] != 1 || (int)building["BountyCount"] >= (int)building["Level"])
+        lock (Accounts.Lock)
         {
-            Respond(q, 1);
-            return;
+            Account helper = Accounts.FindByID(mSessionPlayerID);
+            JObject limit = helper == null ? null : World.Table("listEmbassyLimit").OfType<JObject>().FirstOrDefault(l => (int)l["Level"] == helper.Embassy);
+            if (building == null || (int)building["Bounty"] != 1 || (int)building["BountyCount"] >= (int)building["Level"]
+                || mSessionPlayerID == mState.PlayerID || limit == null || BountyActions(helper) >= (int)limit["Actions"])
+            {
+                Respond(q, 1);
+                return;
+            }
+            Respond(q, 0);
+            if ((int)q["type"] != 1)
+            {
+                return;
+            }
+            helper.BountyActions++;
+            PushValue(3, helper.BountyActions);
         }
-        Respond(q, 0);
-        if ((int)q["type"] == 1)
+        string players = (string)building["BountyPlayer"];
+        building["BountyCount"] = (int)building["BountyCount"] + 1;
+        building["BountyPlayer"] = string.IsNullOrEmpty(players) ? mSessionPlayerID.ToString() : players + "," + mSessionPlayerID;
+        // The helper's session and the owner's, which hold the owner's state.
+        foreach (GameConnection connection in Sessions(mState.Territory, mState.PlayerID))
         {
-            building["BountyCount"] = (int)building["BountyCount"] + 1;
-            Push("RPC_GS2C_UpdateBuilding", "building", building.DeepClone());
+            connection.Push("RPC_GS2C_UpdateBuilding", "building", building.DeepClone());
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 
 using Xunit;
 
@@ -13,15 +14,17 @@ public class ExpeditionJobTests
     /// </summary>
     private static string[] ToTheVillage(string name)
     {
-        return Play.Register(name).Concat(new[]
-        {
-            "click ChangeSceneBtn",
-            "waitfor goto_castle_normal 600",
-            "wait 30",
-            "tap 165 155",
-            "waitfor window UI_BarbarianVillage 60",
-        }).ToArray();
+        return Play.Register(name).Concat(mToTheVillage).ToArray();
     }
+
+    private static readonly string[] mToTheVillage =
+    {
+        "click ChangeSceneBtn",
+        "waitfor goto_castle_normal 600",
+        "wait 30",
+        "tap 165 155",
+        "waitfor window UI_BarbarianVillage 60",
+    };
 
     [Fact]
     public void AnAttackOnTheVillageLeavesAReportOfWhatWasSent()
@@ -194,5 +197,102 @@ public class ExpeditionJobTests
         Assert.Contains("Image_Button_1_CloseBounty  button", shows[2]);
         Assert.Contains("Image_Button_3_Attack  button (disabled)", shows[2]);
         Assert.Contains("lbl_tex_message  label \"The bounty is not completed yet.\"", shows[2]);
+    }
+
+    [Fact]
+    public void ABountyIsTakenByAVisitingFriendAndTheAttackEndsIt()
+    {
+        Play.Run(Play.Register("bountyjob2"));
+        Play.Run(Play.Register("bountyjob1").Concat(FriendJobTests.SendFriendRequest("bountyjob2", "Help me")).Concat(mToTheVillage)
+            .Concat(new[] { "click Image_Button_1_OpenBounty", "wait 30" }).ToArray());
+        string helper = Play.Run(AccountJobTests.Login("bountyjob2").Concat(FriendJobTests.AcceptFriendRequest()).Concat(new[]
+        {
+            "click FriendMenuBtn",
+            "waitfor name  label \"bountyjob1\" 600",
+            "click panel/table/item",
+            "click Visit",
+            "waitfor bountyjob1 Kingdom 600",
+            "wait 30",
+            "tap 165 155",
+            "wait 30",
+            "tap 165 155",
+            "wait 10",
+            "show",
+        }).ToArray());
+        string owner = Play.Run(AccountJobTests.Login("bountyjob1").Concat(mToTheVillage).Concat(new[]
+        {
+            "wait 10",
+            "show",
+            "click Image_Button_3_Attack",
+            "waitfor window UI_KnightBattle 60",
+            "click knight_list/table/knight_avatar",
+            "click btn_fight",
+            "waitfor 2,100 900",
+            "tap 165 155",
+            "waitfor window UI_BarbarianVillage 60",
+            "wait 10",
+            "show",
+        }).ToArray());
+
+        Assert.Contains("No bounty is posted here.", AccountJobTests.LastShown(helper));
+        string[] shows = owner.Split("> show");
+        Assert.Equal(3, shows.Length);
+        // The helper's share completes the level-1 village's bounty: the owner may attack.
+        Assert.Contains("Image_Button_3_Attack  button", shows[1]);
+        Assert.DoesNotContain("Image_Button_3_Attack  button (disabled)", shows[1]);
+        Assert.DoesNotContain("CloseBounty", shows[1]);
+        // The won attack ends it: a bounty can be posted again.
+        Assert.Contains("Image_Button_1_OpenBounty  button", shows[2]);
+    }
+
+    [Fact]
+    public async System.Threading.Tasks.Task AnAttackOnAnotherPlayersFortressAlertsItsOwnerAndIsSettled()
+    {
+        string joined = Play.Run(WorldJobTests.Join("incomingjob1").Concat(WorldJobTests.ToWorld).Concat(new[] { "click ChangeSceneBtn", "wait 10", "show" }).ToArray());
+        Match position = Regex.Match(AccountJobTests.LastShown(joined), "fortress/lbl_position  label \"\\((\\d+),(\\d+)\\)\"");
+        Assert.True(position.Success, joined);
+        System.Threading.Tasks.Task<string> defender = System.Threading.Tasks.Task.Run(() => Play.Run(AccountJobTests.Login("incomingjob1").Concat(new[]
+        {
+            "click buttonPVPPVE",
+            "waitfor show_fortress_list_normal 600",
+            "waitfor Incoming Attack 3000",
+            "show",
+            "click UI_AttackComingTip",
+            "waitfor window UI_IncomingAttacks 120",
+            "wait 10",
+            "show",
+            "click UI_IncomingAttacks/Close",
+            "wait 420",
+            "click reports_btn",
+            "waitfor lb_territory 600",
+            "click table/ReportItem",
+            "waitfor lb_result 600",
+            "show",
+        }).ToArray()));
+        Play.Run(WorldJobTests.Join("incomingjob2").Concat(WorldJobTests.ToWorld).Concat(new[]
+        {
+            string.Format("tap {0} {1}", int.Parse(position.Groups[1].Value) * 10 + 5, int.Parse(position.Groups[2].Value) * 10 + 5),
+            "waitfor window UI_OtherFortressInfo 60",
+            "click btn_attack",
+            "waitfor window UI_KnightBattle 60",
+            "click knight_list/table/knight_avatar",
+            "click btn_fight",
+            // The attack is settled on arrival while its sender is online.
+            "wait 480",
+        }).ToArray());
+
+        string[] shows = (await defender).Split("> show");
+        Assert.Equal(4, shows.Length);
+        Assert.Contains("lbl_IncomingAttackNum  label \"Incoming Attack[1]\"", shows[1]);
+        // The attacker's knight and troops, and the fortress attacked.
+        Assert.Contains("Item/lb_listplayer  label \"incomingjob2\"", shows[2]);
+        Assert.Contains("Item/lb_listswordsmen  label \"5\"", shows[2]);
+        Assert.Contains("Item/lb_listdes  label \"Fortress\"", shows[2]);
+        // The fortress's 10 swordsmen beat the 5 that came: its owner's defence report.
+        Assert.Contains("Title  label \"Defense Report\"", shows[3]);
+        Assert.Contains("lb_result  label \"Total Victory!\"", shows[3]);
+        Assert.Contains("BattleItemLeft/ArmyTable/ArmyItem/lb_total  label \"10\"", shows[3]);
+        Assert.Contains("BattleItemLeft/ArmyTable/ArmyItem/lb_losses  label \"2\"", shows[3]);
+        Assert.Contains("BattleItemRight/ArmyTable/ArmyItem/lb_losses  label \"5\"", shows[3]);
     }
 }

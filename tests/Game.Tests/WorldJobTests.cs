@@ -15,7 +15,7 @@ public class WorldJobTests
     /// Registers, then joins the campaign at the War Institute with the castle's knight; the War
     /// Institute window stays open.
     /// </summary>
-    private static string[] Join(string name)
+    public static string[] Join(string name)
     {
         return Play.Register(name).Concat(new[]
         {
@@ -30,7 +30,9 @@ public class WorldJobTests
             "click UI_SendConvoyKnightList/panel/table/KnightItem",
             "click UI_SendConvoyKnightList/btn_ok",
             "waitfor btn_convoy 300",
-            "wait 30",
+            // The campaign's session then gets the first load (its player's state 1, which the
+            // world button waits for) a message a frame after its login's.
+            "wait 120",
         }).ToArray();
     }
 
@@ -38,7 +40,7 @@ public class WorldJobTests
     /// From the castle to the world (the War Institute closed), past the campaign intro's three
     /// pages.
     /// </summary>
-    private static readonly string[] ToWorld =
+    public static readonly string[] ToWorld =
     {
         "click UI_WarInstitute/close",
         "show",
