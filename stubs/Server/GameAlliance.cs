@@ -105,6 +105,7 @@ public partial class GameConnection
             default:
                 success = false;
                 message = "Unknown API " + api;
+                Console.WriteLine("[game] unknown request " + api);
                 break;
         }
         JObject data = new JObject();
