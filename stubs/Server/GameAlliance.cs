@@ -159,8 +159,8 @@ public partial class GameConnection
     /// <summary>
     /// RPC_GS2C_SendRank: the territory's players with their TerritoryPoint (list), and the
     /// standings (Rank): one row an alliance with its members' points summed, one row a player
-    /// without an alliance, ranked by points with ties sharing a rank. The stand-in ends no
-    /// conquest: State 0 and no winner.
+    /// without an alliance, ranked by points with ties sharing a rank. State 0 and no winner here:
+    /// a campaign's end reaches its players as the combat-end report (ScoreWin).
     /// </summary>
     private void GetRankVictory(JObject q)
     {

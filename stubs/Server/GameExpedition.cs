@@ -321,6 +321,10 @@ public partial class GameConnection
                 military[name] = (int)military[name] - lost;
             }
         }
+        if (garrison != null)
+        {
+            ScoreWin(won ? mState : defender);
+        }
         AddReport(1, target, content);
         if (garrison != null)
         {
@@ -340,6 +344,62 @@ public partial class GameConnection
         PushPlayer();
         Push("RPC_GS2C_LoadMilitary", "listMilitary", new JArray(Copies(mState.Military)));
         Push("RPC_GS2C_UpdateKnightData", "knight", knight.DeepClone());
+    }
+
+    /// <summary>
+    /// Victory points, a plain rule in place of the real server's: the winner of a battle between
+    /// two players of a campaign (attack or defence) earns "victoryPointsPerWin" (game.json). The
+    /// one whose points reach "rankWinCondition" ends the campaign: each of its players gets the
+    /// combat-end report (PVPEndReport, 16) with the standings of the stored states, ranked by
+    /// points with ties sharing a place, as GetRankVictory ranks them. The end report is written
+    /// before the battle's reports.
+    /// </summary>
+    private void ScoreWin(TerritoryState winner)
+    {
+        float before = (float)(winner.Player["TerritoryPoint"] ?? 0);
+        float points = before + (float)World.Data["victoryPointsPerWin"];
+        float condition = (float)World.Data["rankWinCondition"];
+        winner.Player["TerritoryPoint"] = points;
+        if (before >= condition || points < condition)
+        {
+            return;
+        }
+        List<TerritoryState> players = World.States.Where(s => s.Territory == winner.Territory).ToList();
+        JObject territory = World.TerritoryData(winner.Territory);
+        WebData.Territory campaign = WebData.Load().FindTerritory(winner.Territory);
+        JArray standings = new JArray();
+        foreach (TerritoryState player in players)
+        {
+            JObject row = new JObject();
+            row["I"] = player.PlayerID;
+            row["N"] = player.Player["PlayerName"];
+            row["TI"] = player.Territory;
+            row["PI"] = player.PlayerID;
+            // Fortresses, and the player's other world-map buildings as its harvesters.
+            row["F"] = player.Buildings.Count(b => (int)b["Scene"] == 1 && (int)b["Type"] == 25);
+            row["H"] = player.Buildings.Count(b => (int)b["Scene"] == 1 && (int)b["Type"] != 25);
+            row["PT"] = player.Player["TerritoryPoint"] ?? 0;
+            row["PP"] = players.Count(o => (float)(o.Player["TerritoryPoint"] ?? 0) > (float)(player.Player["TerritoryPoint"] ?? 0)) + 1;
+            row["AI"] = player.Player["AllianceID"] ?? 0;
+            row["TY"] = 0;
+            standings.Add(row);
+        }
+        DateTime now = DateTime.UtcNow;
+        foreach (JObject row in standings)
+        {
+            JObject content = new JObject();
+            content["T"] = campaign != null ? campaign.Name : string.Empty;
+            content["P"] = row["PP"];
+            content["PT"] = row["PT"];
+            content["FN"] = row["F"];
+            content["HN"] = row["H"];
+            content["D"] = standings;
+            content["DT"] = (now - (DateTime)territory["StartTime"]).Ticks;
+            content["WN"] = winner.Player["PlayerName"];
+            content["ET"] = now;
+            TerritoryState player = players.First(p => p.PlayerID == (int)row["PI"]);
+            AddReport(16, new JObject(new JProperty("Position", 0), new JProperty("ID", 0)), content, player);
+        }
     }
 
     private void Scout(JObject knight, JObject target)

@@ -295,4 +295,44 @@ public class ExpeditionJobTests
         Assert.Contains("BattleItemLeft/ArmyTable/ArmyItem/lb_losses  label \"2\"", shows[3]);
         Assert.Contains("BattleItemRight/ArmyTable/ArmyItem/lb_losses  label \"5\"", shows[3]);
     }
+
+    [Fact]
+    public void AWonDefenceEndsTheCampaignWithACombatEndReport()
+    {
+        string joined = Play.Run(WorldJobTests.Join("endjob1").Concat(WorldJobTests.ToWorld).Concat(new[] { "click ChangeSceneBtn", "wait 10", "show" }).ToArray());
+        Match position = Regex.Match(AccountJobTests.LastShown(joined), "fortress/lbl_position  label \"\\((\\d+),(\\d+)\\)\"");
+        Assert.True(position.Success, joined);
+        Play.Run(WorldJobTests.Join("endjob2").Concat(WorldJobTests.ToWorld).Concat(new[]
+        {
+            string.Format("tap {0} {1}", int.Parse(position.Groups[1].Value) * 10 + 5, int.Parse(position.Groups[2].Value) * 10 + 5),
+            "waitfor window UI_OtherFortressInfo 60",
+            "click btn_attack",
+            "waitfor window UI_KnightBattle 60",
+            "click knight_list/table/knight_avatar",
+            "click btn_fight",
+            "wait 480",
+        }).ToArray());
+        string output = Play.Run(AccountJobTests.Login("endjob1").Concat(new[]
+        {
+            "click buttonPVPPVE",
+            "waitfor show_fortress_list_normal 600",
+            "click reports_btn",
+            "waitfor lb_territory 600",
+            "click table/ReportItem001",
+            "waitfor Final Victory Point 600",
+            "show",
+        }).ToArray());
+
+        // The fortress's 10 swordsmen beat the 5 that came: its owner's 100 points reach the
+        // campaign's 100, and the campaign ends with its owner first.
+        string shown = AccountJobTests.LastShown(output);
+        Assert.Contains("window UI_ReportCombatEnd", shown);
+        Assert.Contains("Title  label \"Victory!\"", shown);
+        Assert.Contains("Rank  label \"Rank: [ffffff]1\"", shown);
+        Assert.Contains("FinalVictoryPoint  label \"Final Victory Point: [ffffff]100\"", shown);
+        Assert.Contains("ReportItem001/lb_subject  label \"Campaign End Report\"", shown);
+        Assert.Contains("The campaign Northern Campaign is over. Winner: ", shown);
+        Assert.Contains(" endjob1\"", shown);
+        Assert.Contains("PlayerName  label \"endjob2\"", shown);
+    }
 }
