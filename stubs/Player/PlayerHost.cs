@@ -289,7 +289,7 @@ public class PlayerHost
     /// <summary>
     /// click "TEXT" [NAME]: unless OnGUI drew a button with that text, the label showing TEXT in
     /// a visible window, or its sibling called NAME (a list's rows share their names, the text
-    /// tells them apart); null if none.
+    /// tells them apart), or with NAME "..", its row; null if none.
     /// </summary>
     private static GameObject LabelledWidget(string arg)
     {
@@ -308,6 +308,10 @@ public class PlayerHost
                 if (name.Length == 0)
                 {
                     return label.gameObject;
+                }
+                if (name == "..")
+                {
+                    return row.gameObject;
                 }
                 for (int i = 0; i < row.GetChildCount(); i++)
                 {

@@ -264,8 +264,8 @@ public class ExpeditionJobTests
             "click UI_IncomingAttacks/Close",
             "wait 420",
             "click reports_btn",
-            "waitfor lb_territory 600",
-            "click table/ReportItem",
+            "waitfor Defense Report 600",
+            "click \"Defense Report\" ..",
             "waitfor lb_result 600",
             "show",
         }).ToArray()));
@@ -317,8 +317,8 @@ public class ExpeditionJobTests
             "click buttonPVPPVE",
             "waitfor show_fortress_list_normal 600",
             "click reports_btn",
-            "waitfor lb_territory 600",
-            "click table/ReportItem001",
+            "waitfor Campaign End Report 600",
+            "click \"Campaign End Report\" ..",
             "waitfor Final Victory Point 600",
             "show",
         }).ToArray());
@@ -330,7 +330,6 @@ public class ExpeditionJobTests
         Assert.Contains("Title  label \"Victory!\"", shown);
         Assert.Contains("Rank  label \"Rank: [ffffff]1\"", shown);
         Assert.Contains("FinalVictoryPoint  label \"Final Victory Point: [ffffff]100\"", shown);
-        Assert.Contains("ReportItem001/lb_subject  label \"Campaign End Report\"", shown);
         Assert.Contains("The campaign Northern Campaign is over. Winner: ", shown);
         Assert.Contains(" endjob1\"", shown);
         Assert.Contains("PlayerName  label \"endjob2\"", shown);
