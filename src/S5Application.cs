@@ -34,6 +34,8 @@ public abstract class S5Application
         FingerGestures.OnFingerDown += OnPressDown;
         FingerGestures.OnFingerUp += OnPressUp;
         FingerGestures.OnTap += OnTap;
+        FingerGestures.OnDragMove += OnDragMove;
+        FingerGestures.OnDragEnd += OnDrawEnd;
         DoInit();
     }
 

@@ -87,7 +87,8 @@ public class ViewAreaManager
     }
 
     /// <summary>
-    /// Follows the camera: the view centre becomes the cell under it and buildings come into view.
+    /// Follows the camera: the view centre becomes the cell it looks at (the ground at the screen's
+    /// centre) and buildings come into view.
     /// </summary>
     public void OnViewPositionChanged()
     {
@@ -95,7 +96,9 @@ public class ViewAreaManager
         {
             return;
         }
-        Vector3 position = Camera.main.transform.position;
+        RaycastHit hit;
+        Vector3 position = Physics.Raycast(Camera.main.ScreenPointToRay(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f)), out hit)
+            ? hit.point : Camera.main.transform.position;
         InitViewArea((int)(position.x / showGrid.mapGridSize), (int)(position.z / showGrid.mapGridSize));
         RefreshBuildings();
     }

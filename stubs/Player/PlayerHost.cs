@@ -190,6 +190,9 @@ public class PlayerHost
             case "tap":
                 Tap(arg);
                 break;
+            case "drag":
+                Drag(arg);
+                break;
             case "slide":
                 Slide(arg);
                 break;
@@ -213,7 +216,7 @@ public class PlayerHost
                 Quit();
                 break;
             default:
-                mOut.WriteLine("error: unknown command " + command + " (click, type, key, tap, slide, wait, waitfor, show, pause, resume, quit)");
+                mOut.WriteLine("error: unknown command " + command + " (click, type, key, tap, drag, slide, wait, waitfor, show, pause, resume, quit)");
                 break;
         }
     }
@@ -389,6 +392,49 @@ public class PlayerHost
         Input.Press(KeyCode.Mouse0);
         mOut.WriteLine("tap (" + x.ToString("0.0", CultureInfo.InvariantCulture) + ", " + z.ToString("0.0", CultureInfo.InvariantCulture) + ")");
         RunFrames(2);
+    }
+
+    /// <summary>
+    /// drag X Z: drags the map until the ground point (X, Z) is at the screen's centre, as a person
+    /// pans to a far place: the finger goes down at the centre and moves a tenth of the way left
+    /// (40 pixels at most) each frame; it is lifted and put down at the centre again before it
+    /// leaves the screen.
+    /// </summary>
+    private void Drag(string arg)
+    {
+        string[] words = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        float x;
+        float z;
+        if (words.Length != 2 || !float.TryParse(words[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+            || !float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out z) || Camera.main == null)
+        {
+            mOut.WriteLine("error: drag takes X Z, on a scene with a camera");
+            return;
+        }
+        Vector2 centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
+        Vector2 finger = centre;
+        for (int frame = 0; frame < 1200 && !Stopped; frame++)
+        {
+            Vector3 point = Camera.main.WorldToScreenPoint(new Vector3(x, 0f, z));
+            Vector2 gap = centre - new Vector2(point.x, point.y);
+            if (gap.magnitude < 5f)
+            {
+                break;
+            }
+            finger += gap.magnitude > 400f ? gap.normalized * 40f : gap * 0.1f;
+            if (finger.x < 0f || finger.y < 0f || finger.x > Screen.width || finger.y > Screen.height)
+            {
+                // Lifted for a frame.
+                RunFrames(1);
+                finger = centre;
+                continue;
+            }
+            Input.mousePosition = new Vector3(finger.x, finger.y, 0f);
+            Input.Press(KeyCode.Mouse0);
+            RunFrames(1);
+        }
+        RunFrames(1);
+        mOut.WriteLine("drag (" + x.ToString("0.0", CultureInfo.InvariantCulture) + ", " + z.ToString("0.0", CultureInfo.InvariantCulture) + ")");
     }
 
     /// <summary>

@@ -1,12 +1,13 @@
 // Stands in for the FingerGestures touch-input plug-in: fingers read from the engine's mouse
 // input (button 0 is finger 0). As the plug-in's object in the scene, the component raises each
-// frame the gestures that the game subscribes to: finger down, finger up and tap.
+// frame the gestures that the game subscribes to: finger down, finger up, tap and drag.
 using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// The fingers on the screen. Finger 0 is down while the mouse's first button is held. A press
-/// and a release without a move between them is a tap. Positions are in screen pixels.
+/// and a release without a move between them is a tap; a move while down is a drag, which ends with
+/// the release. Positions are in screen pixels.
 /// </summary>
 public class FingerGestures : MonoBehaviour
 {
@@ -22,9 +23,19 @@ public class FingerGestures : MonoBehaviour
 
     public static event TapEventHandler OnTap;
 
+    public delegate void DragMoveEventHandler(Vector2 fingerPos, Vector2 delta);
+
+    public delegate void DragEndEventHandler(Vector2 fingerPos);
+
+    public static event DragMoveEventHandler OnDragMove;
+
+    public static event DragEndEventHandler OnDragEnd;
+
     private bool mWasDown;
     private Vector2 mDownPosition;
     private float mDownTime;
+    private Vector2 mLastPosition;
+    private bool mDragged;
 
     public class Finger
     {
@@ -76,10 +87,21 @@ public class FingerGestures : MonoBehaviour
             mWasDown = true;
             mDownPosition = position;
             mDownTime = Time.time;
+            mLastPosition = position;
+            mDragged = false;
             if (OnFingerDown != null)
             {
                 OnFingerDown(0, position);
             }
+        }
+        else if (finger.IsDown && position != mLastPosition)
+        {
+            mDragged = true;
+            if (OnDragMove != null)
+            {
+                OnDragMove(position, position - mLastPosition);
+            }
+            mLastPosition = position;
         }
         else if (!finger.IsDown && mWasDown)
         {
@@ -88,7 +110,14 @@ public class FingerGestures : MonoBehaviour
             {
                 OnFingerUp(0, position, Time.time - mDownTime);
             }
-            if (position == mDownPosition && OnTap != null)
+            if (mDragged)
+            {
+                if (OnDragEnd != null)
+                {
+                    OnDragEnd(position);
+                }
+            }
+            else if (position == mDownPosition && OnTap != null)
             {
                 OnTap(position);
             }

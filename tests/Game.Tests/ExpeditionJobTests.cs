@@ -271,6 +271,7 @@ public class ExpeditionJobTests
         }).ToArray()));
         Play.Run(WorldJobTests.Join("incomingjob2").Concat(WorldJobTests.ToWorld).Concat(new[]
         {
+            string.Format("drag {0} {1}", int.Parse(position.Groups[1].Value) * 10 + 5, int.Parse(position.Groups[2].Value) * 10 + 5),
             string.Format("tap {0} {1}", int.Parse(position.Groups[1].Value) * 10 + 5, int.Parse(position.Groups[2].Value) * 10 + 5),
             "waitfor window UI_OtherFortressInfo 60",
             "click btn_attack",
@@ -304,6 +305,7 @@ public class ExpeditionJobTests
         Assert.True(position.Success, joined);
         Play.Run(WorldJobTests.Join("endjob2").Concat(WorldJobTests.ToWorld).Concat(new[]
         {
+            string.Format("drag {0} {1}", int.Parse(position.Groups[1].Value) * 10 + 5, int.Parse(position.Groups[2].Value) * 10 + 5),
             string.Format("tap {0} {1}", int.Parse(position.Groups[1].Value) * 10 + 5, int.Parse(position.Groups[2].Value) * 10 + 5),
             "waitfor window UI_OtherFortressInfo 60",
             "click btn_attack",

@@ -63,6 +63,8 @@ public class WorldJobTests
         Assert.True(position.Success, other);
         int x = int.Parse(position.Groups[1].Value) * 10 + 5;
         int z = int.Parse(position.Groups[2].Value) * 10 + 5;
+        // The other fortress may lie beyond the world map's view: the map is dragged there first.
+        string toOtherFortress = string.Format("drag {0} {1}", x, z);
         string otherFortress = string.Format("tap {0} {1}", x, z);
 
         string output = Play.Run(Join("worldjob1a").Concat(new[] { "show" }).Concat(ToWorld).Concat(new[]
@@ -75,6 +77,7 @@ public class WorldJobTests
             "waitfor window UI_MineFortressInfo 60",
             "show",
             "click UI_MineFortressInfo/btn_close",
+            toOtherFortress,
             otherFortress,
             "waitfor window UI_OtherFortressInfo 60",
             "show",
@@ -89,11 +92,11 @@ public class WorldJobTests
         Assert.Contains("buttonPVPPVE/Background  sprite button_pve_Normal", shows[3]);
         Assert.Contains("gold  label \"500\"", shows[3]);
         Assert.DoesNotContain("UI_CombatFailureReport", shows[3]);
-        Assert.Single(Regex.Matches(shows[3], Regex.Escape(string.Format("PoolRoot/Fortress_1(Clone)  at ({0}.0, -0.3, {1}.0)", x, z))));
         Assert.Matches("fortress/lbl_name  label \"Fortress_\\d+\"", shows[4]);
         Assert.Contains("fortress_data  label \"1/3\"", shows[4]);
         Assert.Contains("window UI_MineFortressInfo", shows[5]);
         Assert.Contains("name  label \"worldjob1b\"", shows[6]);
+        Assert.Single(Regex.Matches(shows[6], Regex.Escape(string.Format("PoolRoot/Fortress_1(Clone)  at ({0}.0, -0.3, {1}.0)", x, z))));
         // No alliance between them: the other fortress is not shown as an ally's.
         Assert.DoesNotContain("TargetProtected", shows[6]);
         Assert.DoesNotContain("Exception", output);
