@@ -350,9 +350,9 @@ public partial class GameConnection
     /// Victory points, a plain rule in place of the real server's: the winner of a battle between
     /// two players of a campaign (attack or defence) earns "victoryPointsPerWin" (game.json). The
     /// one whose points reach "rankWinCondition" ends the campaign: each of its players gets the
-    /// combat-end report (PVPEndReport, 16) with the standings of the stored states, ranked by
-    /// points with ties sharing a place, as GetRankVictory ranks them. The end report is written
-    /// before the battle's reports.
+    /// combat-end report (PVPEndReport, 16) with the standings of the stored states, listed and
+    /// ranked by points with ties sharing a place, as GetRankVictory ranks them. The end report is
+    /// written before the battle's reports.
     /// </summary>
     private void ScoreWin(TerritoryState winner)
     {
@@ -364,7 +364,8 @@ public partial class GameConnection
         {
             return;
         }
-        List<TerritoryState> players = World.States.Where(s => s.Territory == winner.Territory).ToList();
+        List<TerritoryState> players = World.States.Where(s => s.Territory == winner.Territory)
+            .OrderByDescending(s => (float)(s.Player["TerritoryPoint"] ?? 0)).ToList();
         JObject territory = World.TerritoryData(winner.Territory);
         WebData.Territory campaign = WebData.Load().FindTerritory(winner.Territory);
         JArray standings = new JArray();

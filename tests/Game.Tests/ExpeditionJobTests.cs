@@ -334,6 +334,6 @@ public class ExpeditionJobTests
         Assert.Contains("FinalVictoryPoint  label \"Final Victory Point: [ffffff]100\"", shown);
         Assert.Contains("The campaign Northern Campaign is over. Winner: ", shown);
         Assert.Contains(" endjob1\"", shown);
-        Assert.Contains("PlayerName  label \"endjob2\"", shown);
+        Assert.Contains("PlayerName  label \"endjob1\"", shown);
     }
 }
