@@ -396,9 +396,9 @@ public class PlayerHost
 
     /// <summary>
     /// drag X Z: drags the map until the ground point (X, Z) is at the screen's centre, as a person
-    /// pans to a far place: the finger goes down at the centre and moves a tenth of the way left
-    /// (40 pixels at most) each frame; it is lifted and put down at the centre again before it
-    /// leaves the screen.
+    /// pans to a far place: the finger goes down at the centre and moves each frame a tenth of the
+    /// point's way to the centre (40 pixels at most); it is lifted and put down at the centre again
+    /// before it leaves the screen.
     /// </summary>
     private void Drag(string arg)
     {
