@@ -398,7 +398,7 @@ public class PlayerHost
     /// drag X Z: drags the map until the ground point (X, Z) is at the screen's centre, as a person
     /// pans to a far place: the finger goes down at the centre and moves each frame a tenth of the
     /// point's way to the centre (40 pixels at most); it is lifted and put down at the centre again
-    /// before it leaves the screen.
+    /// before it leaves the screen. An error if the point is not at the centre after 1200 frames.
     /// </summary>
     private void Drag(string arg)
     {
@@ -413,12 +413,14 @@ public class PlayerHost
         }
         Vector2 centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
         Vector2 finger = centre;
+        bool reached = false;
         for (int frame = 0; frame < 1200 && !Stopped; frame++)
         {
             Vector3 point = Camera.main.WorldToScreenPoint(new Vector3(x, 0f, z));
             Vector2 gap = centre - new Vector2(point.x, point.y);
             if (gap.magnitude < 5f)
             {
+                reached = true;
                 break;
             }
             finger += gap.magnitude > 400f ? gap.normalized * 40f : gap * 0.1f;
@@ -434,7 +436,8 @@ public class PlayerHost
             RunFrames(1);
         }
         RunFrames(1);
-        mOut.WriteLine("drag (" + x.ToString("0.0", CultureInfo.InvariantCulture) + ", " + z.ToString("0.0", CultureInfo.InvariantCulture) + ")");
+        mOut.WriteLine((reached ? "drag (" : "error: the map did not move to (") + x.ToString("0.0", CultureInfo.InvariantCulture) + ", "
+            + z.ToString("0.0", CultureInfo.InvariantCulture) + ")");
     }
 
     /// <summary>

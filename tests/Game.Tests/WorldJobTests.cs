@@ -95,6 +95,7 @@ public class WorldJobTests
         Assert.Matches("fortress/lbl_name  label \"Fortress_\\d+\"", shows[4]);
         Assert.Contains("fortress_data  label \"1/3\"", shows[4]);
         Assert.Contains("window UI_MineFortressInfo", shows[5]);
+        Assert.Contains(string.Format("drag ({0}.0, {1}.0)", x, z), shows[5]);
         Assert.Contains("name  label \"worldjob1b\"", shows[6]);
         Assert.Single(Regex.Matches(shows[6], Regex.Escape(string.Format("PoolRoot/Fortress_1(Clone)  at ({0}.0, -0.3, {1}.0)", x, z))));
         // No alliance between them: the other fortress is not shown as an ally's.
