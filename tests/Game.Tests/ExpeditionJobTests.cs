@@ -245,12 +245,41 @@ public class ExpeditionJobTests
         Assert.Contains("Image_Button_1_OpenBounty  button", shows[2]);
     }
 
+    /// <summary>
+    /// Registers the player, joins the campaign and returns the centre of its fortress's cell on
+    /// the world map ("X Z", ten units a cell).
+    /// </summary>
+    private static string JoinedFortress(string name)
+    {
+        string joined = Play.Run(WorldJobTests.Join(name).Concat(WorldJobTests.ToWorld).Concat(new[] { "click ChangeSceneBtn", "wait 10", "show" }).ToArray());
+        Match position = Regex.Match(AccountJobTests.LastShown(joined), "fortress/lbl_position  label \"\\((\\d+),(\\d+)\\)\"");
+        Assert.True(position.Success, joined);
+        return string.Format("{0} {1}", int.Parse(position.Groups[1].Value) * 10 + 5, int.Parse(position.Groups[2].Value) * 10 + 5);
+    }
+
+    /// <summary>
+    /// From the world map, the castle's knight attacks the fortress at "X Z" (the map dragged
+    /// there first); the attack is settled on arrival while its sender is online.
+    /// </summary>
+    private static string[] AttackFortress(string fortress)
+    {
+        return new[]
+        {
+            "drag " + fortress,
+            "tap " + fortress,
+            "waitfor window UI_OtherFortressInfo 60",
+            "click btn_attack",
+            "waitfor window UI_KnightBattle 60",
+            "click knight_list/table/knight_avatar",
+            "click btn_fight",
+            "wait 480",
+        };
+    }
+
     [Fact]
     public async System.Threading.Tasks.Task AnAttackOnAnotherPlayersFortressAlertsItsOwnerAndIsSettled()
     {
-        string joined = Play.Run(WorldJobTests.Join("incomingjob1").Concat(WorldJobTests.ToWorld).Concat(new[] { "click ChangeSceneBtn", "wait 10", "show" }).ToArray());
-        Match position = Regex.Match(AccountJobTests.LastShown(joined), "fortress/lbl_position  label \"\\((\\d+),(\\d+)\\)\"");
-        Assert.True(position.Success, joined);
+        string fortress = JoinedFortress("incomingjob1");
         System.Threading.Tasks.Task<string> defender = System.Threading.Tasks.Task.Run(() => Play.Run(AccountJobTests.Login("incomingjob1").Concat(new[]
         {
             "click buttonPVPPVE",
@@ -269,18 +298,7 @@ public class ExpeditionJobTests
             "waitfor lb_result 600",
             "show",
         }).ToArray()));
-        Play.Run(WorldJobTests.Join("incomingjob2").Concat(WorldJobTests.ToWorld).Concat(new[]
-        {
-            string.Format("drag {0} {1}", int.Parse(position.Groups[1].Value) * 10 + 5, int.Parse(position.Groups[2].Value) * 10 + 5),
-            string.Format("tap {0} {1}", int.Parse(position.Groups[1].Value) * 10 + 5, int.Parse(position.Groups[2].Value) * 10 + 5),
-            "waitfor window UI_OtherFortressInfo 60",
-            "click btn_attack",
-            "waitfor window UI_KnightBattle 60",
-            "click knight_list/table/knight_avatar",
-            "click btn_fight",
-            // The attack is settled on arrival while its sender is online.
-            "wait 480",
-        }).ToArray());
+        Play.Run(WorldJobTests.Join("incomingjob2").Concat(WorldJobTests.ToWorld).Concat(AttackFortress(fortress)).ToArray());
 
         string[] shows = (await defender).Split("> show");
         Assert.Equal(4, shows.Length);
@@ -300,20 +318,8 @@ public class ExpeditionJobTests
     [Fact]
     public void AWonDefenceEndsTheCampaignWithACombatEndReport()
     {
-        string joined = Play.Run(WorldJobTests.Join("endjob1").Concat(WorldJobTests.ToWorld).Concat(new[] { "click ChangeSceneBtn", "wait 10", "show" }).ToArray());
-        Match position = Regex.Match(AccountJobTests.LastShown(joined), "fortress/lbl_position  label \"\\((\\d+),(\\d+)\\)\"");
-        Assert.True(position.Success, joined);
-        Play.Run(WorldJobTests.Join("endjob2").Concat(WorldJobTests.ToWorld).Concat(new[]
-        {
-            string.Format("drag {0} {1}", int.Parse(position.Groups[1].Value) * 10 + 5, int.Parse(position.Groups[2].Value) * 10 + 5),
-            string.Format("tap {0} {1}", int.Parse(position.Groups[1].Value) * 10 + 5, int.Parse(position.Groups[2].Value) * 10 + 5),
-            "waitfor window UI_OtherFortressInfo 60",
-            "click btn_attack",
-            "waitfor window UI_KnightBattle 60",
-            "click knight_list/table/knight_avatar",
-            "click btn_fight",
-            "wait 480",
-        }).ToArray());
+        string fortress = JoinedFortress("endjob1");
+        Play.Run(WorldJobTests.Join("endjob2").Concat(WorldJobTests.ToWorld).Concat(AttackFortress(fortress)).ToArray());
         string output = Play.Run(AccountJobTests.Login("endjob1").Concat(new[]
         {
             "click buttonPVPPVE",
