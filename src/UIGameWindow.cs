@@ -25,12 +25,14 @@ public class UIGameWindow : UIWindowNGUI
     }
 
     /// <summary>
-    /// The most recently shown dialog or child window still showing, or null.
+    /// The most recently shown dialog or child window still showing, or null. Windows whose
+    /// object went with their scene leave the stack.
     /// </summary>
     public static UIGameWindow LastShowWindow
     {
         get
         {
+            mShownStack.RemoveAll(w => w.mUIObject == null);
             return mShownStack.Count > 0 ? mShownStack[mShownStack.Count - 1] : null;
         }
     }
@@ -87,10 +89,19 @@ public class UIGameWindow : UIWindowNGUI
         }
     }
 
+    /// <summary>
+    /// A window already shown takes the data set since (a message box its new text): OnShow and
+    /// UpdateUIData run again.
+    /// </summary>
     private void ShowOnStack()
     {
         mShownStack.Remove(this);
         mShownStack.Add(this);
+        if (IsVisible)
+        {
+            OnShow();
+            UpdateUIData();
+        }
         ShowWindow();
     }
 

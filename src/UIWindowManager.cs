@@ -125,19 +125,21 @@ public class UIWindowManager : MonoBehaviour
 
     /// <summary>
     /// Makes the window T (hidden) from the prefab named after the class, under the anchor; a
-    /// window T made before is given again (with its object made again if it was dropped).
+    /// window T made before is given again while it has its object. One whose object is gone
+    /// (dropped after hiding, or with its scene) is forgotten and a fresh window is made, so a
+    /// window runs OnCreate once; a window the code keeps in a field makes its object again when
+    /// shown.
     /// </summary>
     public T CreateWindow<T>(Anchor anchor) where T : UIWindow, new()
     {
+        mWindows.RemoveAll(x => x.GetType() == typeof(T) && x.mUIObject == null);
         T w = (T)mWindows.Find(x => x.GetType() == typeof(T));
         if (w != null)
         {
-            CreatePrefab(w);
             return w;
         }
         w = new T();
         w.mAnchor = anchor;
-        mWindows.Add(w);
         CreatePrefab(w);
         return w;
     }
@@ -150,20 +152,23 @@ public class UIWindowManager : MonoBehaviour
         UIWindow w = new UIWindowNGUI();
         w.mPrefabName = prefabName;
         w.mAnchor = anchor;
-        mWindows.Add(w);
         CreatePrefab(w);
         return w;
     }
 
     /// <summary>
     /// Makes the window's object if it has none: the prefab instance under the window's anchor,
-    /// then OnCreate; the object starts hidden.
+    /// then OnCreate; the object starts hidden, and the manager keeps the window.
     /// </summary>
     public void CreatePrefab(UIWindow w)
     {
         if (w.mUIObject != null)
         {
             return;
+        }
+        if (!mWindows.Contains(w))
+        {
+            mWindows.Add(w);
         }
         GameObject obj = InstancePreb(w.mPrefabName);
         GameObject anchor = AnchorObject[(int)w.mAnchor];
@@ -193,15 +198,15 @@ public class UIWindowManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Drops the window's object but keeps the window; its next show makes the object again.
+    /// Drops the window's object at the frame's end, as the engine destroys, so what the window
+    /// holds can still be read in this frame; then the manager hands out a fresh window (see
+    /// CreateWindow), and a field that keeps this one makes the object again on its next show.
     /// </summary>
     public void DestroyPrefab(UIWindow w)
     {
         if (w.mUIObject != null)
         {
             UnityEngine.Object.Destroy(w.mUIObject);
-            w.mUIObject = null;
-            w.mNGUIPanel = null;
         }
         w.uiWindowState = UIWindowStateEnum.Init;
     }
@@ -221,11 +226,14 @@ public class UIWindowManager : MonoBehaviour
         mWindows.Remove(w);
     }
 
+    /// <summary>
+    /// The window T that has its object; null if none (see CreateWindow).
+    /// </summary>
     public T GetUIWindow<T>() where T : UIWindow
     {
         foreach (UIWindow w in mWindows)
         {
-            if (w is T)
+            if (w is T && w.mUIObject != null)
             {
                 return (T)w;
             }
@@ -255,7 +263,7 @@ public class UIWindowManager : MonoBehaviour
     {
         foreach (UIWindow w in mWindows)
         {
-            if (w.GetType().ToString() == name || w.mPrefabName == name)
+            if ((w.GetType().ToString() == name || w.mPrefabName == name) && w.mUIObject != null)
             {
                 return w;
             }

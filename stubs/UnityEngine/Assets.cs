@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Http;
+using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
 
@@ -129,7 +130,8 @@ namespace UnityEngine
         /// Gives a placeholder prefab the children that its view names (data/Views/NAME.txt, where one
         /// exists), for code that walks the children a prefab holds instead of asking for one by name: a
         /// child's path from the root a line, and "PATH|Component.field=PATH2" also sets that component's
-        /// Transform field to the object at PATH2 (paths hold no '.', '|' or '=').
+        /// Transform field to the object at PATH2, or its bool field to true or false (paths hold no '.',
+        /// '|' or '=').
         /// </summary>
         private static void LoadView(GameObject go)
         {
@@ -145,7 +147,8 @@ namespace UnityEngine
                 if (parts.Length == 4)
                 {
                     Component c = child.gameObject.GetComponent(PlayerLoop.FindType(parts[1]));
-                    c.GetType().GetField(parts[2]).SetValue(c, go.transform.Find(parts[3]));
+                    FieldInfo field = c.GetType().GetField(parts[2]);
+                    field.SetValue(c, field.FieldType == typeof(bool) ? (object)bool.Parse(parts[3]) : go.transform.Find(parts[3]));
                 }
             }
         }

@@ -152,15 +152,34 @@ public class CastleJobTests
             "type UI_Rename/lbl_text_name_bk Sir Brave",
             "click UI_Rename/ok",
             "wait 30",
+            "click btn_change",
+            "wait 10",
+            "click Item0/btn_buy",
+            "wait 60",
+            "click Item0/btn_use",
+            "wait 10",
+            "type UI_Rename/lbl_text_name_bk Sir Bold",
+            "click UI_Rename/ok",
+            "wait 30",
             "show",
             "click btn_dismiss",
             "wait 5",
             "click Image_Button_ok",
             "wait 30",
             "show",
+            "click UI_KnightsHall/close",
+            "wait 10",
+            "tap PoolRoot/Tavern_1(Clone)",
+            "waitfor window UI_Tavern 60",
+            "click panel/table/KnightItem",
+            "wait 5",
+            "click TavernBtn_OK",
+            "wait 30",
+            "show",
         }).ToArray());
 
-        string[] shows = Shows(output, 5);
+        Assert.DoesNotContain("Exception", output);
+        string[] shows = Shows(output, 6);
         Assert.Contains("content  label \"Recruit Sir Bertram for [cbfafa]100[-] Gold\"", shows[1]);
         // The recruited knight leaves the tavern's candidates.
         Assert.Contains("panel/table/KnightItem/Knight  label \"Dame Cyra\"", shows[2]);
@@ -171,12 +190,14 @@ public class CastleJobTests
         Assert.Contains("panel/table/KnightItem001/lbl_name  label \"Sir Bertram\"", shows[3]);
         Assert.Contains("lbl_status  label \"Status: [cbfafa]Quartered\"", shows[3]);
         Assert.Contains("lbl_cp  label \"Command Points: [cbfafa]10\"", shows[3]);
-        // Renamed with the rename item bought from the shop.
-        Assert.Contains("panel/table/KnightItem001/lbl_name  label \"Sir Brave\"", shows[4]);
-        Assert.Contains("name  label \"Sir Brave\"", shows[4]);
+        // Renamed twice, each time with a rename item bought from the shop.
+        Assert.Contains("panel/table/KnightItem001/lbl_name  label \"Sir Bold\"", shows[4]);
+        Assert.Contains("name  label \"Sir Bold\"", shows[4]);
         // Dismissed: the hall holds the starting knight alone.
         Assert.Contains("room_availability  label \"1/2\"", shows[5]);
         Assert.DoesNotContain("KnightItem001", shows[5]);
+        // The second recruit leaves the tavern with no candidate.
+        Assert.DoesNotContain("Dame Cyra", shows[6]);
     }
 
     [Fact]

@@ -21,12 +21,19 @@ public class CheatJobTests
             "click btn_GetAllResource",
             "waitfor food  label \"51,000\" 600",
             "show",
+            "click box_ConsCheat",
+            "wait 10",
+            "show",
         }).ToArray());
 
-        string shown = AccountJobTests.LastShown(output);
-        Assert.Contains("window UI_CheatWindow", shown);
-        Assert.Contains("gold  label \"52,0", shown);
-        Assert.Contains("food  label \"51,000\"", shown);
+        string[] shows = output.Split("> show");
+        Assert.Contains("window UI_CheatWindow", shows[1]);
+        Assert.Contains("gold  label \"52,0", shows[1]);
+        Assert.Contains("food  label \"51,000\"", shows[1]);
+        // The window opens with every cheat off; a box's click turns its one cheat on.
+        Assert.DoesNotContain("checkbox [x]", shows[1]);
+        Assert.Contains("box_ConsCheat  checkbox [x]", shows[2]);
+        Assert.Contains("box_ShowGrid  checkbox [ ]", shows[2]);
     }
 
     [Fact]

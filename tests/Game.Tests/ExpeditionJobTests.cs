@@ -43,10 +43,15 @@ public class ExpeditionJobTests
             "click table/ReportItem",
             "waitfor lb_result 600",
             "show",
+            "click UI_ReportAttackReport/Close",
+            "wait 10",
+            "click table/ReportItem",
+            "waitfor lb_result 600",
+            "show",
         }).ToArray());
 
         string[] shows = output.Split("> show");
-        Assert.Equal(3, shows.Length);
+        Assert.Equal(4, shows.Length);
         // The troop sets out from the town center on the province map.
         Assert.Contains("CreateTroop originalPos=(200.0, 0.0, 230.0) , targetPos=(170.0, 0.0, 160.0)", shows[0]);
         Assert.Contains("TroopEffect_01(Clone)", shows[1]);
@@ -60,6 +65,8 @@ public class ExpeditionJobTests
         Assert.Contains("BattleItemRight/ArmyTable/ArmyItem/lb_losses  label \"3\"", shows[2]);
         Assert.Contains("SpoilsItem001/Label  label \"100\"", shows[2]);
         Assert.Contains("gold  label \"2,100\"", shows[2]);
+        // Closed and opened again, the report shows whole.
+        Assert.Contains("BattleItemLeft/ArmyTable/ArmyItem/lb_total  label \"5\"", shows[3]);
     }
 
     [Fact]

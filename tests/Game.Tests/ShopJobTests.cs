@@ -48,16 +48,23 @@ public class ShopJobTests
             "click Table/Payitem",
             "waitfor Purchase Failed 600",
             "show",
+            "click Image_Button_ok",
+            "wait 10",
+            "click BuyButton",
+            "waitfor Digital_550 600",
+            "show",
         }).ToArray());
 
-        Assert.Contains("action=get_product_app", output);
-        string list = output.Substring(output.IndexOf("> show", StringComparison.Ordinal));
-        Assert.Contains("Table/Payitem/Digital  sprite Digital_100", list);
-        Assert.Contains("Table/Payitem001/Digital  sprite Digital_550", list);
+        string[] shows = output.Split("> show");
+        Assert.Equal(4, shows.Length);
+        Assert.Contains("Table/Payitem/Digital  sprite Digital_100", shows[1]);
+        Assert.Contains("Table/Payitem001/Digital  sprite Digital_550", shows[1]);
         // The store stand-in takes no payment: the client's failure, no receipt, no crowns.
-        string failed = Last(output);
-        Assert.Contains("lbl_title  label \"Purchase Failed\"", failed);
-        Assert.Contains("lbl_money  label \"100\"", failed);
+        Assert.Contains("lbl_title  label \"Purchase Failed\"", shows[2]);
+        Assert.Contains("lbl_money  label \"100\"", shows[2]);
         Assert.DoesNotContain("action=payment_receipt", output);
+        // Opened again, the window asks for the products again and lists them.
+        Assert.Contains("action=get_product_app", shows[2].Substring(shows[2].IndexOf("> click BuyButton", StringComparison.Ordinal)));
+        Assert.Contains("Table/Payitem001/Digital  sprite Digital_550", shows[3]);
     }
 }

@@ -28,6 +28,24 @@ public class WindowFrameworkTests
     }
 
     /// <summary>
+    /// A message box asked to show while it is shown shows the latest text, as a reconnect's
+    /// "Trying to reconnect" replaces "Disconnected".
+    /// </summary>
+    [Fact]
+    public void AShownMessageBoxTakesTheNewText()
+    {
+        UI_MessageBox box = UIWindowManager.Singleton.CreateWindow<UI_MessageBox>();
+        box.Width = 400;
+        box.ErrorCode = "Disconnected";
+        box.ShowDialogWindow();
+        box.ErrorCode = "Trying to reconnect";
+        box.ShowDialogWindow();
+
+        Assert.Equal("Trying to reconnect", box.GetChildComponent<UILabel>("lbl_title").text);
+        box.HideWindow();
+    }
+
+    /// <summary>
     /// The template row is the list's first row: Count adds clones beside it, and a Count of 0
     /// hides the template until rows are asked for again.
     /// </summary>

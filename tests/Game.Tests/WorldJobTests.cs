@@ -234,7 +234,10 @@ public class WorldJobTests
             "click UI_TownCenterInfo/btn_enter",
             "waitfor TerrainCastle(Clone) 300",
             "wait 10",
+            "tap PoolRoot/WarInstitute_1(Clone)",
+            "waitfor window UI_WarInstitute 60",
             "show",
+            "click UI_WarInstitute/close",
             "click ChangeSceneBtn",
             "waitfor goto_castle_normal 300",
             "wait 10",
@@ -251,6 +254,7 @@ public class WorldJobTests
         Assert.DoesNotContain("TerrainWorld(Clone)  at", shows[1]);
         Assert.Contains("TerrainCastle(Clone)  at", shows[2]);
         Assert.Contains("PoolRoot/WarInstitute_1(Clone)", shows[2]);
+        Assert.Contains("window UI_WarInstitute", shows[2]);
         Assert.Contains("TerrainWorld(Clone)  at", shows[3]);
         Assert.Contains("buttonPVPPVE/Background  sprite button_pve_Normal", shows[3]);
         Assert.DoesNotContain("Exception", output);
