@@ -5,7 +5,7 @@ using UnityEngine;
 /// Base of the game's windows. A window shown with ShowDialogWindow or ShowAsChildWindow goes on
 /// a stack: GoBack hides the top one, and a child shown with hideParent hides its parent until it
 /// is hidden itself. A window marked DeleteAfterHideInSmallMemMode drops its object after hiding
-/// when the settings ask for small memory, and makes it again (running OnCreate) on its next show.
+/// when the settings ask for small memory; the manager then hands out a fresh window.
 /// </summary>
 public class UIGameWindow : UIWindowNGUI
 {
