@@ -1273,11 +1273,9 @@ public class GameData : MonoBehaviour
 
     public Data_BuildingEffect FindBuildingEffectInList(BuildingType nBuildingType, int nBuildingLevel, BuildingEffectType type, int nTerritoryModel)
     {
-        // The type argument is not used in the match; it always looks for MilitaryTypeList
-        // effects.
         return mBuildingEffectList.Find(i => i.BuildingType == nBuildingType
             && i.BuildingLevel == nBuildingLevel
-            && i.EffectType == (int)BuildingEffectType.MilitaryProduct
+            && i.EffectType == (int)type
             && i.NumericalModel == nTerritoryModel);
     }
 

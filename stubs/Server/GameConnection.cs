@@ -143,9 +143,8 @@ public partial class GameConnection
             case "RPC_C2GS_BuildingUpgradeCancel": BuildingUpgradeCancel(q); break;
             case "RPC_C2GS_BuildingDemolish": BuildingDemolish(q); break;
             case "RPC_C2GS_BuildingTeleport": BuildingTeleport(q); break;
-            case "RPC_C2GS_Pay": Pay(q); break;
             // Plain rule: the quick speed-up, which the client offers only within QuickTimeLine seconds
-            // of the end, is free; the gem speed-up is RPC_C2GS_Pay.
+            // of the end, is free.
             case "RPC_C2GS_BuildingQuickSpeedUp": Respond(q, 0); CompleteUpgrade((int)q["buildingId"]); break;
             case "RPC_C2GS_ProductMilitary": ProductMilitary(q); break;
             case "RPC_C2GS_ProductMilitaryComplete": Respond(q, 0); CompleteProduct((int)q["nBuildingID"], (int)q["nMilitaryType"]); break;
@@ -553,18 +552,6 @@ public partial class GameConnection
         Push("RPC_GS2C_UpdateBuilding", "building", building.DeepClone());
     }
 
-    /// <summary>
-    /// Pay type 10000001 is the building speed-up (param1 the building): its timer ends now.
-    /// </summary>
-    private void Pay(JObject q)
-    {
-        Respond(q, 0);
-        if ((int)q["type"] == 10000001)
-        {
-            CompleteUpgrade((int)q["param1"]);
-        }
-    }
-
     private void RenameFortress(JObject q)
     {
         JObject building = FindBuilding((int)q["buildingID"]);
@@ -940,10 +927,11 @@ public partial class GameConnection
     /// <summary>
     /// One of the account's items is used up (UpdateItem carries the quantity left) and its effect
     /// applies (data/game.json listItemEffect, by the item's effectid in data/web.json): a
-    /// speed-up (type 1, param1 the building) ends the building's timer, whatever is left (a plain rule); a resource pack adds its
-    /// Amount of its ResourceType; a knight refresh gives new tavern candidates; a market refresh
-    /// starts the exchange count over. Result 1 for an item not held, 2 for one not used so (a
-    /// rename or teleport item goes with its own request).
+    /// speed-up (type 1, param1 the building) takes its Amount of seconds off the building's timer
+    /// (AddBuildingUpgrading carries the new end) and ends it when nothing is left; a resource
+    /// pack adds its Amount of its ResourceType; a knight refresh gives new tavern candidates; a
+    /// market refresh starts the exchange count over. Result 1 for an item not held, 2 for one not
+    /// used so (a rename or teleport item goes with its own request).
     /// </summary>
     private void UseItem(JObject q)
     {
@@ -966,7 +954,16 @@ public partial class GameConnection
         switch (type)
         {
             case EFFECT_TIME_SPEED:
-                CompleteUpgrade((int)q["param1"]);
+                JObject upgrading = mState.Upgradings.First(u => (int)u["Building"] == (int)q["param1"]);
+                upgrading["Duration"] = (double)upgrading["Duration"] - (int)effect["Amount"];
+                if ((DateTime)upgrading["BeginTime"] + TimeSpan.FromSeconds((double)upgrading["Duration"]) <= DateTime.UtcNow)
+                {
+                    CompleteUpgrade((int)q["param1"]);
+                }
+                else
+                {
+                    Push("RPC_GS2C_AddBuildingUpgrading", "buildingUpgrading", upgrading.DeepClone());
+                }
                 break;
             case EFFECT_RESOURCE:
                 string name = World.ResourceName((int)effect["ResourceType"]);

@@ -107,9 +107,22 @@ public class CastleJobTests
             "click Image_Button_ok",
             "wait 70",
             "show",
+            "tap PoolRoot/House_1(Clone)",
+            "waitfor window UI_Housing 60",
+            "click btn_upgrade",
+            "wait 30",
+            "tap PoolRoot/House_1(Clone)",
+            "wait 10",
+            "click btn_speed",
+            "wait 10",
+            "click Item0/btn_buy",
+            "wait 60",
+            "click Item0/btn_use",
+            "wait 60",
+            "show",
         }).ToArray());
 
-        string[] shows = Shows(output, 4);
+        string[] shows = Shows(output, 5);
         // Upgrading: the cost is paid and the button that demolished now cancels.
         Assert.Contains("btn_demolish  label \"Cancel\"", shows[1]);
         Assert.Contains("upgrading_req  label \"Upgrading\"", shows[1]);
@@ -121,6 +134,9 @@ public class CastleJobTests
         // Both upgrades were paid: 200 and 300 wood.
         Assert.Contains("wood  label \"500\"", shows[4]);
         Assert.Contains("PoolRoot/Barracks_1(Clone)", shows[4]);
+        // A 5-minute speed-up leaves the rest of the House's 10-minute upgrade.
+        Assert.Contains("Upgrading/time/num  label \"00:04:", shows[5]);
+        Assert.Contains("benefits_label  label \"+200 Total House Space\"", shows[5]);
     }
 
     [Fact]
