@@ -812,8 +812,8 @@ public partial class GameConnection
     }
 
     /// <summary>
-    /// The knight sets out: an expedition from the province's town center to the target, lasting the
-    /// data file's expeditionSeconds.
+    /// The knight sets out: an expedition from the province's town center to the target, lasting its
+    /// march time (MarchSeconds).
     /// </summary>
     private void DispatchKnight(JObject q)
     {
@@ -831,7 +831,7 @@ public partial class GameConnection
         expedition["Knight"] = knight["ID"];
         expedition["OriginPosition"] = DispatchOrigin((int)expedition["Scene"]);
         expedition["TargetPosition"] = q["targetPosition"];
-        expedition["Duration"] = (float)World.Data["expeditionSeconds"];
+        expedition["Duration"] = MarchSeconds(knight, (int)q["targetPosition"]);
         expedition["Delay"] = 0f;
         expedition["BeginTime"] = DateTime.UtcNow;
         expedition["SchemaAction"] = SchemaAction((int)expedition["Scene"], (int)q["schemaAction"]);

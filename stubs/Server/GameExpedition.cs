@@ -18,6 +18,11 @@ using Newtonsoft.Json.Linq;
 /// defended by its garrison (its Data_Military), which keeps what is left, and its owner gets the
 /// defence report; such a win brings nothing home. A scout brings back what the
 /// target holds; an expedition to uncharted land opens the fog on its cell.
+///
+/// Scouting, a plain rule too: the scout report's score (S, 0 to 100; the client shows its counts
+/// exactly at 100, to tens from 50, else to hundreds) is 50 * (the knight's level - the target's
+/// level + 1), kept within 0 and 100: a knight a level above the target counts it exactly, one of
+/// its level to tens, a lower one to hundreds.
 /// </summary>
 public partial class GameConnection
 {
@@ -149,6 +154,24 @@ public partial class GameConnection
     }
 
     /// <summary>
+    /// The march time, by the rule that the client's dispatch window shows
+    /// (UIConditionManager.CalcKnightDispatchTime): the straight distance in cells from the
+    /// knight's QuarteredPosition to the target (a position is x * 32 + z, 32 the mapHeightCount of
+    /// the province's and the world's data/Config/*_MapConfig.xml) over the knight's speed, in
+    /// whole seconds rounded down. The speed is the lowest MoveSpeed below 1 (listMilitaryType) of
+    /// the troop types that the knight leads, else the knight's own Speed.
+    /// </summary>
+    private float MarchSeconds(JObject knight, int target)
+    {
+        int origin = (int)knight["QuarteredPosition"];
+        double distance = Math.Sqrt(Math.Pow(origin / 32 - target / 32, 2) + Math.Pow(origin % 32 - target % 32, 2));
+        double speed = Enumerable.Range(0, World.MilitaryNames.Length).Where(i => (int)knight[World.MilitaryNames[i]] > 0)
+            .Select(i => World.MilitaryTypeRow(mState, i + 1)).Where(r => r != null && (float)r["MoveSpeed"] < 1)
+            .Select(r => (double)(float)r["MoveSpeed"]).DefaultIfEmpty((double)knight["Speed"]).Min();
+        return (float)Math.Floor(distance / speed);
+    }
+
+    /// <summary>
     /// Status 2 (on the way back): the client reads OriginPosition as where the knight is and
     /// TargetPosition as home.
     /// </summary>
@@ -179,7 +202,7 @@ public partial class GameConnection
             {
                 int targetPosition = (int)expedition["TargetPosition"];
                 Arrive(expedition, knight);
-                TurnBack(expedition, now, (float)World.Data["expeditionSeconds"]);
+                TurnBack(expedition, now, (float)expedition["Duration"]);
                 PushToDefender(expedition, targetPosition);
             }
             else
@@ -408,6 +431,7 @@ public partial class GameConnection
         JObject row = VillageRow(target);
         JObject content = new JObject();
         content["T"] = ReportTitle(target, 1, mState.PlayerID);
+        content["T"]["S"] = Math.Clamp(50 * ((int)knight["Level"] - (int)target["Level"] + 1), 0, 100);
         content["TN"] = new JObject(new[] { "H", "B", "A", "S", "F", "W", "O", "P" }.Select(k => new JProperty(k, 0)));
         content["K"] = KnightInfo(knight);
         JObject seen = new JObject();

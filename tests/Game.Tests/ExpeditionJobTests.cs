@@ -34,10 +34,16 @@ public class ExpeditionJobTests
             "click Image_Button_3_Attack",
             "waitfor window UI_KnightBattle 60",
             "click knight_list/table/knight_avatar",
+            "click military_list/military_grid/military_item",
+            "waitfor window UI_KnightAssign 60",
+            "slide UI_KnightAssign/Slider 0.8",
+            "click UI_KnightAssign/btn_ok",
+            "wait 10",
+            "show",
             "click btn_fight",
             "waitfor TroopEffect 60",
             "show",
-            "waitfor 2,100 900",
+            "waitfor 2,100 1500",
             "click reports_btn",
             "waitfor lb_territory 600",
             "click table/ReportItem",
@@ -46,20 +52,37 @@ public class ExpeditionJobTests
         }).ToArray());
 
         string[] shows = output.Split("> show");
-        Assert.Equal(3, shows.Length);
+        Assert.Equal(4, shows.Length);
+        // The troop row assigns 8 of the castle's 10 swordsmen to the knight; the window shows the
+        // march: 17.8 cells from its quarters at one cell a second, in whole seconds.
+        Assert.Contains("assign_military/military_grid/military_item/num  label \"8\"", shows[1]);
+        Assert.Contains("ETA  label \"Arrival 0:17\"", shows[1]);
         // The troop sets out from the town center on the province map.
-        Assert.Contains("CreateTroop originalPos=(200.0, 0.0, 230.0) , targetPos=(170.0, 0.0, 160.0)", shows[0]);
-        Assert.Contains("TroopEffect_01(Clone)", shows[1]);
+        Assert.Contains("CreateTroop originalPos=(200.0, 0.0, 230.0) , targetPos=(170.0, 0.0, 160.0)", shows[1]);
+        Assert.Contains("TroopEffect_01(Clone)", shows[2]);
+        // It arrives when the window said: the spoils show 17 s after the dispatch (within the
+        // server's one-second clock), and the reports are asked for the frame after.
+        Assert.InRange(RequestTime(output, "RPC_C2GS_QueryReportTitle") - RequestTime(output, "RPC_C2GS_DispatchKnight"), 17, 19);
 
-        // The knight's 5 swordsmen beat the village's 3 barbarians: 1 lost, its spoils home.
-        Assert.Contains("window UI_ReportAttackReport", shows[2]);
-        Assert.Contains("lb_result  label \"Total Victory!\"", shows[2]);
-        Assert.Contains("BattleItemLeft/ArmyTable/ArmyItem/lb_total  label \"5\"", shows[2]);
-        Assert.Contains("BattleItemLeft/ArmyTable/ArmyItem/lb_losses  label \"1\"", shows[2]);
-        Assert.Contains("BattleItemLeft/knight_avatar/name  label \"Sir Aldric\"", shows[2]);
-        Assert.Contains("BattleItemRight/ArmyTable/ArmyItem/lb_losses  label \"3\"", shows[2]);
-        Assert.Contains("SpoilsItem001/Label  label \"100\"", shows[2]);
-        Assert.Contains("gold  label \"2,100\"", shows[2]);
+        // The knight's 8 swordsmen beat the village's 3 barbarians: 1 lost, its spoils home.
+        Assert.Contains("window UI_ReportAttackReport", shows[3]);
+        Assert.Contains("lb_result  label \"Total Victory!\"", shows[3]);
+        Assert.Contains("BattleItemLeft/ArmyTable/ArmyItem/lb_total  label \"8\"", shows[3]);
+        Assert.Contains("BattleItemLeft/ArmyTable/ArmyItem/lb_losses  label \"1\"", shows[3]);
+        Assert.Contains("BattleItemLeft/knight_avatar/name  label \"Sir Aldric\"", shows[3]);
+        Assert.Contains("BattleItemRight/ArmyTable/ArmyItem/lb_losses  label \"3\"", shows[3]);
+        Assert.Contains("SpoilsItem001/Label  label \"100\"", shows[3]);
+        Assert.Contains("gold  label \"2,100\"", shows[3]);
+    }
+
+    /// <summary>
+    /// The client's clock (seconds) when it sent the first request of the kind, as its log says.
+    /// </summary>
+    private static double RequestTime(string output, string request)
+    {
+        Match time = Regex.Match(output, "Request " + request + " handle:\\d+ currrent time:([\\d.]+)");
+        Assert.True(time.Success, output);
+        return double.Parse(time.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
     }
 
     [Fact]
@@ -71,7 +94,8 @@ public class ExpeditionJobTests
             "waitfor window UI_KnightBattleBase 60",
             "click knight_list/table/knight_avatar",
             "click btn_fight",
-            "wait 540",
+            "waitfor TroopEffect_04 1500",
+            "wait 60",
             "click reports_btn",
             "waitfor lb_territory 600",
             "click table/ReportItem",
@@ -84,6 +108,8 @@ public class ExpeditionJobTests
         Assert.Contains("window UI_ReportScoutReport", shown);
         Assert.Contains("_1_SumaryPanel/Sumary  label \"Success\"", shown);
         Assert.Contains("_3_KnightPanel/knight_avatar/name  label \"Sir Aldric\"", shown);
+        // The level-2 knight scouts the level-1 village with score 100: its 3 barbarians exactly.
+        Assert.Contains("EnemiesItem/Num  label \"3\"", shown);
         // What the village holds: 100 gold.
         Assert.Contains("SpoilsItem001/Label  label \"100\"", shown);
     }
@@ -160,7 +186,8 @@ public class ExpeditionJobTests
             "waitfor window UI_KnightBattleBase 60",
             "click knight_list/table/knight_avatar",
             "click btn_fight",
-            "wait 540",
+            "waitfor TroopEffect_04 1500",
+            "wait 60",
         }).ToArray());
         string again = Play.Run(AccountJobTests.Login("expeditionjob5").Concat(toTheFog).ToArray());
 
@@ -227,7 +254,7 @@ public class ExpeditionJobTests
             "waitfor window UI_KnightBattle 60",
             "click knight_list/table/knight_avatar",
             "click btn_fight",
-            "waitfor 2,100 900",
+            "waitfor 2,100 1500",
             "tap 165 155",
             "waitfor window UI_BarbarianVillage 60",
             "wait 10",
@@ -272,7 +299,8 @@ public class ExpeditionJobTests
             "waitfor window UI_KnightBattle 60",
             "click knight_list/table/knight_avatar",
             "click btn_fight",
-            "wait 480",
+            "waitfor TroopEffect_04 1500",
+            "wait 60",
         };
     }
 
@@ -291,7 +319,8 @@ public class ExpeditionJobTests
             "wait 10",
             "show",
             "click UI_IncomingAttacks/Close",
-            "wait 420",
+            "waitfor TroopEffect_04 1500",
+            "wait 60",
             "click reports_btn",
             "waitfor Defense Report 600",
             "click \"Defense Report\" ..",
