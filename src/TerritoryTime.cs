@@ -15,8 +15,8 @@ public class TerritoryTime
 
     /// <summary>
     /// The epoch used by GetClientTime and SafeTime.ServerElapseTime: the day the program started,
-    /// so the float seconds since it stay small enough to count single seconds (2012-09-20 gave
-    /// 32-second steps). The server sends DateTimes, which both convert with this one epoch.
+    /// so the float seconds since it stay small enough to count single seconds. The server sends
+    /// DateTimes, which both convert with this one epoch.
     /// </summary>
     public static DateTime ConstTime = DateTime.UtcNow.Date;
 

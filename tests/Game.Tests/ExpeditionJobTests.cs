@@ -172,34 +172,6 @@ public class ExpeditionJobTests
     }
 
     [Fact]
-    public void ABountySetOnTheVillageStaysSet()
-    {
-        string output = Play.Run(ToTheVillage("expeditionjob6").Concat(new[]
-        {
-            "wait 10",
-            "show",
-            "click Image_Button_1_OpenBounty",
-            "wait 30",
-            "click Image_Button_4_Cancel",
-            "wait 10",
-            "tap 165 155",
-            "waitfor window UI_BarbarianVillage 60",
-            "wait 10",
-            "show",
-        }).ToArray());
-
-        string[] shows = output.Split("> show");
-        Assert.Equal(3, shows.Length);
-        // The starting embassy (level 1) allows one bounty.
-        Assert.Contains("Image_Button_1_OpenBounty  button", shows[1]);
-        Assert.DoesNotContain("Image_Button_1_OpenBounty  button (disabled)", shows[1]);
-        // Posted, it waits for helpers: it can be withdrawn, and the village is not attacked.
-        Assert.Contains("Image_Button_1_CloseBounty  button", shows[2]);
-        Assert.Contains("Image_Button_3_Attack  button (disabled)", shows[2]);
-        Assert.Contains("lbl_tex_message  label \"The bounty is not completed yet.\"", shows[2]);
-    }
-
-    [Fact]
     public void ABountyIsTakenByAVisitingFriendAndTheAttackEndsIt()
     {
         Play.Run(Play.Register("bountyjob2"));

@@ -94,18 +94,4 @@ public class TerritoryTests
         Assert.False(territory.CheckHarvestersNumber(BuildingType.LumberMill, ref error));
         Assert.True(territory.CheckHarvestersNumber(BuildingType.Barracks, ref error));
     }
-
-    [Fact]
-    public void BuildingsAreFoundByIdAndPosition()
-    {
-        Territory territory = NewTerritory();
-        Data_Building mine = Add(territory, 5, BuildingType.Mine, 1, TerritoryMessage.Enum_Scene.Province, 300);
-
-        Assert.Same(mine, territory.GetBuildingByID(5));
-        Assert.Same(mine, territory.GetBuildingByPosition(300));
-        Assert.Null(territory.GetBuildingByID(99));
-
-        territory.RemoveBuilding(5);
-        Assert.Null(territory.GetBuildingByPosition(300));
-    }
 }

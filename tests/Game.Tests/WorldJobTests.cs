@@ -238,6 +238,7 @@ public class WorldJobTests
             "click ChangeSceneBtn",
             "waitfor goto_castle_normal 300",
             "wait 10",
+            "show",
             "click buttonPVPPVE",
             "waitfor TerrainWorld(Clone) 300",
             "wait 10",
@@ -245,14 +246,17 @@ public class WorldJobTests
         }).ToArray());
 
         string[] shows = output.Split("> show").Skip(2).ToArray();
-        Assert.Equal(4, shows.Length);
+        Assert.Equal(5, shows.Length);
         Assert.Contains("TerrainWorld(Clone)  at", shows[0]);
         Assert.Contains("TerrainProvince(Clone)  at", shows[1]);
         Assert.DoesNotContain("TerrainWorld(Clone)  at", shows[1]);
         Assert.Contains("TerrainCastle(Clone)  at", shows[2]);
         Assert.Contains("PoolRoot/WarInstitute_1(Clone)", shows[2]);
-        Assert.Contains("TerrainWorld(Clone)  at", shows[3]);
-        Assert.Contains("buttonPVPPVE/Background  sprite button_pve_Normal", shows[3]);
+        // The castle's scene button goes to the province.
+        Assert.Contains("TerrainProvince(Clone)  at", shows[3]);
+        Assert.Contains("ChangeSceneBtn/Background  sprite goto_castle_normal", shows[3]);
+        Assert.Contains("TerrainWorld(Clone)  at", shows[4]);
+        Assert.Contains("buttonPVPPVE/Background  sprite button_pve_Normal", shows[4]);
         Assert.DoesNotContain("Exception", output);
     }
 }
