@@ -172,8 +172,16 @@ public static class Global_Func
     #endregion
 
     #region map
+    /// <summary>
+    /// The scene config of a GAMESTATE value. GameLogic.GetCoordinate names the world by its
+    /// Enum_Scene value (1), which gets the world's (4), as its map config loads.
+    /// </summary>
     public static SceneConfig GetSceneConfig(int index)
     {
+        if (index == (int)TerritoryMessage.Enum_Scene.World)
+        {
+            index = (int)GAMESTATE.WORLD;
+        }
         SceneConfig config;
         if (!mSceneConfigs.TryGetValue(index, out config))
         {

@@ -285,6 +285,9 @@ public class ExpeditionJobTests
         Assert.Contains("BattleItemLeft/ArmyTable/ArmyItem/lb_total  label \"10\"", shows[3]);
         Assert.Contains("BattleItemLeft/ArmyTable/ArmyItem/lb_losses  label \"2\"", shows[3]);
         Assert.Contains("BattleItemRight/ArmyTable/ArmyItem/lb_losses  label \"5\"", shows[3]);
+        // The fortress's cell (ten units a cell).
+        string[] cell = fortress.Split(' ');
+        Assert.Contains(string.Format("lb_battlebuilding  label \"Fortress Lv1 at {0},{1}: ", int.Parse(cell[0]) / 10, int.Parse(cell[1]) / 10), shows[3]);
     }
 
     [Fact]
