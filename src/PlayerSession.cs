@@ -1172,6 +1172,8 @@ public class PlayerSession
                     {
                         // 确保玩家列表中有该城池
                         GameData.GameLogic.mUser.AddPlayerTerritoryNode(taas);
+                        // The open list's entry predates the join: the player's own list counts it.
+                        QueryTerritoryList();
                 
                         // 道路数据，开始初始化游戏窗口
                         t.Session = new BrowseSession(GameData.Instance, t);

@@ -231,9 +231,9 @@ public class UI_PlayerInfo : UIGameWindow
                     if (winerRank != null)
                     {
                         Winner = winerRank;
-                        // IsMe is true when either the alliance or the player id matches. With no
-                        // own rank it is always false.
-                        Winner.IsMe = mineRank == null ? false : (Winner.AllianceID == mineRank.AllianceID || Winner.PlayerID == mineRank.PlayerID);
+                        // IsMe when the winner's row is the player's own: rows of players without
+                        // an alliance share AllianceID 0, and alliance rows share PlayerID 0.
+                        Winner.IsMe = Winner == mineRank;
 
                         SetWiner(TimeCout);
                     }

@@ -159,10 +159,18 @@ public partial class GameConnection
     /// <summary>
     /// RPC_GS2C_SendRank: the territory's players with their TerritoryPoint (list), and the
     /// standings (Rank): one row an alliance with its members' points summed, one row a player
-    /// without an alliance, ranked by points with ties sharing a rank. State 0 and no winner here:
-    /// a campaign's end reaches its players as the combat-end report (ScoreWin).
+    /// without an alliance, ranked by points with ties sharing a rank. After a campaign's end
+    /// (ScoreWin) its winner and end time: the world label shows the winner with no time left.
+    /// State stays 0 (1 would show "Conquest Finished" in place of the points and the winner): the
+    /// stand-in's campaign runs on after its end.
     /// </summary>
     private void GetRankVictory(JObject q)
+    {
+        Respond(q, 0);
+        Push("RPC_GS2C_SendRank", "mapState", MapState());
+    }
+
+    private JObject MapState()
     {
         List<TerritoryState> players = World.States.Where(s => s.Territory == mState.Territory).ToList();
         JArray list = new JArray(players.Select(s => new JObject(
@@ -190,8 +198,12 @@ public partial class GameConnection
         mapState["State"] = 0;
         mapState["BeginTime"] = World.TerritoryData(mState.Territory)["StartTime"];
         mapState["Rank"] = new JArray(rows);
-        Respond(q, 0);
-        Push("RPC_GS2C_SendRank", "mapState", mapState);
+        JObject end;
+        if (World.Ends.TryGetValue(mState.Territory, out end))
+        {
+            mapState.Merge(end);
+        }
+        return mapState;
     }
 
     private static JObject RankRow(string name, float points, int playerID, int allianceID)

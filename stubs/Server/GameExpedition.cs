@@ -324,6 +324,11 @@ public partial class GameConnection
         if (garrison != null)
         {
             ScoreWin(won ? mState : defender);
+            // The points changed: every player of the campaign online gets the standings at once.
+            foreach (GameConnection connection in Sessions(mState.Territory, 0))
+            {
+                connection.Push("RPC_GS2C_SendRank", "mapState", MapState());
+            }
         }
         AddReport(1, target, content);
         if (garrison != null)
@@ -351,8 +356,10 @@ public partial class GameConnection
     /// two players of a campaign (attack or defence) earns "victoryPointsPerWin" (game.json). The
     /// one whose points reach "rankWinCondition" ends the campaign: each of its players gets the
     /// combat-end report (PVPEndReport, 16) with the standings of the stored states, listed and
-    /// ranked by points with ties sharing a place, as GetRankVictory ranks them. The end report is
-    /// written before the battle's reports.
+    /// ranked by points with ties sharing a place, as GetRankVictory ranks them, and the end is
+    /// recorded for GetRankVictory: the winner (its alliance if it has one, as the standings list
+    /// it) and the seconds from the campaign's start. The end report is written before the
+    /// battle's reports.
     /// </summary>
     private void ScoreWin(TerritoryState winner)
     {
@@ -386,6 +393,9 @@ public partial class GameConnection
             standings.Add(row);
         }
         DateTime now = DateTime.UtcNow;
+        int alliance = (int)(winner.Player["AllianceID"] ?? 0);
+        World.Ends[winner.Territory] = new JObject(new JProperty("WinPlayerID", alliance == 0 ? winner.PlayerID : 0),
+            new JProperty("WinAllianceID", alliance), new JProperty("WinTime", (int)(now - (DateTime)territory["StartTime"]).TotalSeconds));
         foreach (JObject row in standings)
         {
             JObject content = new JObject();

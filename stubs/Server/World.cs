@@ -104,6 +104,12 @@ public static class World
     private static int mNextAllianceID = 1;
 
     /// <summary>
+    /// The end of each ended campaign by territory, as RPC_GS2C_SendRank's map state holds it
+    /// (WinPlayerID, WinAllianceID, WinTime): recorded by the battle that ends it (ScoreWin).
+    /// </summary>
+    public static readonly Dictionary<int, JObject> Ends = new Dictionary<int, JObject>();
+
+    /// <summary>
     /// The parsed data/game.json (read once, beside the program).
     /// </summary>
     public static JObject Data

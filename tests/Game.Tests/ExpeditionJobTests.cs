@@ -285,16 +285,17 @@ public class ExpeditionJobTests
         Assert.Contains("BattleItemLeft/ArmyTable/ArmyItem/lb_total  label \"10\"", shows[3]);
         Assert.Contains("BattleItemLeft/ArmyTable/ArmyItem/lb_losses  label \"2\"", shows[3]);
         Assert.Contains("BattleItemRight/ArmyTable/ArmyItem/lb_losses  label \"5\"", shows[3]);
-        // The fortress's cell (ten units a cell).
+        // The fortress's cell (ten units a cell); the points its owner earned reach its world label.
         string[] cell = fortress.Split(' ');
         Assert.Contains(string.Format("lb_battlebuilding  label \"Fortress Lv1 at {0},{1}: ", int.Parse(cell[0]) / 10, int.Parse(cell[1]) / 10), shows[3]);
+        Assert.Contains("VpLable  label \"[ff8f0b]VP:[-][ffffff] 100/100[", shows[3]);
     }
 
     [Fact]
     public void AWonDefenceEndsTheCampaignWithACombatEndReport()
     {
         string fortress = JoinedFortress("endjob1");
-        Play.Run(WorldJobTests.Join("endjob2").Concat(WorldJobTests.ToWorld).Concat(AttackFortress(fortress)).ToArray());
+        string attacker = Play.Run(WorldJobTests.Join("endjob2").Concat(WorldJobTests.ToWorld).Concat(AttackFortress(fortress)).Concat(new[] { "show" }).ToArray());
         string output = Play.Run(AccountJobTests.Login("endjob1").Concat(new[]
         {
             "click buttonPVPPVE",
@@ -316,5 +317,9 @@ public class ExpeditionJobTests
         Assert.Contains("The campaign Northern Campaign is over. Winner: ", shown);
         Assert.Contains(" endjob1\"", shown);
         Assert.Contains("PlayerName  label \"endjob1\"", shown);
+        // The world label shows the winner: to the winner its points and victory, to the attacker
+        // at once.
+        Assert.Matches("VpLable  label \"\\[ff8f0b\\]VP:\\[-\\]\\[ffffff\\] 100/100\\[\\d+th\\]\\[-\\]\\[ffff00\\]Victory:", shown);
+        Assert.Contains("[ff0000]The endjob1 will win in:[-]", AccountJobTests.LastShown(attacker));
     }
 }

@@ -86,6 +86,9 @@ public class WorldJobTests
         string[] shows = output.Split("> show");
         Assert.Equal(7, shows.Length);
         Assert.Contains("pvp_map/btn_convoy  label \"Send Convoy\"; button", shows[1]);
+        // The row counts both players who joined (and those of the tests before).
+        Match joins = Regex.Match(shows[1], "pvp_map/lbl_player_data  label \"(\\d+)/50\"");
+        Assert.True(joins.Success && int.Parse(joins.Groups[1].Value) >= 2, shows[1]);
         // The castle paid the campaign's start-up row: 500 of its 2,000 gold, 10 swordsmen.
         Assert.Contains("gold  label \"1,500\"", shows[2]);
         // On the world the campaign holds what was sent.
