@@ -1011,9 +1011,9 @@ public class GameLogic : MonoBehaviour, MessageProxy
         if (tor != null)
         {
             int width = 100;
-            // The empire uses scene config 3, others config 1; its mHeight is used as row width,
-            // falling back to 102 if not positive.
-            width = Global_Func.GetSceneConfig(tor.TerritoryData.TerritoryModel == 1/* Empire */ ? 3 : 1).mHeight;
+            // The empire uses scene config 3 (the province), others 4 (the world); its mHeight is
+            // used as row width, falling back to 102 if not positive.
+            width = Global_Func.GetSceneConfig(tor.TerritoryData.TerritoryModel == 1/* Empire */ ? 3 : 4).mHeight;
             POSINFO posInfo = new POSINFO();
             if (width <= 0)
                 width = 102;

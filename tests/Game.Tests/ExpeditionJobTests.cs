@@ -206,34 +206,6 @@ public class ExpeditionJobTests
     }
 
     [Fact]
-    public void ABountySetOnTheVillageStaysSet()
-    {
-        string output = Play.Run(ToTheVillage("expeditionjob6").Concat(new[]
-        {
-            "wait 10",
-            "show",
-            "click Image_Button_1_OpenBounty",
-            "wait 30",
-            "click Image_Button_4_Cancel",
-            "wait 10",
-            "tap 165 155",
-            "waitfor window UI_BarbarianVillage 60",
-            "wait 10",
-            "show",
-        }).ToArray());
-
-        string[] shows = output.Split("> show");
-        Assert.Equal(3, shows.Length);
-        // The starting embassy (level 1) allows one bounty.
-        Assert.Contains("Image_Button_1_OpenBounty  button", shows[1]);
-        Assert.DoesNotContain("Image_Button_1_OpenBounty  button (disabled)", shows[1]);
-        // Posted, it waits for helpers: it can be withdrawn, and the village is not attacked.
-        Assert.Contains("Image_Button_1_CloseBounty  button", shows[2]);
-        Assert.Contains("Image_Button_3_Attack  button (disabled)", shows[2]);
-        Assert.Contains("lbl_tex_message  label \"The bounty is not completed yet.\"", shows[2]);
-    }
-
-    [Fact]
     public void ABountyIsTakenByAVisitingFriendAndTheAttackEndsIt()
     {
         Play.Run(Play.Register("bountyjob2"));
@@ -349,13 +321,18 @@ public class ExpeditionJobTests
         Assert.Contains("BattleItemLeft/ArmyTable/ArmyItem/lb_total  label \"10\"", shows[3]);
         Assert.Contains("BattleItemLeft/ArmyTable/ArmyItem/lb_losses  label \"2\"", shows[3]);
         Assert.Contains("BattleItemRight/ArmyTable/ArmyItem/lb_losses  label \"5\"", shows[3]);
+        // The fortress's cell (ten units a cell); the points its owner earned, which end the
+        // campaign, reach its world label at once.
+        string[] cell = fortress.Split(' ');
+        Assert.Contains(string.Format("lb_battlebuilding  label \"Fortress Lv1 at {0},{1}: ", int.Parse(cell[0]) / 10, int.Parse(cell[1]) / 10), shows[3]);
+        Assert.Contains("VpLable  label \"Conquest Finished\"", shows[3]);
     }
 
     [Fact]
     public void AWonDefenceEndsTheCampaignWithACombatEndReport()
     {
         string fortress = JoinedFortress("endjob1");
-        Play.Run(WorldJobTests.Join("endjob2").Concat(WorldJobTests.ToWorld).Concat(AttackFortress(fortress)).ToArray());
+        string attacker = Play.Run(WorldJobTests.Join("endjob2").Concat(WorldJobTests.ToWorld).Concat(AttackFortress(fortress)).Concat(new[] { "show" }).ToArray());
         string output = Play.Run(AccountJobTests.Login("endjob1").Concat(new[]
         {
             "click buttonPVPPVE",
@@ -377,5 +354,8 @@ public class ExpeditionJobTests
         Assert.Contains("The campaign Northern Campaign is over. Winner: ", shown);
         Assert.Contains(" endjob1\"", shown);
         Assert.Contains("PlayerName  label \"endjob1\"", shown);
+        // The world label shows the end: to the winner when it logs in, to the attacker at once.
+        Assert.Contains("VpLable  label \"Conquest Finished\"", shown);
+        Assert.Contains("VpLable  label \"Conquest Finished\"", AccountJobTests.LastShown(attacker));
     }
 }

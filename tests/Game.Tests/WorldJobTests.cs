@@ -86,6 +86,9 @@ public class WorldJobTests
         string[] shows = output.Split("> show");
         Assert.Equal(7, shows.Length);
         Assert.Contains("pvp_map/btn_convoy  label \"Send Convoy\"; button", shows[1]);
+        // The row counts both players who joined (and those of the tests before).
+        Match joins = Regex.Match(shows[1], "pvp_map/lbl_player_data  label \"(\\d+)/50\"");
+        Assert.True(joins.Success && int.Parse(joins.Groups[1].Value) >= 2, shows[1]);
         // The castle paid the campaign's start-up row: 500 of its 2,000 gold, 10 swordsmen.
         Assert.Contains("gold  label \"1,500\"", shows[2]);
         // On the world the campaign holds what was sent.
@@ -241,6 +244,7 @@ public class WorldJobTests
             "click ChangeSceneBtn",
             "waitfor goto_castle_normal 300",
             "wait 10",
+            "show",
             "click buttonPVPPVE",
             "waitfor TerrainWorld(Clone) 300",
             "wait 10",
@@ -248,15 +252,18 @@ public class WorldJobTests
         }).ToArray());
 
         string[] shows = output.Split("> show").Skip(2).ToArray();
-        Assert.Equal(4, shows.Length);
+        Assert.Equal(5, shows.Length);
         Assert.Contains("TerrainWorld(Clone)  at", shows[0]);
         Assert.Contains("TerrainProvince(Clone)  at", shows[1]);
         Assert.DoesNotContain("TerrainWorld(Clone)  at", shows[1]);
         Assert.Contains("TerrainCastle(Clone)  at", shows[2]);
         Assert.Contains("PoolRoot/WarInstitute_1(Clone)", shows[2]);
         Assert.Contains("window UI_WarInstitute", shows[2]);
-        Assert.Contains("TerrainWorld(Clone)  at", shows[3]);
-        Assert.Contains("buttonPVPPVE/Background  sprite button_pve_Normal", shows[3]);
+        // The castle's scene button goes to the province.
+        Assert.Contains("TerrainProvince(Clone)  at", shows[3]);
+        Assert.Contains("ChangeSceneBtn/Background  sprite goto_castle_normal", shows[3]);
+        Assert.Contains("TerrainWorld(Clone)  at", shows[4]);
+        Assert.Contains("buttonPVPPVE/Background  sprite button_pve_Normal", shows[4]);
         Assert.DoesNotContain("Exception", output);
     }
 }
