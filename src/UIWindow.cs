@@ -10,7 +10,7 @@ public class UIWindow
 {
     /// <summary>
     /// The window's object, an instance of its prefab under its anchor; null until the manager
-    /// has made it (and again after DestroyWindow).
+    /// has made it (and again once the manager drops it, see DestroyPrefab).
     /// </summary>
     public GameObject mUIObject;
 

@@ -30,6 +30,11 @@ public class UIWindowManager : MonoBehaviour
 
     private readonly List<UIWindow> mWindows = new List<UIWindow>();
 
+    /// <summary>
+    /// Windows whose object is dropped at the frame's end unless they are shown again first.
+    /// </summary>
+    private readonly List<UIWindow> mDropAtFrameEnd = new List<UIWindow>();
+
     private GameObject[] mAnchorObject;
 
     private int mClickFrame = -1;
@@ -97,6 +102,23 @@ public class UIWindowManager : MonoBehaviour
                 w.OnUpdate();
             }
         }
+    }
+
+    /// <summary>
+    /// Drops the objects that DestroyPrefab marked, of the windows not shown again since.
+    /// </summary>
+    private void LateUpdate()
+    {
+        foreach (UIWindow w in mDropAtFrameEnd)
+        {
+            if (!w.IsVisible && w.mUIObject != null)
+            {
+                UnityEngine.Object.Destroy(w.mUIObject);
+                w.mUIObject = null;
+                w.mNGUIPanel = null;
+            }
+        }
+        mDropAtFrameEnd.Clear();
     }
 
     private void OnGUI()
@@ -198,15 +220,16 @@ public class UIWindowManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Drops the window's object at the frame's end, as the engine destroys, so what the window
-    /// holds can still be read in this frame; then the manager hands out a fresh window (see
-    /// CreateWindow), and a field that keeps this one makes the object again on its next show.
+    /// Drops the window's object at the frame's end, so what the window holds can still be read
+    /// in this frame, and a window shown again in this frame keeps its object; once dropped, the
+    /// manager hands out a fresh window (see CreateWindow), and a field that keeps this one makes
+    /// the object again on its next show.
     /// </summary>
     public void DestroyPrefab(UIWindow w)
     {
-        if (w.mUIObject != null)
+        if (w.mUIObject != null && !mDropAtFrameEnd.Contains(w))
         {
-            UnityEngine.Object.Destroy(w.mUIObject);
+            mDropAtFrameEnd.Add(w);
         }
         w.uiWindowState = UIWindowStateEnum.Init;
     }

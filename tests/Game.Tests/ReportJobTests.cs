@@ -14,6 +14,8 @@ public class ReportJobTests
         {
             "click reports_btn",
             "waitfor lb_territory 600",
+            "click reports_btn",
+            "wait 30",
             "show",
             "click table/ReportItem",
             "waitfor \"Sir Aldric\" 600",
@@ -32,7 +34,7 @@ public class ReportJobTests
         string[] shows = output.Split("> show");
         Assert.Equal(4, shows.Length);
 
-        // The list holds the territory's one scout report.
+        // The list, pressed again while open, holds the territory's one scout report.
         Assert.Contains("table/ReportItem/lb_subject  label \"Scout Report\"", shows[1]);
         Assert.Contains("table/ReportItem/lb_territory  label \"reportjob1\"", shows[1]);
 

@@ -20,12 +20,15 @@ public class ShopJobTests
         {
             "click shop_btn",
             "waitfor 1 Hour Speed-Up 600",
+            "click shop_btn",
+            "wait 30",
             "show",
             "click Item0/btn_buy",
             "waitfor lbl_money  label \"95\" 600",
             "show",
         }).ToArray());
 
+        // Pressed again while open, the shop shows again and buys once.
         string list = output.Substring(output.IndexOf("> show", StringComparison.Ordinal));
         Assert.Contains("lbl_name  label \"5 Minute Speed-Up\"", list);
         Assert.Contains("lbl_price  label \"30\"", list);
