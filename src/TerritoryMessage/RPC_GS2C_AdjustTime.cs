@@ -22,7 +22,7 @@ namespace TerritoryMessage
             // span is how long ago, by the device's UTC clock, the client time was taken.
             TimeSpan span = DateTime.UtcNow - clientTime;
 
-            clientTime.AddSeconds(span.TotalSeconds);
+            clientTime = clientTime.AddSeconds(span.TotalSeconds);
 
             // The time is recorded under the ID of the receiving session's territory.
             TerritoryTime.InitClientTime(session.Territory.ID, territoryTime, clientTime);

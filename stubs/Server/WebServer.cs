@@ -927,8 +927,9 @@ public class WebServer
 
     /// <summary>
     /// Ranks by the asked prestige type (total, combat, production, friend, achievements), rank 1 the highest;
-    /// order 1 lists lowest first. A territoryid above 0 ranks only that campaign's players. Pages count from 1.
-    /// With a name, answers the page holding that player. Weekly and all-time rank alike: no history is kept.
+    /// order 1 (ascending by rank) lists rank 1 first, order 0 the reverse. A territoryid above 0 ranks only
+    /// that campaign's players. Pages count from 1. With a name, answers the page holding that player.
+    /// Weekly and all-time rank alike: no history is kept.
     /// </summary>
     private JObject RankPrestige(NameValueCollection q, string name)
     {
@@ -955,7 +956,7 @@ public class WebServer
             row["friend"] = a.PrestigeFriend;
             rows.Add(row);
         }
-        if (Int(q["order"]) == 1)
+        if (Int(q["order"]) == 0)
         {
             rows.Reverse();
         }

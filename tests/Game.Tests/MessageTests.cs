@@ -203,4 +203,16 @@ public class MessageTests
         Assert.False(territory.mBuildingMap.ContainsKey(1));
         Assert.Equal(2, territory.mBuildingMap.Count);
     }
+
+    [Fact]
+    public void ALateTimeReplySetsTheClockFromItsArrival()
+    {
+        BrowseSession session = TerritorySession();
+        typeof(GameLogic).GetProperty("CurrentTerritory").GetSetMethod(true).Invoke(GameData.GameLogic, new object[] { session.Territory });
+        DateTime now = DateTime.UtcNow;
+
+        // Asked three minutes ago of a server whose clock agrees with this one.
+        new RPC_GS2C_AdjustTime() { territoryTime = now, clientTime = now.AddMinutes(-3) }.Handle(session);
+        Assert.InRange((TerritoryTime.GetServerTime() - DateTime.UtcNow).TotalSeconds, -5, 5);
+    }
 }

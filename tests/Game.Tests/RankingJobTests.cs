@@ -31,5 +31,7 @@ public class RankingJobTests
         string found = output.Substring(second);
         Assert.Contains("lbl_rank_name  label \"Rival\"", found);
         Assert.Contains("lbl_rank_value  label \"70\"", found);
+        // Rival ranks first, so its page is the first one, and it opens on rank 1.
+        Assert.Contains("content_table/detail_0/lbl_rank  label \"1\"", found);
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 
@@ -67,7 +68,10 @@ public class WorldJobTests
         string toOtherFortress = string.Format("drag {0} {1}", x, z);
         string otherFortress = string.Format("tap {0} {1}", x, z);
 
-        string output = Play.Run(Join("worldjob1a").Concat(new[] { "show" }).Concat(ToWorld).Concat(new[]
+        // The joined count is read before this player's join too.
+        List<string> join = Join("worldjob1a").ToList();
+        join.Insert(join.IndexOf("click UI_WarInstitute_JoinConquest/pvp_map"), "show");
+        string output = Play.Run(join.Concat(new[] { "show" }).Concat(ToWorld).Concat(new[]
         {
             "show",
             "click ChangeSceneBtn",
@@ -83,12 +87,15 @@ public class WorldJobTests
             "show",
         }).ToArray());
 
-        string[] shows = output.Split("> show");
+        // The first show is the one before the join.
+        string[] shows = output.Split("> show").Skip(1).ToArray();
         Assert.Equal(7, shows.Length);
         Assert.Contains("pvp_map/btn_convoy  label \"Send Convoy\"; button", shows[1]);
-        // The row counts both players who joined (and those of the tests before).
+        // The row counts one more player after the join.
+        Match before = Regex.Match(shows[0], "pvp_map/lbl_players_data  label \"(\\d+)/50\"");
         Match joins = Regex.Match(shows[1], "pvp_map/lbl_player_data  label \"(\\d+)/50\"");
-        Assert.True(joins.Success && int.Parse(joins.Groups[1].Value) >= 2, shows[1]);
+        Assert.True(before.Success && joins.Success, shows[0] + shows[1]);
+        Assert.Equal(int.Parse(before.Groups[1].Value) + 1, int.Parse(joins.Groups[1].Value));
         // The castle paid the campaign's start-up row: 500 of its 2,000 gold, 10 swordsmen.
         Assert.Contains("gold  label \"1,500\"", shows[2]);
         // On the world the campaign holds what was sent.
