@@ -75,8 +75,9 @@ public class UIGameWindow : UIWindowNGUI
 
     /// <summary>
     /// Shows the window over parent; with hideParent the parent is out of sight until this one
-    /// hides. The parent stays shown meanwhile (no OnHide, and no OnShow when it comes back), so
-    /// what the child hands back to it (UI_SendConvoy's load) is kept.
+    /// hides, and comes back as it was, the parts that it had hidden still hidden. The parent stays
+    /// shown meanwhile (no OnHide, and no OnShow when it comes back), so what the child hands back
+    /// to it (UI_SendConvoy's load) is kept.
     /// </summary>
     public void ShowAsChildWindow(bool hideParent, UIGameWindow parent)
     {
@@ -85,7 +86,7 @@ public class UIGameWindow : UIWindowNGUI
         ShowOnStack();
         if (mHideParent)
         {
-            Parent.mUIObject.SetActiveRecursively(false);
+            Parent.mUIObject.SetActive(false);
         }
     }
 
@@ -139,7 +140,7 @@ public class UIGameWindow : UIWindowNGUI
         if (mHideParent)
         {
             mHideParent = false;
-            Parent.mUIObject.SetActiveRecursively(true);
+            Parent.mUIObject.SetActive(true);
         }
         if (DeleteAfterHideInSmallMemMode && AOCSettings.Singleton != null && AOCSettings.Singleton.IsSmallMemoryMode)
         {

@@ -114,6 +114,12 @@ public class AllianceJobTests
             {
                 "waitfor Position  label \"Lord\"",
                 "click DisbandAlliance",
+                "waitfor UI_DisbandAlliance",
+                "show",
+                "click UI_DisbandAlliance/Cancel",
+                "wait 10",
+                "show",
+                "click DisbandAlliance",
                 "click UI_DisbandAlliance/OK",
                 "wait 30",
             },
@@ -132,6 +138,14 @@ public class AllianceJobTests
         // The starting embassy, level 1: two actions and one bounty.
         Assert.Contains("summary/actions  label \"0/2\"", outputs[0]);
         Assert.Contains("summary/bounties  label \"0/1\"", outputs[0]);
+        // The disband window hides the page; Cancel gives it back as it was, without the member
+        // list and View.
+        string[] shows = outputs[1].Split("> show");
+        Assert.DoesNotContain("UIPlayerAllianceInfo", shows[1]);
+        string page = shows[2].Substring(0, shows[2].IndexOf("window UI_MainMenu", StringComparison.Ordinal));
+        Assert.Contains("UIPlayerAllianceInfo/Position  label \"Lord\"", page);
+        Assert.DoesNotContain("MemberList/", page);
+        Assert.DoesNotContain("View", page);
         // Disbanded: the old lord may found again and Wolves is listed no more.
         string last = outputs[0].Substring(outputs[0].LastIndexOf("> show", StringComparison.Ordinal));
         Assert.Contains("window UI_AllianceList", last);
