@@ -679,7 +679,7 @@ public partial class GameConnection
 
     /// <summary>
     /// Every second: training batches whose end time has passed are completed (the client does
-    /// not ask for it).
+    /// not ask for it). A visitor's session leaves the castle's timers to the owner's own session.
     /// </summary>
     private void OnTick(object unused)
     {
@@ -690,6 +690,10 @@ public partial class GameConnection
                 return;
             }
             DeliverConvoys();
+            if (mSessionPlayerID != mState.PlayerID)
+            {
+                return;
+            }
             DateTime now = DateTime.UtcNow;
             foreach (JObject product in mState.Products.ToList())
             {

@@ -211,7 +211,8 @@ public class ExpeditionJobTests
         Play.Run(Play.Register("bountyjob2"));
         Play.Run(Play.Register("bountyjob1").Concat(FriendJobTests.SendFriendRequest("bountyjob2", "Help me")).Concat(mToTheVillage)
             .Concat(new[] { "click Image_Button_1_OpenBounty", "wait 30" }).ToArray());
-        string helper = Play.Run(AccountJobTests.Login("bountyjob2").Concat(FriendJobTests.AcceptFriendRequest()).Concat(new[]
+        // The friend is still visiting while the owner attacks.
+        string[] outputs = Play.RunTwo(AccountJobTests.Login("bountyjob2").Concat(FriendJobTests.AcceptFriendRequest()).Concat(new[]
         {
             "click FriendMenuBtn",
             "waitfor name  label \"bountyjob1\" 600",
@@ -224,8 +225,7 @@ public class ExpeditionJobTests
             "tap 165 155",
             "wait 10",
             "show",
-        }).ToArray());
-        string owner = Play.Run(AccountJobTests.Login("bountyjob1").Concat(mToTheVillage).Concat(new[]
+        }).ToArray(), AccountJobTests.Login("bountyjob1").Concat(mToTheVillage).Concat(new[]
         {
             "wait 10",
             "show",
@@ -240,8 +240,8 @@ public class ExpeditionJobTests
             "show",
         }).ToArray());
 
-        Assert.Contains("No bounty is posted here.", AccountJobTests.LastShown(helper));
-        string[] shows = owner.Split("> show");
+        Assert.Contains("No bounty is posted here.", AccountJobTests.LastShown(outputs[0]));
+        string[] shows = outputs[1].Split("> show");
         Assert.Equal(3, shows.Length);
         // The helper's share completes the level-1 village's bounty: the owner may attack.
         Assert.Contains("Image_Button_3_Attack  button", shows[1]);
