@@ -75,7 +75,8 @@ public class UIGameWindow : UIWindowNGUI
 
     /// <summary>
     /// Shows the window over parent; with hideParent the parent is out of sight until this one
-    /// hides, and comes back as it was, the parts that it had hidden still hidden. The parent stays
+    /// hides, and comes back as it was, the parts that it had hidden still hidden, unless it was
+    /// closed meanwhile (the main menu closes the page under a child). The parent stays
     /// shown meanwhile (no OnHide, and no OnShow when it comes back), so what the child hands back
     /// to it (UI_SendConvoy's load) is kept.
     /// </summary>
@@ -140,7 +141,10 @@ public class UIGameWindow : UIWindowNGUI
         if (mHideParent)
         {
             mHideParent = false;
-            Parent.mUIObject.SetActive(true);
+            if (Parent.IsVisible)
+            {
+                Parent.mUIObject.SetActive(true);
+            }
         }
         if (DeleteAfterHideInSmallMemMode && AOCSettings.Singleton != null && AOCSettings.Singleton.IsSmallMemoryMode)
         {
