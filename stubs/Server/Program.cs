@@ -58,6 +58,7 @@ public static class ServerHost
 
     public static void Start(int webPort, int gamePort)
     {
+        World.Started = DateTime.UtcNow;
         mWebServer = new WebServer(webPort, gamePort);
         mWebServer.Start();
         mGameServer = new GameServer(gamePort);

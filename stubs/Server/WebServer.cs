@@ -43,7 +43,6 @@ public class WebServer
     private WebData mData;
     /// <summary>Item id to number sold.</summary>
     private Dictionary<int, int> mSales = new Dictionary<int, int>();
-    private DateTime mStarted = DateTime.UtcNow;
 
     public WebServer(int webPort, int gamePort)
     {
@@ -618,7 +617,8 @@ public class WebServer
     }
 
     /// <summary>
-    /// Every territory is served by this stand-in's game server.
+    /// Every territory is served by this stand-in's game server, and every campaign started when the server
+    /// did (World.Started).
     /// </summary>
     private JObject TerritoryJson(int id, string name, int limit, int joins)
     {
@@ -629,8 +629,8 @@ public class WebServer
         json["isfull"] = 0;
         json["limit"] = limit;
         json["joins"] = joins;
-        json["active"] = Seconds(now);
-        json["start"] = Seconds(now);
+        json["active"] = Seconds(World.Started);
+        json["start"] = Seconds(World.Started);
         json["owner"] = 0;
         json["netaddr"] = HOST;
         json["netport"] = mGamePort;
@@ -915,7 +915,7 @@ public class WebServer
         foreach (JObject n in mData.Notifications)
         {
             JObject copy = (JObject)n.DeepClone();
-            copy["start_time"] = Seconds(mStarted);
+            copy["start_time"] = Seconds(World.Started);
             list.Add(copy);
         }
         JObject reply = Code(CODE_OK);

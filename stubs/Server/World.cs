@@ -110,6 +110,12 @@ public static class World
     public static readonly Dictionary<int, JObject> Ends = new Dictionary<int, JObject>();
 
     /// <summary>
+    /// When the server started (ServerHost.Start): the one start of every campaign, which the web
+    /// service's territory list and the game server's StartTime and BeginTime send.
+    /// </summary>
+    public static DateTime Started;
+
+    /// <summary>
     /// The parsed data/game.json (read once, beside the program).
     /// </summary>
     public static JObject Data
@@ -152,7 +158,7 @@ public static class World
         JObject entry = ((JArray)Data["territories"]).OfType<JObject>().FirstOrDefault(t => (int)t["ID"] == territory);
         JObject result = (JObject)(entry ?? Data["defaultTerritory"]).DeepClone();
         result["ID"] = territory;
-        result["StartTime"] = DateTime.UtcNow.Date;
+        result["StartTime"] = Started;
         return result;
     }
 

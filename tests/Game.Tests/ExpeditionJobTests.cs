@@ -354,6 +354,8 @@ public class ExpeditionJobTests
         Assert.Contains("The campaign Northern Campaign is over. Winner: ", shown);
         Assert.Contains(" endjob1\"", shown);
         Assert.Contains("PlayerName  label \"endjob1\"", shown);
+        // The play time counts from the campaign's start, when the server started.
+        Assert.Contains("Play Time:[ffffff] 0d:0h:", shown);
         // The world label shows the end: to the winner when it logs in, to the attacker at once.
         Assert.Contains("VpLable  label \"Conquest Finished\"", shown);
         Assert.Contains("VpLable  label \"Conquest Finished\"", AccountJobTests.LastShown(attacker));
