@@ -35,8 +35,8 @@ public class BrowseSession : ClientSession
 
     /// <summary>
     /// Walks every browsed territory except those whose session is this one. For each, one
-    /// SyncMorale request goes out on this session, and that territory's protagonist morale is
-    /// written locally without waiting for a reply. With no other territories, nothing is sent.
+    /// SyncMorale request goes out on that territory's session, and that territory's protagonist
+    /// morale is written locally without waiting for a reply. With no other territories, nothing is sent.
     /// </summary>
     public void RPC_C2GS_SyncMorale(int morale)
     {
@@ -47,7 +47,7 @@ public class BrowseSession : ClientSession
 
             RPC_C2GS_SyncMorale rpc = new RPC_C2GS_SyncMorale();
             rpc.Morale = morale;
-            this.Request(rpc);
+            territory.Session.Request(rpc);
             territory.mProtagonist.mData.Morale = morale;
         }
     }
