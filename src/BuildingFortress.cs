@@ -58,8 +58,8 @@ public class BuildingFortress : BuildingTownCenter
     {
         if(buildingUnion.mData.Owner == GameData.GameLogic.mUser.mPlayer)
         {
-            // Each call for an owned fortress adds the handler again; Clear removes only one
-            // subscription.
+            // Removed first so repeated calls keep a single subscription for Clear to remove.
+            GameData.GameLogic.mUser.PlayerInfoChangeEvent -= OnUpdateUserInfo;
             GameData.GameLogic.mUser.PlayerInfoChangeEvent += OnUpdateUserInfo;
             Name = GameData.GameLogic.mUser.mSession.mUserName;
             HeadAvatar = GameData.GameLogic.mUser.mSession.mUserImage;
