@@ -28,8 +28,8 @@ public class BuildingMine : BuildingSuper
 
         if(GameData.GameLogic.IsViewerMode)
         {
-            // embassyLimit is read without a null check here, while DrawInteractTips guards it.
-            if (mUnion.mData.BountyCount < embassyLimit.Harvesters)
+            // Missing embassy limit data is treated as the limit being reached, as in DrawInteractTips.
+            if (embassyLimit != null && mUnion.mData.BountyCount < embassyLimit.Harvesters)
             {
                 if (GameData.GameLogic.mUser.mSession.CanHelp())
                 {
