@@ -838,9 +838,8 @@ public class BuildingSuper
             return;
 
         sceneObj.transform.position = pos3D;
-        // This writes the raw Orientation into the quaternion's y component. It is not an angle in
-        // degrees.
-        sceneObj.transform.rotation = new Quaternion(sceneObj.transform.rotation.x, buildingUnion.mData.Orientation, sceneObj.transform.rotation.z, sceneObj.transform.rotation.w);
+        // Orientation is in radians, as in Data_MapBuilding, and turns the model about the vertical axis.
+        sceneObj.transform.rotation = Quaternion.Euler(sceneObj.transform.eulerAngles.x, buildingUnion.mData.Orientation * Mathf.Rad2Deg, sceneObj.transform.eulerAngles.z);
 
         AddComponent();
         AddFlagForBuilding();
