@@ -71,12 +71,14 @@ public class DynamicTerrain
             if (null == blockInfo.BlockObj)
             {
                 blockInfo.BlockObj = CreateObj(item.name, ModelType.Terrain);
+                if (null == blockInfo.BlockObj)
+                    continue;
                 blockInfo.BlockObj.transform.Translate(0, 0, 0);
                 blockInfo.BlockObj.name = item.name;
 
                 GameObject blockLayer = GameObject.Find("TerrainObjects");//查找父物体
                 if (null == blockLayer) { Debug.LogWarning("NullParentObj"); }
-                blockInfo.BlockObj.transform.parent = blockLayer.transform;////添加父物体
+                if (null != blockLayer) blockInfo.BlockObj.transform.parent = blockLayer.transform;////添加父物体
                 tempList.Add(blockInfo.BlockObj);
             }
             blockInfo.GroundName = item.GroundPiece;
@@ -108,10 +110,12 @@ public class DynamicTerrain
 
     public void RefreshTerrain(int xMin, int yMin, int xMax, int yMax)
     {
+        int xEnd = Math.Min(xMax, m_terrainInfo.MaxX);
+        int yEnd = Math.Min(yMax, m_terrainInfo.MaxY);
         CorrectViewData(ref xMin, ref yMin, ref xMax, ref yMax);
-        for (int i = xMin; i < xMax; ++i)
+        for (int i = xMin; i < xEnd; ++i)
         {
-            for (int j = yMin; j < yMax; ++j)
+            for (int j = yMin; j < yEnd; ++j)
             {
                 // Packs the cell into one id as column * Height + row; ConfigObj and
                 // ReleaseTerrain unpack it with / and %.
@@ -228,7 +232,7 @@ public class DynamicTerrain
 
         GameObject layer = GameObject.Find(parentName);//查找父物体
         if (null == layer) { Debug.LogWarning("NullParentObj"); }
-        obj.transform.parent = layer.transform;////添加父物体
+        if (null != layer) obj.transform.parent = layer.transform;////添加父物体
     }
 
     private void ReleaseTerrain(int id)//释放物体
