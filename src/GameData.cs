@@ -882,11 +882,12 @@ public class GameData : MonoBehaviour
                 yield return 0;
             }
 
-            // A failed download is only logged; the loop moves on and the finish flag is still set
-            // afterwards.
+            // A failed download is logged and its slot cleared so lookups fall back to Resources;
+            // the loop moves on and the finish flag is still set afterwards.
             if (mLoadingModel[i].error != null)
             {
                 Debug.Log(mLoadingModel[i].error);
+                mLoadingModel[i] = null;
             }
             else
             {
