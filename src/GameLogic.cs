@@ -242,7 +242,7 @@ public class GameLogic : MonoBehaviour, MessageProxy
         int count = mBrowseTerritory.Count;
         mTerritoryLock.ReleaseReaderLock();
 
-        if (mClearCount >= count)
+        if (count == 0)
         {
             Application.ExternalCall("QueryLoginPage");
         }
@@ -351,8 +351,8 @@ public class GameLogic : MonoBehaviour, MessageProxy
                 Message = mMessageList.Dequeue();
             }
         }
-        // The whole action batch runs in this frame. An exception stops the rest of the batch
-        // without reaching the handler-level error display.
+        // The whole action batch runs in this frame and the list is emptied afterwards. An exception
+        // is logged and drops the rest of the batch, without reaching the handler-level error display.
         lock (mActionList)
         {
             try
@@ -364,11 +364,15 @@ public class GameLogic : MonoBehaviour, MessageProxy
                         if (item != null)
                             item();
                     }
-                    mActionList.Clear();
                 }
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
+                Debug.LogError("[Action Update] " + ex.Message + " " + ex.StackTrace);
+            }
+            finally
+            {
+                mActionList.Clear();
             }
         }
 
