@@ -71,6 +71,7 @@ public class GroundManager {
         if (AOCSettings.Singleton.IsSmallMemoryMode)
         {
             gridIconList.Clear();
+            castle_level = -1;
 
             if (null != m_npcObject)
             {
