@@ -124,6 +124,10 @@ public class LoginState : State {
         {
             startConnectToVerServerTime = Time.realtimeSinceStartup;
             WebService.Call(new WebQuery(AOCSettings.Singleton.urlWebVersion).Add("query", Version.current), delegate(int code, org.vxwo.csharp.json.JsonValue obj, object context) {
+                if( code != 0 )
+                {
+                    return;
+                }
                 WSRVer wsrv = org.vxwo.csharp.json.JsonWriter.Write<WSRVer>(obj);
                 mSuggestVersion = wsrv.suggest;
                 AOCSettings.Singleton.urlResource = wsrv.resource;
@@ -202,6 +206,12 @@ public class LoginState : State {
             GameData.GameLogic.mUser.mSession.mAccount = saveAccount;
             GameData.GameLogic.mUser.mSession.mPassword = savePassword;
             AOCSettings.Singleton.sessionKey = obj["sessionkey"].AsString();
+        }
+        else
+        {
+            UI_MessageBox.ShowWindow(500, GameData.Language["ErrorCode" + code], delegate(){
+                ShowFirstTimeDialog();
+            });
         }
     }
 
@@ -403,6 +413,7 @@ public class LoginState : State {
         {
             if( Time.realtimeSinceStartup - startConnectToVerServerTime > 10 )
             {
+                startConnectToVerServerTime = float.MaxValue;
                 UI_MessageBox.ShowWindow(500, GameData.Language["UI_ERR_NoConnection"], delegate(){
                     
                     ConnectToVersionServer();
