@@ -109,7 +109,7 @@ public class ModelState
 				}
 				if (ModelState.curBuildingList != null)
 				{
-					ModelState.curBuildingList.Clear();
+					ModelState.ClearcurBuilding();
 				}
 				return;
 			}
@@ -126,6 +126,7 @@ public class ModelState
 					if (ModelState.curBuildingList[i].curBuilding)
 					{
 						UnityEngine.Object.Destroy(ModelState.curBuildingList[i].curBuilding);
+						ModelState.curBuildingList[i].curBuilding = null;
 					}
 					if (ModelState.curBuildingList[i].curBuilding == null)
 					{
