@@ -168,7 +168,7 @@ public class PlayerSession
         this.mUserName = string.Empty;
         this.mUserImage = string.Empty;
         this.mUserPrestige = string.Empty;
-        this.mInventorys = null;
+        this.mInventorys = new List<WSRInventory>();
     }
 
     /// <param name="mail"></param>
@@ -313,9 +313,13 @@ public class PlayerSession
 
             List<int> union = new List<int>();
             union.AddRange(localMsgs);
-            union.AddRange(this.mNotificationList);
+            foreach (int id in this.mNotificationList)
+            {
+                if (!union.Contains(id))
+                    union.Add(id);
+            }
 
-            int count = this.mNotificationList.Count - union.Count;
+            int count = union.Count - localMsgs.Count;
             if (count > 0)
                 return true;
             else
