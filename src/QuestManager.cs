@@ -91,8 +91,8 @@ public class QuestManager
                 //处理有进度条的任务
                 Task curTask = mQuestsInfo[questInfo.nameKey].taskList[index];
                 // State 1 is offered, 2 is accepted and 3 is completed and awaiting reward. Click
-                // guides are queued only once a quest is accepted.
-                if(questInfo.state > 1 /*必须是已经接取的任务 */){
+                // guides are queued once, when a quest is first seen accepted in an update.
+                if(questInfo.state == 2 /*必须是已经接取的任务 */ && !lastQuest.Exists(q => q.nameKey == questInfo.nameKey && q.state > 1)){
                     AddTaskProcess(info.QuestKey, curTask);
                 }
 
@@ -100,9 +100,9 @@ public class QuestManager
                 index++;
             }
 
-            // Contains compares by reference unless Data_Quest overrides Equals. Because the
-            // server sends new objects each time, every quest in the update may count as new.
-            if (!lastQuest.Contains(questInfo))
+            // A quest opens its dialog or reward only when the previous list did not have it in
+            // this state, since the server sends new objects each time.
+            if (!lastQuest.Exists(q => q.nameKey == questInfo.nameKey && q.state == questInfo.state))
             {
                 if (questInfo.state == 1)           //开始任务
                 {
@@ -819,6 +819,11 @@ public class QuestManager
             {
             }
         }
+        else
+        {
+            AcceptQuest(questKey);
+            CleanCurBlockAction();
+        }
         //这个放在上一层比较合理..
         if (GameState.Instance.mQuestList.Visible && questExData.questIconName != string.Empty)
         {
@@ -895,9 +900,8 @@ public class QuestManager
                     mQuestsInfo[questKey].endDescription.contentKey,
                     "Quest_NPC_" + mQuestsInfo[questKey].endDescription.portraitName,
                     mQuestsInfo[questKey].endDescription.portraitName);
-                // This handler is added with += to the start UI's OK, while the start path sets OK
-                // with =. Handlers added here stay on the delegate.
-                GameState.Instance.mTaskStartUI.OK += () =>
+                // OK is assigned here, which replaces any earlier handler, as in the start path.
+                GameState.Instance.mTaskStartUI.OK = () =>
                 {
                     PickupReward(questKey);
                     CleanCurBlockAction();
@@ -1022,14 +1026,16 @@ public class QuestManager
                         if (NewBuildingMgr.Mgr == null)
                         {
                             Debug.LogError("Cant Move Camera Cause No BuildManager");
-                            // Skips this action only. The index is not advanced here, so later
-                            // item actions in the same quest send an index one too low.
+                            // Skips this action only. The index is advanced before skipping, so
+                            // later item actions in the same quest keep their index.
+                            index++;
                             continue;
                         }
                         List<BuildingSuper> builds = NewBuildingMgr.Mgr.GetBuildingByType(moveAction.moveToBuild);
                         if (builds == null || builds.Count == 0)
                         {
                             Debug.LogError("Cant Move Camera Cause No BuildList");
+                            index++;
                             continue;
                         }
                         GameState.Instance.CloseAllPopupWindow();
@@ -1047,10 +1053,15 @@ public class QuestManager
                     if (tipAction.tipToBuildType > BuildingType.None)
                     {
                         List<BuildingSuper> builds = NewBuildingMgr.Mgr.GetBuildingByType(tipAction.tipToBuildType);
-                        // This branch does not check whether builds is empty, and it uses a
-                        // bottom-origin y, unlike TargetAutoCalcPos.
+                        // The action is skipped when no building of this type exists, and y is
+                        // flipped to top-origin, like TargetAutoCalcPos.
+                        if (builds.Count == 0)
+                        {
+                            index++;
+                            continue;
+                        }
                         screenPos = Camera.main.WorldToScreenPoint(builds[0].sceneObj.transform.position);
-                        tipPos = new Vector2(screenPos.x, screenPos.y);
+                        tipPos = new Vector2(screenPos.x, Screen.height - screenPos.y);
                     }
                     else if (tipAction.tipToArchor != ArchorEnum.Invalid)
                     {
