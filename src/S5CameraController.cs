@@ -185,8 +185,8 @@ public class S5CameraController
         Quaternion a = Quaternion.LookRotation(dir, Vector3.up);
 
         idealYaw = a.eulerAngles.y;
-        // Euler angles are in the 0 to 360 range and go to the fields without the pitch clamp.
-        idealPitch = a.eulerAngles.x;
+        // Euler pitch is mapped from the 0 to 360 range to -180 to 180 and goes to the field without the pitch clamp.
+        idealPitch = Mathf.DeltaAngle(0f, a.eulerAngles.x);
     }
 
 
@@ -440,11 +440,11 @@ public class S5CameraController
     public void AcceptIdealParams()
     {
         // Takes the angles the transform actually has, so the view does not jump. Euler angles
-        // read back in the 0 to 360 range, and IdealPitch clamps them.
+        // read back in the 0 to 360 range, so pitch is mapped to -180 to 180 and IdealPitch clamps it.
         Vector3 angles = cameraObject.transform.eulerAngles;
         distance = IdealDistance;
         yaw = IdealYaw = angles.y;
-        pitch = IdealPitch = angles.x;
+        pitch = IdealPitch = Mathf.DeltaAngle(0f, angles.x);
         IdealPanOffset = panOffset;
     }
 

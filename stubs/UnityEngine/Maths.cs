@@ -758,6 +758,13 @@ namespace UnityEngine
             return t - Floor(t / length) * length;
         }
 
+        /// <summary>The shortest turn from current to target, in -180 to 180 degrees.</summary>
+        public static float DeltaAngle(float current, float target)
+        {
+            float delta = Repeat(target - current, 360f);
+            return delta > 180f ? delta - 360f : delta;
+        }
+
         public static float PingPong(float t, float length)
         {
             t = Repeat(t, length * 2f);
