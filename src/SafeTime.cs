@@ -32,9 +32,9 @@ public sealed class SafeTime
     /// </summary>
     public static void UpdateTime()
     {
-        // Stores the engine's real time once per call, so GetLocalTime returns the same value
-        // until UpdateTime runs again.
-        mLocalTime = Time.realtimeSinceStartup;
+        // Adds this frame's unscaled duration, capped at the engine's maximum frame time, so
+        // GetLocalTime returns the same value until UpdateTime runs again.
+        mLocalTime += Mathf.Min(Time.unscaledDeltaTime, Time.maximumDeltaTime);
     }
 
     /// <summary>

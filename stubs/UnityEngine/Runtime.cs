@@ -25,6 +25,9 @@ namespace UnityEngine
 
         public static float timeScale { get; set; } = 1f;
 
+        /// <summary>The longest frame the engine counts, as in its default settings.</summary>
+        public static float maximumDeltaTime { get; set; } = 1f / 3f;
+
         public static float realtimeSinceStartup
         {
             get { return (float)sClock.Elapsed.TotalSeconds; }
