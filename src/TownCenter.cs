@@ -155,11 +155,10 @@ public class UI_Temple : UI_FormBase
             mIsShowNotice = true;
         }
 
-        // The bonus is rounded to 2 places, away from zero, before it becomes a percentage. For
-        // example, 0.155 gives 0.16, then "+16%". Without the rounding, a stored 0.1599999 would
-        // floor to 15%.
+        // The bonus is rounded to 2 places, away from zero, and the percentage is rounded too, since
+        // 0.29 * 100 is 28.999... in double. For example, 0.155 gives 0.16, then "+16%".
         double roundnumber = System.Math.Round(mCurrentMoraleBonus.MoraleBonus, 2, MidpointRounding.AwayFromZero);
-        lbl_bonus_data.text = string.Format("+{0}%", Math.Floor(roundnumber * 100));
+        lbl_bonus_data.text = string.Format("+{0}%", Math.Round(roundnumber * 100));
         // Seconds are converted to hours, so 7200 shows as "2".
         lbl_duration_data.text = string.Format("{0}", mCurrentMoraleBonus.BonusDurationSeconds / 3600d);
 
