@@ -414,6 +414,10 @@ public class UIConditionManager
         {
             gridPosition = Global_Func.GetGridPosition(position, true, GAMESTATE.WORLD);
         }
+        if (gridPosition == null)
+        {
+            return string.Format("  Lv{0}", level);
+        }
         return string.Format("  Lv{0} ({1:N0},{2:N0})", new object[]
 		{
 			level,
@@ -433,6 +437,10 @@ public class UIConditionManager
         else
         {
             gridPosition = Global_Func.GetGridPosition(position, true, GAMESTATE.WORLD);
+        }
+        if (gridPosition == null)
+        {
+            return string.Empty;
         }
         return string.Format("({0:N0},{1:N0})", gridPosition.posx, gridPosition.posz);
     }
