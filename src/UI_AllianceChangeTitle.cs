@@ -42,8 +42,7 @@ public class UI_AllianceChangeTitle : UIGameWindow
 			// The title is copied so the event reports the value that was actually sent.
 			WTitle = CurrentTitle;
 			 
-			// The OK button stays hidden after the request, which blocks repeat submits; no code
-			// here shows it again.
+			// The OK button stays hidden until the request completes, which blocks repeat submits.
 			Ok.gameObject.SetActiveRecursively(false);
 
 			SessionMessage.GSRequester requester=new SessionMessage.GSRequester("ChangeAllianceTitle",GameData.GameLogic.CurrentTerritory.Session);
@@ -53,6 +52,7 @@ public class UI_AllianceChangeTitle : UIGameWindow
 				.AddParam("title",CurrentTitle.ToString());
 			requester.Completed+=delegate(object rsender, SessionMessage.RequestCompletedArgs re)
 			{
+				Ok.gameObject.SetActiveRecursively(true);
 				if(re.Success)
 				{
 					HideWindow();
