@@ -73,9 +73,10 @@ public class UI_AllianceInfor : UIGameWindow
         // DataItem is the row template; the member rows are cloned from it.
         this.DataItem = this.Table.transform.FindChild("DataItem");
         this.Item = this.DataItem.gameObject;
-        // The template is detached from the table so the clear step in ListData does not destroy
-        // it and Table.Reposition does not lay it out as a row.
-        this.Item.transform.parent = null; 
+        // The template is moved out of the table, under the window panel and hidden, so the clear
+        // step in ListData does not destroy it and Table.Reposition does not lay it out as a row.
+        this.Item.transform.parent = this.mNGUIPanel.transform;
+        this.Item.SetActiveRecursively(false);
         this.VpTotal = this.MemberList.transform.FindChild("VpTotal").GetComponent<UILabel>();
         this.Donation = this.MemberList.transform.FindChild("Donation").GetComponent<UILabel>();
         this.Title = this.MemberList.transform.FindChild("Title").GetComponent<UILabel>();
@@ -230,13 +231,14 @@ public class UI_AllianceInfor : UIGameWindow
 
     private GameObject CreateItem(JsonSyn.AllianceMemberListResult.AllianceMember member)
     {
-        // Each row is a clone of the detached template, so it starts with the template's layout
+        // Each row is a clone of the hidden template, so it starts with the template's layout
         // and children.
         GameObject obj =  UnityEngine.Object.Instantiate(this.Item) as GameObject; 
+        obj.SetActiveRecursively(true);
         obj.transform.parent = this.Table.gameObject.transform;
         // Reparenting can change the scale, so it is reset to one to match the table.
         obj.transform.localScale = Vector3.one;
-        obj.transform.localPosition = this.Item.transform.localPosition;
+        obj.transform.localPosition = this.Item.transform.position;
         UILabel innerDonnation = this.GetInnerChildComponent<UILabel>("Donation", obj.transform);
         UILabel innerName = this.GetInnerChildComponent<UILabel>("Name", obj.transform);
         UISprite innerTitle = this.GetInnerChildComponent<UISprite>("Title", obj.transform);
@@ -282,6 +284,8 @@ public class UI_AllianceInfor : UIGameWindow
     public override void OnShow()
     {
         base.OnShow();
+        // ShowWindow turns on the whole window, the template too, so it is hidden again.
+        this.Item.SetActiveRecursively(false);
     }
 
     public override void OnHide()
