@@ -178,9 +178,9 @@ public class UI_AllianceMainPage : UIGameWindow
         Upgrade.gameObject.SetActiveRecursively(result.Level < result.MaxLevel && result.Title == (int)AllianceMemberTitle.Lord);
         Bonuses.gameObject.SetActiveRecursively(false);
         DisbandAlliance.gameObject.SetActiveRecursively(MineTitle == (int)AllianceMemberTitle.Lord);
-        // This second assignment overrides the one above, so Upgrade visibility depends only on
-        // gold and level, not on being Lord.
-        Upgrade.gameObject.SetActiveRecursively(result.NextGold <= result.Pool && result.Level < result.MaxLevel);
+        // This second assignment overrides the one above, so Upgrade visibility depends on gold,
+        // level and being Lord.
+        Upgrade.gameObject.SetActiveRecursively(result.NextGold <= result.Pool && result.Level < result.MaxLevel && result.Title == (int)AllianceMemberTitle.Lord);
     }
 
     /// <summary>
