@@ -46,8 +46,8 @@ public class UI_AlliancePayerInfo : UIGameWindow
         AddChildComponentMouseClick("Change", (s, e) =>
         {
             // Opening the change-title window hides this one. The flag stops that hide from
-            // raising OnClose to the owner, and once cleared it stays false for the life of the
-            // window.
+            // raising OnClose to the owner; it is set again when that window closes or this one is
+            // shown.
             HideEventActived = false;
             UI_AllianceChangeTitle win = UIWindowManager.Singleton.GetUIWindow<UI_AllianceChangeTitle>();
             if (win == null)
@@ -93,12 +93,13 @@ public class UI_AlliancePayerInfo : UIGameWindow
 
     private void HandlePageOnClose(object sender, EventArgs e)
     {
-
+        HideEventActived = true;
     }
 
     public override void OnShow()
     {
         base.OnShow();
+        HideEventActived = true;
 
         Donate.gameObject.SetActiveRecursively(false);
         Sponser.gameObject.SetActiveRecursively(false);
