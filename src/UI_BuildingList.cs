@@ -209,7 +209,7 @@ public class UI_BuildingList : UIGameWindow
 	private void ClickItem(BuildingType type)
 	{
         // Only filled slots are scanned, so exactly one matching item shows its click highlight.
-        for (var i = 0; i < BuildingListData.Count; ++i)
+        for (var i = 0; i < Math.Min(BuildingListData.Count, buildingList.Length); ++i)
         {
             if (buildingList[i].type == type)
             {
