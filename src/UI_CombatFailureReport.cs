@@ -104,6 +104,7 @@ public class UI_CombatFailureReport : UIGameWindow
 		}
 		else
 		{
+			TerritoryData = null;
 			HideWindow();
 		}
 	}
