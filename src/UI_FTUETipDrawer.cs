@@ -12,6 +12,9 @@ public class UI_FTUETipDrawer : UIWindowNGUI
     public Vector2 CenterPos;       //提示中心位置
     public FTUETipMode tipStyle;
     private Vector2 DrawTipPos = new Vector2();   //图片绘制当前位置
+    private int tipAnimVersion = 0;
+    private bool tipAnimRunning = false;
+    private int tipAnimEndWidth;
     private string mText;
     public string portraitName;
     public bool hasOKBtn = false;
@@ -69,10 +72,12 @@ public class UI_FTUETipDrawer : UIWindowNGUI
 
     public void ShowTip(Vector2 pos, bool checkPos, bool bResetText)
     {
-        // Moves smaller than 5 pixels are ignored so the whole layout is not rebuilt for jitter.
-        if (checkPos && Vector2.Distance(DrawTipPos, pos) < 5)
+        // Moves smaller than 5 pixels are ignored so the whole layout is not rebuilt for jitter. A
+        // black hole's DrawTipPos is its corner, so its target is compared through CenterPos.
+        if (checkPos && Vector2.Distance(tipStyle == FTUETipMode.BlackHole ? CenterPos : DrawTipPos, pos) < 5)
             return;
         DrawTipPos = pos;
+        CenterPos = pos;
 
         Transform leftArrow = this.mUIObject.transform.FindChild("LeftArrow");
         Transform headPanel = this.mUIObject.transform.FindChild("HeadPanel");
@@ -118,6 +123,11 @@ public class UI_FTUETipDrawer : UIWindowNGUI
         {
             // In BlackHole mode DrawTipPos becomes the top-left corner of a tipImageWidth square
             // centred on pos. For example, pos (400,300) with width 200 gives (300,200).
+            if (tipAnimRunning && checkPos)
+                tipImageWidth = tipAnimEndWidth;
+            tipAnimEndWidth = tipImageWidth;
+            tipAnimVersion++;
+            tipAnimRunning = true;
             DrawTipPos = new Vector2(pos.x - tipImageWidth / 2, pos.y - tipImageWidth / 2);
             // The coroutine runs on the AOCSettings singleton rather than on this window. It
             // animates tipImageWidth and DrawTipPos, which OnGUI reads every frame.
@@ -308,6 +318,7 @@ public class UI_FTUETipDrawer : UIWindowNGUI
 
     private IEnumerator TipAnimation(Vector2 pos)
     {
+        int version = tipAnimVersion;
 
         if (arrowTowardMode == ArrowTowardMode.Left)
         {
@@ -327,6 +338,8 @@ public class UI_FTUETipDrawer : UIWindowNGUI
                 this.tipImageWidth = startWid;
 
                 yield return new WaitForSeconds(0.02f);
+                if (version != tipAnimVersion)
+                    yield break;
             }
 
             // This snaps to the exact final width, since the integer steps stop short of it.
@@ -357,11 +370,14 @@ public class UI_FTUETipDrawer : UIWindowNGUI
                 this.DrawTipPos = startPos;
 
                 yield return new WaitForSeconds(0.02f);
+                if (version != tipAnimVersion)
+                    yield break;
             }
 
             this.tipImageWidth = endWid;
             this.DrawTipPos = endPos;
         }
+        tipAnimRunning = false;
     }
 
     public override void OnGUI()
