@@ -199,7 +199,7 @@ public class UI_IncomingAttacks : UIGameWindow
                 Cannons = data.Cannons.ToString(),
                 Cavalry = data.Cavalry.ToString(),
                 Crossbow = data.Crossbow.ToString(),
-                ETATime = new DateTime((long)Math.Abs(data.ETATime * 10000000)).ToString("mm:ss"),
+                ETATime = string.Format("{0:00}:{1:00}:{2:00}", Math.Abs((long)data.ETATime) / 3600, Math.Abs((long)data.ETATime) / 60 % 60, Math.Abs((long)data.ETATime) % 60),
                 Halbert = data.Halbert.ToString(),
                 KnightLevel = data.KnightLevel.ToString(),
                 Knights = data.Knights.ToString(),
