@@ -146,16 +146,17 @@ public class UI_KnightBattle : UI_KnightBattleBase
         if (scout == null)
         {
             this.enemyMilitary.Count = 0;
+            this.enemy_knight_avatar.Knight = null;
             this.lbl_tips.enabled = true;
             return;
         }
         this.lbl_tips.enabled = false;
         
+        this.enemy_knight_avatar.Knight = null;
         if (scout.Knight != null)
         {
-            // The commander avatar is only changed when the report names a commander; otherwise
-            // the previous one stays on screen.
-            this.enemy_knight_avatar.Knight = null;
+            // The commander avatar is only set when the report names a commander; otherwise
+            // it stays cleared.
             this.enemy_knight_avatar.Avatar = scout.Knight.Portrait.ToString();
             this.enemy_knight_avatar.Level = scout.Knight.Level.ToString();
         }
