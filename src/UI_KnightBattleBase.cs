@@ -193,8 +193,8 @@ public class UI_KnightBattleBase : UIGameWindow
         int territoryType = GameData.GameLogic.CurrentTerritory.TerritoryData.TerritoryModel;
         foreach (Data_MilitaryType tmp in GameData.Instance.mMilitaryTypeList)
         {
-            // Troop types whose NumericalModel matches this territory's model are skipped.
-            if (tmp.NumericalModel == territoryType) continue;
+            // Troop types whose NumericalModel differs from this territory's model are skipped.
+            if (tmp.NumericalModel != territoryType) continue;
 
             Data_Building building = GameData.GameLogic.CurrentTerritory.GetMaxLevelBuilding(tmp.ProductBuildingType);
             // A troop type is offered only when its producing building exists at the required
