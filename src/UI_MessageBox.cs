@@ -106,9 +106,10 @@ public class UI_MessageBox : UIGameWindow
 	/// <param name="e"></param>
 	private void OnOk(object obj, UIMouseClick.ClickArgs args)
 	{
-		// The callback runs before the box hides; it may be null.
-		if( null != action) action();
+		// The callback runs after the box hides, so it may show the box again; it may be null.
+		System.Action callback = action;
 		HideWindow();
+		if( null != callback) callback();
 	}
 	
 	public static void ShowWindow(float width, string title, System.Action action)
