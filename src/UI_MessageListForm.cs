@@ -204,7 +204,11 @@ public class UI_MessageListForm : UIGameWindow
 
         int notificationNum = 0;
         if (GameData.GameLogic.mUser.mSession.mNotificationList != null)
+        {
+            // The stored read IDs are loaded here too, since the window may open on another tab.
+            GetNotificationMessagesCache();
             notificationNum = GameData.GameLogic.mUser.mSession.mNotificationList.Count - mNotificationReadedList.Count;
+        }
         if (notificationNum > 0)
             btn_notifition.Text(string.Format("{0}[{1}]", GameData.Language["UI_Message_Notification"], notificationNum));
         else
