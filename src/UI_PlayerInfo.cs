@@ -231,9 +231,9 @@ public class UI_PlayerInfo : UIGameWindow
                     if (winerRank != null)
                     {
                         Winner = winerRank;
-                        // IsMe is true when either the alliance or the player id matches. With no
+                        // IsMe compares player ids for a solo winner and alliance ids otherwise. With no
                         // own rank it is always false.
-                        Winner.IsMe = mineRank == null ? false : (Winner.AllianceID == mineRank.AllianceID || Winner.PlayerID == mineRank.PlayerID);
+                        Winner.IsMe = mineRank == null ? false : (mapState.WinPlayerID > 0 ? Winner.PlayerID == mineRank.PlayerID : Winner.AllianceID == mineRank.AllianceID);
 
                         SetWiner(TimeCout);
                     }
@@ -366,6 +366,8 @@ public class UI_PlayerInfo : UIGameWindow
 
         var sWinner = string.Empty;
         var mapState = GameData.GameLogic.CurrentTerritory.MapState;
+        if (mapState == null)
+            return;
         
         
         if (mapState.State == 1)//战局已结束
