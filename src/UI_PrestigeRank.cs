@@ -160,10 +160,11 @@ public class UI_PrestigeRank : UIGameWindow
             lbl_search.HideKeyboard();
             lbl_search.Release();
         }
-        // Hiding resets the filters to all-time and total, but the highlighted category button and
-        // the page are kept.
+        // Hiding resets the filters to all-time and total and highlights the total button, but the
+        // page is kept.
         mTimeType = Prestige.Time.AllTime;
         mPrestigeType = Prestige.Type.Total;
+        checkButton(btn_total);
       
     }
     public override void OnShowEffectPlayOver()
