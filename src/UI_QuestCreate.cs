@@ -508,7 +508,7 @@ public class UI_QuestCreate : UIGameWindow
             foreach (var v in QuestList)
             {
                 itemListAllChoice[i].Name = v.Key;
-                itemListAllChoice[i].UserState = v.Value;
+                itemListAllChoice[i].UserState = v.Value.nameKey;
                 i += 1;
             }
 
@@ -554,6 +554,10 @@ public class UI_QuestCreate : UIGameWindow
         else if (field.FieldType == typeof(string))
         {
             obj = mContent.mContent;
+            if (itemListAllDataName.LastSelectedItem.Name == "questIconName" && mContent.mContent.StartsWith("Quest_List_"))
+            {
+                obj = mContent.mContent.Substring(11);
+            }
         }
         else if (field.FieldType == typeof(long))
         {
@@ -775,12 +779,12 @@ public class UI_QuestCreate : UIGameWindow
         // Only files whose path contains "Quest_List_" are kept. Unity ".meta" files are skipped,
         // and the folder part and the extension are removed, so the "Quest_List_" prefix stays in
         // the stored name.
-        string[] allstrpath = Directory.GetFiles(@"E:\Work\Client\Assets\Bundles\UI\Quest");
+        string[] allstrpath = Directory.GetFiles(Path.Combine(Application.dataPath, "Bundles/UI/Quest"));
         foreach (var v in allstrpath)
         {
             if (v.Contains("Quest_List_") && !v.Contains("meta"))
             {
-                string name1 = v.Substring(v.LastIndexOf(@"\") + 1);
+                string name1 = Path.GetFileName(v);
                 // A file name without a dot makes LastIndexOf return -1, and Substring then
                 // throws.
                 string name = name1.Substring(0, name1.LastIndexOf("."));
