@@ -212,9 +212,8 @@ using UnityEngine;
                   // every non-empty key.
                   if (v.Key.ToUpper().Contains(this.mContent.mContent.ToUpper()))
                   {
-                      // Only names are filled in below and qustefun is left as it was, so Detail
-                      // or Create As after a search can use the quest set by the last SetData for
-                      // that row.
+                      // Each result row gets both its name and its quest below, so Detail or
+                      // Create As after a search uses the quest whose key the row shows.
                       find.Add(v.Key , v.Value);                      
                   }
               }
@@ -226,6 +225,7 @@ using UnityEngine;
           foreach (KeyValuePair<string, Quest> v in find)
           {
               itemList[i].Name = v.Key;
+              itemList[i].qustefun = v.Value;
               i++;
               }
           }
