@@ -157,7 +157,7 @@ public class UI_ReportAttackReport : ReportContentBase
     }
     /// <summary>
     /// Builds the spoils rows from a resource record, keeping only non-zero entries followed by any
-    /// items. A null record leaves the table unchanged and only asks it to reposition.
+    /// items. A null record empties the table and asks it to reposition.
     /// </summary>
     void InitResouces(Data_BSResTroInfo res, UITable table, GameObject item)
     {
@@ -228,6 +228,7 @@ public class UI_ReportAttackReport : ReportContentBase
         }
         else
         {
+            SpoilsTable.Count = 0;
             table.repositionNow = true;
         }
     }
@@ -436,7 +437,7 @@ public class UI_ReportAttackReport : ReportContentBase
 
         return fore.ArchersLose + fore.BarbariansLose
             + fore.CannonsLose + fore.CavalryLose + fore.CrossbowLose
-            + fore.HalbertLose + fore.SwordsmenLose;
+            + fore.HalbertLose + fore.SwordsmenLose + fore.KnightsLose;
     }
 
     /// <summary>
