@@ -194,8 +194,8 @@ public class UI_ReportCombatEnd : ReportContentBase
             return t.Type == 0;
         });
 
-        // The first ten are taken before sorting, so they are chosen in list order, not by place.
-        var datas = source.GetRange(0, source.Count > 10 ? 10 : source.Count);
+        // The entries are ordered by place before the first ten are taken.
+        var datas = source.OrderBy(t => t.PlayerPlace).Take(10).ToList();
 
         // Sorts by place in ascending order, with equal places counting as equal.
         datas.Sort((r, l) =>
