@@ -25,9 +25,17 @@ public class UI_RewardItem : UIGameWindow
 			this.HideWindow();
 		});
 		
-		// Detaches the template so that it is not wiped by the clearing loop in SetData, and so
-		// that it is not laid out by the table.
-		Item.transform.parent = null;
+		// Moves the template out of the table and hides it so that it is not wiped by the clearing
+		// loop in SetData, and so that it is not laid out by the table.
+		Item.transform.parent = mUIObject.transform;
+		Item.SetActiveRecursively(false);
+	}
+
+	public override void OnShow()
+	{
+		base.OnShow();
+		// ShowWindow turns on the whole window, the template too, so it is hidden again.
+		Item.SetActiveRecursively(false);
 	}
 	
 	/// <summary>
@@ -47,7 +55,7 @@ public class UI_RewardItem : UIGameWindow
 		
 		List<GameObject> lstGameObject = new List<GameObject>();
 		// Children are collected first and then destroyed. Destroy is deferred, so the old items
-		// stay in the table until the end of the frame.
+		// are detached from the table before they are destroyed.
 		for(int i = 0 ; i < Table.gameObject.transform.GetChildCount() ; ++i)
 		{
 			lstGameObject.Add(Table.gameObject.transform.GetChild(i).gameObject);
@@ -55,6 +63,7 @@ public class UI_RewardItem : UIGameWindow
 		
 		foreach(GameObject go in lstGameObject)
 		{
+			go.transform.parent = null;
 			GameObject.Destroy(go);
 		}
 		
@@ -78,6 +87,7 @@ public class UI_RewardItem : UIGameWindow
 		string itemkey = GameData.GameLogic.mUser.mSession.GetItemKey(itemid);
 		
 		GameObject newgo = (GameObject)GameObject.Instantiate(Item);
+		newgo.SetActiveRecursively(true);
 		string iconspr = GameData.Language[string.Format("ITEM_LANGUAGE_ICON_{0}", itemkey)];
 		UISprite icon = newgo.transform.FindChild<UISprite>("Icon");
 		UILabel lb = newgo.transform.FindChild<UILabel>("Label");
