@@ -318,7 +318,7 @@ public class UI_SearchFriend : UIGameWindow
                     WSRFBFriendInGameList list = org.vxwo.csharp.json.JsonWriter.Write<WSRFBFriendInGameList>(obj);               
                     SetFriendListCache(list, type);
 
-                    lbl_alt.text = "Your have " + list.appfriends.Count + alt;
+                    lbl_alt.text = "Your have " + (list.appfriends == null ? 0 : list.appfriends.Count) + alt;
                 }
             });
         }
