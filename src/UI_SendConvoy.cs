@@ -285,7 +285,7 @@ public class UI_SendConvoy : UIGameWindow
         //max
         slider.UI_Extensions().MaxSteps(CurrentConvoyLimit.Limit);
         updateConvoyLeft();
-        journey_time.UI_Extensions().Text(Global_Func.FormatTime(180));
+        journey_time.UI_Extensions().Text(Global_Func.FormatTime(JourneyTime));
     }
 
     /// <summary>
