@@ -127,7 +127,7 @@ public class UI_SendConvoyKnightList : UIGameWindow
             if (knightListControl[i].Knight.ID == lastSelectID)
             {
                 lastSelectKnight = knightListControl[i];
-                lastSelectKnight.Select = false;
+                lastSelectKnight.Select = true;
             }
         }
         //reset grid position to top
@@ -135,8 +135,8 @@ public class UI_SendConvoyKnightList : UIGameWindow
 
         //重置窗体
         ResetWidget();
-        //关闭确认按钮
-        btn_ok.UI_Extensions().Enable(false);
+        // OK stays enabled only when the previous pick was found again.
+        btn_ok.UI_Extensions().Enable(lastSelectKnight != null);
 
         UIConditionManager.ConditionInfo result = new UIConditionManager.ConditionInfo();
         result.isVisable = true;
