@@ -175,9 +175,16 @@ public class UI_Task : UIGameWindow
 			}
 		}
 		this.Title 	 = GameData.Language[mQuestKey];
-		// startDescription is dereferenced here even though the portrait lookup above allows it to
-		// be null.
-		this.Content = GameData.Language[QuestManager.Singleton.mQuestsInfo[mQuestKey].startDescription.contentKey];
+		// startDescription may be null, as the portrait lookup above allows; the content is then
+		// left empty.
+		if( QuestManager.Singleton.mQuestsInfo[mQuestKey].startDescription != null )
+		{
+			this.Content = GameData.Language[QuestManager.Singleton.mQuestsInfo[mQuestKey].startDescription.contentKey];
+		}
+		else
+		{
+			this.Content = string.Empty;
+		}
 		this.ImageNPC	 = "Quest_NPC_Head_" + nameNPC;
 
 		int questCount = QuestManager.Singleton.mQuestsInfo[mQuestKey].taskList.Count;
