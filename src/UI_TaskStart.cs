@@ -42,6 +42,7 @@ public class UI_TaskStart : UIGameWindow
 
         // The OK button stays hidden until the typewriter reports completion through PlayButton.
         btn_ok.Visible(false);
+        btn_ok.Enable(true);
         GameState.Instance.CloseAllPopupWindow();
         GameState.Instance.mUIHideController.SetDialogMode(true);
         task_content.text = string.Empty;
