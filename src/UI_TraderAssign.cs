@@ -100,7 +100,8 @@ public class UI_TraderAssign : UIGameWindow
                 //首先计算可以购物的值
                 int gold = GameData.Instance.mProtagonist.GetGold();
                 int max = GameData.Instance.mProtagonist.mData.GetResourceMaxLimit(price.ResourceType);
-                slider.SetSliderValue(Mathf.Min(ExchangeNumber, gold / price.BuyPrice), Mathf.Min(ExchangeNumber, gold / price.BuyPrice));
+                int room = max - GameData.Instance.mProtagonist.GetResource(price.ResourceType);
+                slider.SetSliderValue(Mathf.Min(ExchangeNumber, Mathf.Min(gold / price.BuyPrice, room)), Mathf.Min(ExchangeNumber, Mathf.Min(gold / price.BuyPrice, room)));
             }
             else
             {
