@@ -313,6 +313,10 @@ public class UI_UpgradeBenefits
 
         // Duration is truncated to whole seconds before formatting.
         int durationTime = (int)(result.Duration);
+        if (!time.gameObject.active)
+        {
+            time.gameObject.SetActiveRecursively(true);
+        }
         time.Alpha = 1;
         time.text = string.Format("{0:D2}:{1:D2}:{2:D2}", durationTime / 3600, durationTime % 3600 / 60, durationTime % 60);
         req_table.Reposition();
