@@ -174,9 +174,9 @@ public class UI_UseItem : UIGameWindow
         }
         else
         {
-            // With no matching items the title becomes "Items" and the table holds whatever rows
-            // it already had.
+            // With no matching items the title becomes "Items" and the table is emptied.
             Title.text = "Items";
+            ItemsTable.Count = 0;
         }
 
         Table.repositionNow = true;
