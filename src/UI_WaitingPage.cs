@@ -623,6 +623,8 @@ public class UI_WaitingPage : UIGameWindow
         // Ends any loading indicator still running so it does not overlap this window.
         if(GameData.Loading.IsLoading())
             GameData.Loading.EndLoad();
+        WaitToStart = -1f;
+        showMinigameTime = -1f;
         LoadingName = "Waiting login...";
         title.text = string.Empty;
         foreach (var i in Buildings)
