@@ -68,6 +68,7 @@ public class UI_WarInstitute_QuitConquest : UIGameWindow
 
         // The window opens with nothing selected. The quit button stays disabled and the notice
         // asks the player to pick a campaign.
+        mSelectConquest = new QuitConquest();
         isVisable = false;
         strError = GameData.Language["UI_WarInstitute_QuitConquest_Notice_Select"];
         btn_quit.Enable(false);
