@@ -167,8 +167,8 @@ namespace ZalviTix
         }
 
         /// <summary>
-        /// Called when the send completes. A failed send is turned into an immediate TIMEOUT reply
-        /// and is never tracked. A successful send starts the timeout clock from now.
+        /// Called when the send completes. A failed send is tracked and turned into an immediate
+        /// TIMEOUT reply. A successful send starts the timeout clock from now.
         /// </summary>
         public void DepositRequestRecorder(RequestPackageRecorder recorder, bool dealTimeout)
         {
@@ -180,6 +180,10 @@ namespace ZalviTix
             if (dealTimeout)
             {
                 Debug.LogWarning("DealTimeoutItem:" + recorder.mPackage.GetType().Name + " " + recorder.mPackage.responseTimeout);                
+                lock (mRequestPackageList)
+                {
+                    mRequestPackageList.Add(recorder);
+                }
                 mHelper.RequestTimoutProcessor(recorder.mPackage.contextHandle);
             }
             else
@@ -506,10 +510,15 @@ namespace ZalviTix
             // new socket exists.
             mSending = false;
             Monitor.Enter(mSendBuffer);
+            SendBuffer[] droppedBuffers = mSendBuffer.ToArray();
             mSendBuffer.Clear();
             Monitor.Exit(mSendBuffer);
 
             mRequestManager.ReponseAllRequestAsTimeout();
+            foreach (SendBuffer droppedBuffer in droppedBuffers)
+            {
+                droppedBuffer.Completed(-1);
+            }
 
             if (!mQueryClose)
             {
@@ -581,23 +590,21 @@ namespace ZalviTix
         /// </summary>
         private void TrySendBuffer()
         {
-            if (mSending)
-            {
-                return;
-            }
             SendBuffer sendBuffer = null;
+            Socket socket = null;
             Monitor.Enter(mSendBuffer);
-            if (mSendBuffer.Count > 0)
+            if (!mSending && mSendBuffer.Count > 0)
             {
                 sendBuffer = mSendBuffer.Dequeue();
+                socket = mSocket;
+                mSending = socket != null;
             }
             Monitor.Exit(mSendBuffer);
-            if (sendBuffer != null && mSocket != null)
+            if (sendBuffer != null && socket != null)
             {
-                mSending = true;
                 try
                 {
-                    mSocket.BeginSend(sendBuffer.Buffer, sendBuffer.Offset, sendBuffer.Size,
+                    socket.BeginSend(sendBuffer.Buffer, sendBuffer.Offset, sendBuffer.Size,
                         SocketFlags.None, WriteCallBack, sendBuffer);
                     sendBuffer = null;
                 }
