@@ -158,7 +158,7 @@ public class UI_FortressList : UIGameWindow
             mFortress[index].lbl_name.text = string.IsNullOrEmpty(i.Name) ? "Fortress_" + i.ID.ToString() : i.Name;
             mFortress[index].lbl_lv_data.text = i.Level.ToString();
             POSINFO pos = Global_Func.GetGridPosition(i.Position, true, GAMESTATE.WORLD);
-            mFortress[index].lbl_position.text = string.Format("({0:N0},{1:N0})", pos.posx, pos.posz);
+            mFortress[index].lbl_position.text = pos != null ? string.Format("({0:N0},{1:N0})", pos.posx, pos.posz) : string.Empty;
             mFortress[index].Click = ClickFortress;
 
             index++;
