@@ -22,6 +22,8 @@ public class UI_AllianceAppliaction : UIGameWindow
     public override void OnShow()
     {
         base.OnShow();
+        // ShowWindow turns on the whole window, the template too, so it is hidden again.
+        ListItem.SetActiveRecursively(false);
 
         // Set on each show; the value is the same every time.
         this.DeleteAfterHideInSmallMemMode = true;
@@ -66,9 +68,10 @@ public class UI_AllianceAppliaction : UIGameWindow
         Table = SubPanel.gameObject.transform.FindChild("Table").gameObject.GetComponent<UITable>();
         ListItem = Table.gameObject.transform.FindChild("Item").gameObject;
         PageTitle = UI_Extensions.FindChild<UILabel>(this.mNGUIPanel.transform, "PageTitle");
-        // Detaching the template keeps it out of the table, so SetData's clear-out loop does not
-        // destroy it and it is not shown as a row.
-        ListItem.transform.parent = null;
+        // Moving the template out of the table, under the window and hidden, keeps SetData's
+        // clear-out loop from destroying it and it is not shown as a row.
+        ListItem.transform.parent = this.mNGUIPanel.transform;
+        ListItem.SetActiveRecursively(false);
         this.AddChildComponentMouseClick("OK", (object s, UIMouseClick.ClickArgs e) =>
             {
                 this.HideWindow();
@@ -99,9 +102,10 @@ public class UI_AllianceAppliaction : UIGameWindow
         foreach (var item in result.AllianceApplyList)
         {
             GameObject go = GameObject.Instantiate(this.ListItem) as GameObject;
+            go.SetActiveRecursively(true);
             go.transform.parent = this.Table.gameObject.transform;
             go.transform.localScale = Vector3.one;
-            go.transform.localPosition = this.ListItem.transform.localPosition;
+            go.transform.localPosition = this.ListItem.transform.position;
             UILabel lbApplicant, lbApplyTime, lbSponsor;
             lbApplicant = go.transform.FindChild("Applicant").gameObject.GetComponent<UILabel>();
             lbApplyTime = go.transform.FindChild("Date").gameObject.GetComponent<UILabel>();

@@ -34,9 +34,10 @@ public class UI_AllianceChangeLord : UIGameWindow
 
 		DataItem = Table.gameObject.transform.FindChild("DataItem").gameObject;
 
-		// Detaching the template from the table keeps ClearTable from destroying it and keeps it
-		// out of the list that Table.Reposition lays out.
-		DataItem.transform.parent=null;
+		// Moving the template out of the table, under the window and hidden, keeps ClearTable from
+		// destroying it and keeps it out of the list that Table.Reposition lays out.
+		DataItem.transform.parent=mNGUIPanel.transform;
+		DataItem.SetActiveRecursively(false);
 
 
 		AddChildComponentMouseClick("Close", delegate(object s, UIMouseClick.ClickArgs e)
@@ -64,6 +65,8 @@ public class UI_AllianceChangeLord : UIGameWindow
 		// member has been picked.
 		PlayerID = -1;
 		base.OnShow();
+		// ShowWindow turns on the whole window, the template too, so it is hidden again.
+		DataItem.SetActiveRecursively(false);
 	}
 
 	public int AllianceID
@@ -235,11 +238,12 @@ public class UI_AllianceChangeLord : UIGameWindow
 	private GameObject CreateItem(JsonSyn.AllianceMemberListResult.AllianceMember member)
 	{
 		var newItem = (GameObject)UnityEngine.Object.Instantiate(DataItem);
+		newItem.SetActiveRecursively(true);
 		newItem.transform.parent = Table.gameObject.transform;
 		
 		newItem.transform.localScale = Vector3.one;
 		// Rows start at the template's position; Table.Reposition in ListData lays them out.
-		newItem.transform.localPosition = DataItem.transform.localPosition;
+		newItem.transform.localPosition = DataItem.transform.position;
 
 		var Donation=GetInnerChildComponent<UILabel>("Donation",newItem.transform);
 		var Name=GetInnerChildComponent<UILabel>("Name",newItem.transform);

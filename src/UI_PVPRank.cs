@@ -42,9 +42,10 @@ public class UI_PVPRank : UIGameWindow
         Table = SubPanel.transform.FindChild("Table").GetComponent<UITable>();
 
         Item = Table.transform.FindChild("Item").gameObject;
-        // The template row is detached from the table so clearing the table in SetList never
-        // destroys it and it is never laid out as a row.
-        Item.transform.parent = null;
+        // The template row is moved out of the table, under the window and hidden, so clearing the
+        // table in SetList never destroys it and it is never laid out as a row.
+        Item.transform.parent = mNGUIPanel.transform;
+        Item.SetActiveRecursively(false);
 
         AddChildComponentMouseClick("Close",(object s, UIMouseClick.ClickArgs e) => 
             {
@@ -71,6 +72,8 @@ public class UI_PVPRank : UIGameWindow
     public override void OnShow()
     {
         base.OnShow();
+        // ShowWindow turns on the whole window, the template too, so it is hidden again.
+        Item.SetActiveRecursively(false);
         UpdateUIData();
     }
 
@@ -164,6 +167,7 @@ public class UI_PVPRank : UIGameWindow
         foreach (var item in list)
         {
             var obj = UnityEngine.GameObject.Instantiate(Item) as GameObject;
+            obj.SetActiveRecursively(true);
             // New rows copy the detached template and are parented to the table, which lays them
             // out once repositionNow is set.
             obj.transform.parent = Table.gameObject.transform;

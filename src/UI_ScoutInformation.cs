@@ -505,6 +505,7 @@ public class UI_ScoutInformation : UIGameWindow
                 //绘制骑士框。
                 Transform mainPanel = null;
                 GameObject knightPanel = UnityEngine.Object.Instantiate(ScoutPanel.gameObject) as GameObject;
+                knightPanel.SetActiveRecursively(true);
                 knightPanel.transform.parent = Body.gameObject.transform;
                 mainPanel = knightPanel.GetComponent<Transform>();
                 int index = 0;
@@ -515,6 +516,7 @@ public class UI_ScoutInformation : UIGameWindow
                     //绘制头像
                     ReportKnightAvatar reportKnightAvatar = new ReportKnightAvatar();
                     GameObject fullKnight = (GameObject)UnityEngine.Object.Instantiate(knightAvatar.gameObject);
+                    fullKnight.SetActiveRecursively(true);
                     reportKnightAvatar.OnCreate(fullKnight.transform);
                     // Two-column grid with 105-unit cells. For example, index 3 is placed at x =
                     // 105, y = -105.
@@ -556,6 +558,7 @@ public class UI_ScoutInformation : UIGameWindow
             {
                 Transform mainPanel = null;
                 GameObject militaryPanel = UnityEngine.Object.Instantiate(ScoutPanel.gameObject) as GameObject;
+                militaryPanel.SetActiveRecursively(true);
                 militaryPanel.transform.parent = Body.gameObject.transform;
                 mainPanel = militaryPanel.GetComponent<Transform>();
                 int index = 0;
@@ -568,6 +571,7 @@ public class UI_ScoutInformation : UIGameWindow
                 foreach (ScoutMilitary item in mScoutMilitaryList)
                 {
                     GameObject itemObject = (GameObject)UnityEngine.Object.Instantiate(Item0.gameObject);
+                    itemObject.SetActiveRecursively(true);
                     itemObject.transform.parent = militaryPanel.gameObject.transform;
                     UISlicedSprite icon = itemObject.transform.FindChild<UISlicedSprite>("Icon0");
                     icon.atlas = mainAtlas;
@@ -671,6 +675,7 @@ public class UI_ScoutInformation : UIGameWindow
             {
                 Transform mainPanel = null;
                 GameObject resPanel = UnityEngine.Object.Instantiate(ScoutPanel.gameObject) as GameObject;
+                resPanel.SetActiveRecursively(true);
                 resPanel.transform.parent = Body.gameObject.transform;
                 mainPanel = resPanel.GetComponent<Transform>();
                 int index = 0;
@@ -680,6 +685,7 @@ public class UI_ScoutInformation : UIGameWindow
                 foreach (ScoutResource item in mScoutResourceList)
                 {
                     GameObject itemObject = (GameObject)UnityEngine.Object.Instantiate(Item0.gameObject);
+                    itemObject.SetActiveRecursively(true);
                     itemObject.transform.parent = resPanel.gameObject.transform;
                     UISlicedSprite icon = itemObject.transform.FindChild<UISlicedSprite>("Icon0");
                     UILabel num = itemObject.transform.FindChild<UILabel>("Num0");
@@ -738,6 +744,7 @@ public class UI_ScoutInformation : UIGameWindow
             {
                 Transform mainPanel = null;
                 GameObject BuildingPanel = UnityEngine.Object.Instantiate(ScoutPanel.gameObject) as GameObject;
+                BuildingPanel.SetActiveRecursively(true);
                 BuildingPanel.transform.parent = Body.gameObject.transform;
                 mainPanel = BuildingPanel.GetComponent<Transform>();
                 items.Add(BuildingPanel);
@@ -747,6 +754,7 @@ public class UI_ScoutInformation : UIGameWindow
                 foreach (ScoutBuilding item in mScoutBuildingList)
                 {
                     GameObject icon = (GameObject)UnityEngine.Object.Instantiate(Icon1.gameObject);
+                    icon.SetActiveRecursively(true);
                     icon.transform.parent = BuildingPanel.gameObject.transform;
                     icon.GetComponent<UIFilledTexture>().spriteName = Global_Func.GetBuildingSpriteName(item.type);
                     // Building icons are offset by (30, -36) within their cell and placed at z -2,
@@ -799,25 +807,34 @@ public class UI_ScoutInformation : UIGameWindow
         Body = this.GetChildComponent<Transform>("Body");     
         // The panel template is detached from Body, so the redraw cleanup does not destroy it and
         // it is not shown itself.
-        ScoutPanel.parent = null;
+        ScoutPanel.parent = mNGUIPanel.transform;
+        ScoutPanel.gameObject.SetActiveRecursively(false);
         TimeLabel = mNGUIPanel.transform.FindChild<UILabel>("TimeLabel");
         Title = mNGUIPanel.transform.FindChild<UILabel>("Title");
         NoContact = mNGUIPanel.transform.FindChild<UILabel>("NoContact");
         knightAvatar = Body.transform.FindChild("knight_avatar");
         // Detached so that clearing Body's children keeps the avatar template available for
         // cloning.
-        knightAvatar.parent = null;
+        knightAvatar.parent = mNGUIPanel.transform;
+        knightAvatar.gameObject.SetActiveRecursively(false);
         Item0 = Body.transform.FindChild("Item0");
         // Detached for the same reason as the avatar template.
-        Item0.parent = null;
+        Item0.parent = mNGUIPanel.transform;
+        Item0.gameObject.SetActiveRecursively(false);
         Icon1 = Body.transform.FindChild("Icon1").GetComponent<UIFilledTexture>();
         // Detached for the same reason as the avatar template.
-        Icon1.transform.parent = null;
+        Icon1.transform.parent = mNGUIPanel.transform;
+        Icon1.gameObject.SetActiveRecursively(false);
     }
 
     public override void OnShow()
     {
         base.OnShow();       
+        // ShowWindow turns on the whole window, the templates too, so they are hidden again.
+        ScoutPanel.gameObject.SetActiveRecursively(false);
+        knightAvatar.gameObject.SetActiveRecursively(false);
+        Item0.gameObject.SetActiveRecursively(false);
+        Icon1.gameObject.SetActiveRecursively(false);
         // Returns the body to its top position each time the window is shown.
         Body.gameObject.transform.LocalPositionY(0);
     }
