@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 
 using Xunit;
@@ -52,5 +53,22 @@ public class MailJobTests
         Assert.Contains("lbl_sender_data  label \"mailjob1\"", opened);
         Assert.Contains("lbl_subject_data  label \"Supplies for the north\"", opened);
         Assert.Contains("lbl_content_data  label \"Send wood by noon\"", opened);
+    }
+
+    [Fact]
+    public void AnUnreadNoticeOpensTheMessagesAndOnceReadNoLongerCounts()
+    {
+        string prefs = Path.Combine(Path.GetTempPath(), "notices-" + Guid.NewGuid() + ".json");
+        string[] options = { "--prefs", prefs };
+        string[] open = { "click chat", "waitfor lbl_title  label \"Messages\" 600", "wait 30", "show" };
+        string first = Play.RunWith(options, Play.Register("mailjob3").Concat(open)
+            .Concat(new[] { "click message", "waitfor window UI_MessageContentForm 600" }).ToArray());
+        string second = Play.RunWith(options, AccountJobTests.Login("mailjob3").Concat(open).ToArray());
+        File.Delete(prefs);
+
+        // The server's one notice, "Welcome", is unread at first, so the list opens on the notices;
+        // once read, the next start counts it as read.
+        Assert.Contains("message/lbl_subject_data  label \"Welcome\"", AccountJobTests.LastShown(first));
+        Assert.Contains("btn_notifition  label \"Notices\"; button", AccountJobTests.LastShown(second));
     }
 }

@@ -178,6 +178,7 @@ public class WorldJobTests
             "slide resource_item001/slider/Slider 0.5",
             "click UI_SendConvoyResource/btn_ok",
             "wait 5",
+            "show",
             "click UI_SendConvoy/btn_send",
             "waitfor process_label 120",
             "wait 10",
@@ -188,9 +189,10 @@ public class WorldJobTests
 
         string[] shows = output.Split("> show");
         // Half of the castle's 1,500 gold is on the road for 90 seconds (and 30 back).
-        Assert.Contains("btn_convoy  label \"Send Convoy\"; button (disabled)", shows[1]);
-        Assert.Matches("process_label  label \"00:01:[45]\\d\"", shows[1]);
-        Assert.Contains("gold  label \"750\"", shows[2]);
+        Assert.Contains("journey_time  label \"1:30\"", shows[1]);
+        Assert.Contains("btn_convoy  label \"Send Convoy\"; button (disabled)", shows[2]);
+        Assert.Matches("process_label  label \"00:01:[45]\\d\"", shows[2]);
+        Assert.Contains("gold  label \"750\"", shows[3]);
     }
 
     [Fact]
