@@ -166,10 +166,14 @@ public class AllianceJobTests
                 "waitfor UI_AllianceInfor",
                 "wait 10",
                 "show",
+                "click UI_AllianceInfor/Close",
+                "click UI_PVPRank/Close",
+                "wait 10",
+                "show",
             }).ToArray());
 
         string[] shows = outputs[1].Split("> show");
-        Assert.Equal(3, shows.Length);
+        Assert.Equal(4, shows.Length);
         Assert.Contains("Item(Clone)/Name  label \"pvprank2\"", shows[1]);
         Assert.Contains("Item(Clone)/Name  label \"pvprank1\"; button\n  SubPanel/Table/Item(Clone)/AllianceLogo", shows[1].Replace("\r", ""));
         string info = shows[2].Substring(shows[2].IndexOf("window UI_AllianceInfor", StringComparison.Ordinal));
@@ -177,5 +181,7 @@ public class AllianceJobTests
         Assert.Contains("Members  label \"1/10\"", info);
         Assert.Contains("DataItem(Clone)/Name  label \"pvprank1\"", info);
         Assert.Contains("DataItem(Clone)/Title  sprite lord", info);
+        // Closed, the windows take their row templates with them.
+        Assert.DoesNotContain("Item  at", shows[3]);
     }
 }
