@@ -165,15 +165,15 @@ public class UI_ReportAttackReport : ReportContentBase
         {
             // Entries are listed in fixed display order: six resources by icon, then experience
             // with a literal sprite name.
-            ee<string, int>[] reses = new ee<string, int>[]
+            ReportResourceRow<string, int>[] reses = new ReportResourceRow<string, int>[]
             {
-                new ee<string, int> (Global_Func.GetResourceIcon(Enum_ResourceType.Food), res.Food),
-                new ee<string, int> (Global_Func.GetResourceIcon(Enum_ResourceType.Gold), res.Gold),
-                new ee<string, int> (Global_Func.GetResourceIcon(Enum_ResourceType.Ore), res.Ore),
-                new ee<string, int> (Global_Func.GetResourceIcon(Enum_ResourceType.Wood), res.Wood),
-                new ee<string, int> (Global_Func.GetResourceIcon(Enum_ResourceType.PreciousStone), res.PreciousStone),
-                new ee<string, int> (Global_Func.GetResourceIcon(Enum_ResourceType.Population), res.Population),
-                new ee<string,int>("Experience_Earned", res.Experience),
+                new ReportResourceRow<string, int> (Global_Func.GetResourceIcon(Enum_ResourceType.Food), res.Food),
+                new ReportResourceRow<string, int> (Global_Func.GetResourceIcon(Enum_ResourceType.Gold), res.Gold),
+                new ReportResourceRow<string, int> (Global_Func.GetResourceIcon(Enum_ResourceType.Ore), res.Ore),
+                new ReportResourceRow<string, int> (Global_Func.GetResourceIcon(Enum_ResourceType.Wood), res.Wood),
+                new ReportResourceRow<string, int> (Global_Func.GetResourceIcon(Enum_ResourceType.PreciousStone), res.PreciousStone),
+                new ReportResourceRow<string, int> (Global_Func.GetResourceIcon(Enum_ResourceType.Population), res.Population),
+                new ReportResourceRow<string,int>("Experience_Earned", res.Experience),
             };
 
             List<SpoilsData> datas = new List<SpoilsData>();
@@ -245,16 +245,16 @@ public class UI_ReportAttackReport : ReportContentBase
         {
             // Each entry holds name, type, losses, total and remaining, where remaining is total
             // minus losses. For example 100 Archers with 30 lost leaves 70.
-            var reses = new ef<string, Enum_MilitaryType, int, int, int>[]
+            var reses = new BattleTroopRow<string, Enum_MilitaryType, int, int, int>[]
            {
-               new ef<string,Enum_MilitaryType,int,int,int>("Swordsmen",Enum_MilitaryType.Swordsmen, force.SwordsmenLose, force.Swordsmen, force.Swordsmen - force.SwordsmenLose),
-               new ef<string,Enum_MilitaryType,int,int,int>("Halbertmen",Enum_MilitaryType.Halbert, force.HalbertLose, force.Halbert, force.Halbert - force.HalbertLose),
-               new ef<string,Enum_MilitaryType,int,int,int>("Archers",Enum_MilitaryType.Archers, force.ArchersLose, force.Archers, force.Archers - force.ArchersLose),
-               new ef<string,Enum_MilitaryType,int,int,int>("Crossbow",Enum_MilitaryType.Crossbow, force.CrossbowLose, force.Crossbow, force.Crossbow - force.CrossbowLose),
-               new ef<string,Enum_MilitaryType,int,int,int>("Cavalry",Enum_MilitaryType.Cavalry, force.CavalryLose, force.Cavalry, force.Cavalry - force.CavalryLose),
-               new ef<string,Enum_MilitaryType,int,int,int>("Lancers",Enum_MilitaryType.Knights, force.KnightsLose, force.Knights, force.Knights - force.KnightsLose),
-               new ef<string,Enum_MilitaryType,int,int,int>("Cannons",Enum_MilitaryType.Cannons, force.CannonsLose, force.Cannons, force.Cannons - force.CannonsLose),
-               new ef<string,Enum_MilitaryType,int,int,int>("Barbarians",Enum_MilitaryType.Barbarians, force.BarbariansLose, force.Barbarians, force.Barbarians - force.BarbariansLose),
+               new BattleTroopRow<string,Enum_MilitaryType,int,int,int>("Swordsmen",Enum_MilitaryType.Swordsmen, force.SwordsmenLose, force.Swordsmen, force.Swordsmen - force.SwordsmenLose),
+               new BattleTroopRow<string,Enum_MilitaryType,int,int,int>("Halbertmen",Enum_MilitaryType.Halbert, force.HalbertLose, force.Halbert, force.Halbert - force.HalbertLose),
+               new BattleTroopRow<string,Enum_MilitaryType,int,int,int>("Archers",Enum_MilitaryType.Archers, force.ArchersLose, force.Archers, force.Archers - force.ArchersLose),
+               new BattleTroopRow<string,Enum_MilitaryType,int,int,int>("Crossbow",Enum_MilitaryType.Crossbow, force.CrossbowLose, force.Crossbow, force.Crossbow - force.CrossbowLose),
+               new BattleTroopRow<string,Enum_MilitaryType,int,int,int>("Cavalry",Enum_MilitaryType.Cavalry, force.CavalryLose, force.Cavalry, force.Cavalry - force.CavalryLose),
+               new BattleTroopRow<string,Enum_MilitaryType,int,int,int>("Lancers",Enum_MilitaryType.Knights, force.KnightsLose, force.Knights, force.Knights - force.KnightsLose),
+               new BattleTroopRow<string,Enum_MilitaryType,int,int,int>("Cannons",Enum_MilitaryType.Cannons, force.CannonsLose, force.Cannons, force.Cannons - force.CannonsLose),
+               new BattleTroopRow<string,Enum_MilitaryType,int,int,int>("Barbarians",Enum_MilitaryType.Barbarians, force.BarbariansLose, force.Barbarians, force.Barbarians - force.BarbariansLose),
            };
 
 

@@ -381,20 +381,20 @@ public class UI_ReportScoutReport : ReportContentBase
     {
         // This array fixes the order in which troops are shown. Only entries with a count above
         // zero get a row. The display name "Lancers" is bound to Enum_MilitaryType.Knights.
-        eg<string, int, string, Enum_MilitaryType>[] ordreOfDisplayArms = new eg<string, int, string, Enum_MilitaryType>[]{
-            new eg<string, int, string, Enum_MilitaryType>("Swordsmen", swordsmen, string.Empty, Enum_MilitaryType.Swordsmen),
-            new eg<string, int, string, Enum_MilitaryType>("Halbertmen", haldbertmen, string.Empty, Enum_MilitaryType.Halbert),
-            new eg<string, int, string, Enum_MilitaryType>("Archers", archers, string.Empty, Enum_MilitaryType.Archers),
-            new eg<string, int, string, Enum_MilitaryType>("Crossbow", crossbow, string.Empty, Enum_MilitaryType.Crossbow),
-            new eg<string, int, string, Enum_MilitaryType>("Cavalry", cavalry, string.Empty, Enum_MilitaryType.Cavalry),
-            new eg<string, int, string, Enum_MilitaryType>("Lancers", lancers, string.Empty, Enum_MilitaryType.Knights),
-            new eg<string, int, string, Enum_MilitaryType>("Cannons", cannons, string.Empty, Enum_MilitaryType.Cannons),
-            new eg<string, int, string, Enum_MilitaryType>("Barbarians", barbarians, string.Empty, Enum_MilitaryType.Barbarians)
+        ScoutTroopRow<string, int, string, Enum_MilitaryType>[] ordreOfDisplayArms = new ScoutTroopRow<string, int, string, Enum_MilitaryType>[]{
+            new ScoutTroopRow<string, int, string, Enum_MilitaryType>("Swordsmen", swordsmen, string.Empty, Enum_MilitaryType.Swordsmen),
+            new ScoutTroopRow<string, int, string, Enum_MilitaryType>("Halbertmen", haldbertmen, string.Empty, Enum_MilitaryType.Halbert),
+            new ScoutTroopRow<string, int, string, Enum_MilitaryType>("Archers", archers, string.Empty, Enum_MilitaryType.Archers),
+            new ScoutTroopRow<string, int, string, Enum_MilitaryType>("Crossbow", crossbow, string.Empty, Enum_MilitaryType.Crossbow),
+            new ScoutTroopRow<string, int, string, Enum_MilitaryType>("Cavalry", cavalry, string.Empty, Enum_MilitaryType.Cavalry),
+            new ScoutTroopRow<string, int, string, Enum_MilitaryType>("Lancers", lancers, string.Empty, Enum_MilitaryType.Knights),
+            new ScoutTroopRow<string, int, string, Enum_MilitaryType>("Cannons", cannons, string.Empty, Enum_MilitaryType.Cannons),
+            new ScoutTroopRow<string, int, string, Enum_MilitaryType>("Barbarians", barbarians, string.Empty, Enum_MilitaryType.Barbarians)
 
         };
         List<Military> militaries = new List<Military>();
 
-        foreach (eg<string, int, string, Enum_MilitaryType> item in ordreOfDisplayArms)
+        foreach (ScoutTroopRow<string, int, string, Enum_MilitaryType> item in ordreOfDisplayArms)
         {
             if (item.Number > 0)
             {
@@ -435,21 +435,21 @@ public class UI_ReportScoutReport : ReportContentBase
     {
         // This array fixes the order in which resources are shown. The experience entry uses its
         // own icon name and Enum_ResourceType.Unknown, so it can never match a lost-resource type.
-        eh<string, int, Enum_ResourceType>[] ordreOfResources = new eh<string, int, Enum_ResourceType>[]{
+        ScoutResourceRow<string, int, Enum_ResourceType>[] ordreOfResources = new ScoutResourceRow<string, int, Enum_ResourceType>[]{
 
-            new eh<string, int,Enum_ResourceType>(Global_Func.GetResourceIcon(Enum_ResourceType.Food), food,Enum_ResourceType.Food),
-            new eh<string, int,Enum_ResourceType>(Global_Func.GetResourceIcon(Enum_ResourceType.Gold), gold,Enum_ResourceType.Gold),
-            new eh<string, int,Enum_ResourceType>(Global_Func.GetResourceIcon(Enum_ResourceType.Ore), ore,Enum_ResourceType.Ore),
-            new eh<string, int,Enum_ResourceType>(Global_Func.GetResourceIcon(Enum_ResourceType.Wood), wood,Enum_ResourceType.Wood),
-            new eh<string, int,Enum_ResourceType>(Global_Func.GetResourceIcon(Enum_ResourceType.PreciousStone), preciousStone,Enum_ResourceType.PreciousStone),
-            new eh<string, int,Enum_ResourceType>(Global_Func.GetResourceIcon(Enum_ResourceType.Population), population,Enum_ResourceType.Population),
-            new eh<string, int,Enum_ResourceType>("Experience_Earned", exp,Enum_ResourceType.Unknown),
+            new ScoutResourceRow<string, int,Enum_ResourceType>(Global_Func.GetResourceIcon(Enum_ResourceType.Food), food,Enum_ResourceType.Food),
+            new ScoutResourceRow<string, int,Enum_ResourceType>(Global_Func.GetResourceIcon(Enum_ResourceType.Gold), gold,Enum_ResourceType.Gold),
+            new ScoutResourceRow<string, int,Enum_ResourceType>(Global_Func.GetResourceIcon(Enum_ResourceType.Ore), ore,Enum_ResourceType.Ore),
+            new ScoutResourceRow<string, int,Enum_ResourceType>(Global_Func.GetResourceIcon(Enum_ResourceType.Wood), wood,Enum_ResourceType.Wood),
+            new ScoutResourceRow<string, int,Enum_ResourceType>(Global_Func.GetResourceIcon(Enum_ResourceType.PreciousStone), preciousStone,Enum_ResourceType.PreciousStone),
+            new ScoutResourceRow<string, int,Enum_ResourceType>(Global_Func.GetResourceIcon(Enum_ResourceType.Population), population,Enum_ResourceType.Population),
+            new ScoutResourceRow<string, int,Enum_ResourceType>("Experience_Earned", exp,Enum_ResourceType.Unknown),
 
 
         };
         List<Resource> resources = new List<Resource>();
 
-        foreach (eh<string, int, Enum_ResourceType> item in ordreOfResources)
+        foreach (ScoutResourceRow<string, int, Enum_ResourceType> item in ordreOfResources)
         {
             if (item.Number > 0)
             {

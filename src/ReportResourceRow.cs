@@ -1,9 +1,9 @@
 /// <summary>
 /// A report line pairing an icon with a number, e.g. a resource icon and the amount won.
 /// </summary>
-public class ee<TIcon, TNumber>
+public class ReportResourceRow<TIcon, TNumber>
 {
-    public ee(TIcon icon, TNumber number)
+    public ReportResourceRow(TIcon icon, TNumber number)
     {
         Icon = icon;
         Number = number;

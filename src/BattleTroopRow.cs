@@ -1,9 +1,9 @@
 /// <summary>
 /// A battle report row for one troop type: its name, type, losses, total and remaining count.
 /// </summary>
-public class ef<TName, TType, TLosses, TTotal, TRemaining>
+public class BattleTroopRow<TName, TType, TLosses, TTotal, TRemaining>
 {
-    public ef(TName name, TType type, TLosses losses, TTotal total, TRemaining remaining)
+    public BattleTroopRow(TName name, TType type, TLosses losses, TTotal total, TRemaining remaining)
     {
         Name = name;
         Type = type;

@@ -1,9 +1,9 @@
 /// <summary>
 /// A scout report row for one troop type: its name, number, icon and type.
 /// </summary>
-public class eg<TName, TNumber, TIcon, TType>
+public class ScoutTroopRow<TName, TNumber, TIcon, TType>
 {
-    public eg(TName name, TNumber number, TIcon icon, TType type)
+    public ScoutTroopRow(TName name, TNumber number, TIcon icon, TType type)
     {
         Name = name;
         Number = number;

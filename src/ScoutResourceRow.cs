@@ -1,9 +1,9 @@
 /// <summary>
 /// A scout report row for one resource: its icon, amount and type.
 /// </summary>
-public class eh<TIcon, TNumber, TType>
+public class ScoutResourceRow<TIcon, TNumber, TType>
 {
-    public eh(TIcon icon, TNumber number, TType type)
+    public ScoutResourceRow(TIcon icon, TNumber number, TType type)
     {
         Icon = icon;
         Number = number;
