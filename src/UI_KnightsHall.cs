@@ -171,9 +171,8 @@ public class UI_KnightsHall : UI_FormBase
 
         if(GameData.GameLogic.CurrentTerritory.TerritoryData.Type == 1)
         {
-            foreach (var kvp in GameData.GameLogic.CurrentTerritory.KnightList)
+            foreach (Data_Knight knight in GameData.GameLogic.CurrentTerritory.KnightList)
             {
-                Data_Knight knight = kvp;
                 if ( knight.BelongScene == 0 )
                 {
                     mKnightList.Add(knight);
@@ -182,9 +181,8 @@ public class UI_KnightsHall : UI_FormBase
         }
         else if(GameData.GameLogic.CurrentTerritory.TerritoryData.Type == 2)
         {
-            foreach (var kvp in GameData.GameLogic.CurrentTerritory.KnightList)
+            foreach (Data_Knight knight in GameData.GameLogic.CurrentTerritory.KnightList)
             {
-                Data_Knight knight = kvp;
                 if (knight.BelongScene == GameData.GameLogic.CurrentScene)
                 {
                     mKnightList.Add(knight);

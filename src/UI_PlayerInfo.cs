@@ -16,7 +16,7 @@ public class UI_PlayerInfo : UIGameWindow
     private UISprite BountyLogo;
     private UISprite Icon_peace;
     private UILabel lbl_peace;
-    private UIImageButton button1;
+    private UIImageButton buttonPVPPVE;
     /// <summary>
     /// Not read by the code shown here.
     /// </summary>
@@ -39,8 +39,8 @@ public class UI_PlayerInfo : UIGameWindow
         BountyLogo = GetChildComponent<UISprite>("BountyLogo");
         Icon_peace = GetChildComponent<UISprite>("Icon_peace");
         lbl_peace = GetChildComponent<UILabel>("lbl_peace");
-        button1 = GetChildComponent<UIImageButton>("buttonPVPPVE");
-        button1.MouseClick(OnClickButton1);
+        buttonPVPPVE = GetChildComponent<UIImageButton>("buttonPVPPVE");
+        buttonPVPPVE.MouseClick(OnClickPVPPVE);
         Icon_peace.MouseClick(delegate(object o, UIMouseClick.ClickArgs e)
         {
             OnShowPeace();
@@ -76,7 +76,7 @@ public class UI_PlayerInfo : UIGameWindow
                 lbl_name.text = string.Format("{0} Kingdom", GameData.GameLogic.mUser.GetPlayerName(GameData.GameLogic.CurrentTerritory.mProtagonist.mID));
                 lbl_peace.gameObject.SetActiveRecursively(false);
                 Icon_peace.gameObject.SetActiveRecursively(false);
-                button1.gameObject.SetActiveRecursively(false);
+                buttonPVPPVE.gameObject.SetActiveRecursively(false);
             }
             else
             {
@@ -307,35 +307,35 @@ public class UI_PlayerInfo : UIGameWindow
 
     private void SetPVPButton()
     {
-        button1.gameObject.SetActiveRecursively(UIConditionManager.isShowWorld());
+        buttonPVPPVE.gameObject.SetActiveRecursively(UIConditionManager.isShowWorld());
          
         if (Global_Func.isCastle())
         {
-            button1.normalSprite = "button_pvp_Normal";
-            button1.hoverSprite = "button_pvp_Over";
-            button1.pressedSprite = "button_pvp_Click";
+            buttonPVPPVE.normalSprite = "button_pvp_Normal";
+            buttonPVPPVE.hoverSprite = "button_pvp_Over";
+            buttonPVPPVE.pressedSprite = "button_pvp_Click";
         }
         else if (Global_Func.isProvince())
         {
-            button1.normalSprite = "button_pvp_Normal";
-            button1.hoverSprite = "button_pvp_Over";
-            button1.pressedSprite = "button_pvp_Click";
+            buttonPVPPVE.normalSprite = "button_pvp_Normal";
+            buttonPVPPVE.hoverSprite = "button_pvp_Over";
+            buttonPVPPVE.pressedSprite = "button_pvp_Click";
         }
 		else if(Global_Func.isWorld())
 		{
-			button1.normalSprite = "button_pve_Normal";
-            button1.hoverSprite = "button_pve_Over";
-            button1.pressedSprite = "button_pve_Click";
+			buttonPVPPVE.normalSprite = "button_pve_Normal";
+            buttonPVPPVE.hoverSprite = "button_pve_Over";
+            buttonPVPPVE.pressedSprite = "button_pve_Click";
 		}
 	    else if(Global_Func.isFortress())
 		{
-			button1.normalSprite = "button_pve_Normal";
-            button1.hoverSprite = "button_pve_Over";
-            button1.pressedSprite = "button_pve_Click";
+			buttonPVPPVE.normalSprite = "button_pve_Normal";
+            buttonPVPPVE.hoverSprite = "button_pve_Over";
+            buttonPVPPVE.pressedSprite = "button_pve_Click";
 		}
         // Changing the sprite names does not repaint the button. The target sprite is set directly
         // so the new state shows at once.
-        button1.target.spriteName = button1.normalSprite;
+        buttonPVPPVE.target.spriteName = buttonPVPPVE.normalSprite;
     }
 
     #region PVP的一些UI显示
@@ -464,7 +464,7 @@ public class UI_PlayerInfo : UIGameWindow
         win.ID = GameData.GameLogic.mUser.mPlayer;
         win.ShowDialogWindow();
     }
-    void OnClickButton1(object s, UIMouseClick.ClickArgs e)
+    void OnClickPVPPVE(object s, UIMouseClick.ClickArgs e)
     {
         // Castle and province go to the world map, while world and fortress go back to the
         // player's own province. Other states do nothing.
