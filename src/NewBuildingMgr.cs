@@ -689,8 +689,8 @@ public class NewBuildingMgr
         Debug.Log("ResetCastleLevel");
         // Ground level is zero-based here while the plane takes the castle level as is. Example:
         // castle level 3 sets ground level 2 and plane 3.
-        GameState.Instance.mCastleArea.grd_mgr.SetGroundLevel((int)(GetCastleLevel - 1));
-        GameState.Instance.mCastleArea.grd_mgr.SetGroundPlane((int)(GetCastleLevel));
+        GameState.Instance.mCastleArea.grd_mgr.SetGroundLevel(GetCastleLevel - 1);
+        GameState.Instance.mCastleArea.grd_mgr.SetGroundPlane(GetCastleLevel);
     }
 
     /// <summary>
@@ -711,8 +711,8 @@ public class NewBuildingMgr
         FortressArea mFortressArea = GameState.Instance.mFortressArea;
         if (mFortressArea == null) return;
         //初始化地表信息
-        mFortressArea.grd_mgr.SetGroundLevel((int)(GetCastleLevel - 1));
-        mFortressArea.grd_mgr.SetGroundPlane((int)GetCastleLevel);
+        mFortressArea.grd_mgr.SetGroundLevel(GetCastleLevel - 1);
+        mFortressArea.grd_mgr.SetGroundPlane(GetCastleLevel);
     }
 
     public void CreateEffect()

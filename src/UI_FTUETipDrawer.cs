@@ -227,7 +227,7 @@ public class UI_FTUETipDrawer : UIWindowNGUI
 
         Rect rc = this.GetRect();
 
-        int totalWidth = (int)curWidth;
+        int totalWidth = curWidth;
         int totalHeight = (int)rc.height;
 
         if (this.tipStyle == FTUETipMode.TutorialPicture)

@@ -456,7 +456,7 @@ public class UI_MessageListForm : UIGameWindow
             .Add("action", "remove_message")
             .Add("sessionkey", GameData.GameLogic.mUser.mSession.SessionKey)
             .Add("msgids", id_str)
-            .Add("direction", (int)mMessageType)
+            .Add("direction", mMessageType)
             .Add("pagesize", mPageSize),
                      (id, josn, obj) =>
                      {
@@ -500,7 +500,7 @@ public class UI_MessageListForm : UIGameWindow
             .Add("action", "readed_message")
             .Add("sessionkey", GameData.GameLogic.mUser.mSession.SessionKey)
             .Add("msgids", id_str)
-            .Add("direction", (int)mMessageType)
+            .Add("direction", mMessageType)
             .Add("pagesize", mPageSize),
             (id, josn, obj) =>
             {
@@ -621,7 +621,7 @@ public class UI_MessageListForm : UIGameWindow
                 .Add("action", "readed_message")
                 .Add("sessionkey", GameData.GameLogic.mUser.mSession.SessionKey)
                 .Add("msgids", id_str)
-                .Add("direction", (int)mMessageType)
+                .Add("direction", mMessageType)
                 .Add("pagesize", mPageSize),
                 (id, josn, obj) =>
                 {
