@@ -659,14 +659,14 @@ public class GameData : MonoBehaviour
             return;
         }
 
-        SceneConfig config = Global_Func.GetSceneConfig(4);
+        SceneConfig config = Global_Func.GetSceneConfig((int)GAMESTATE.WORLD);
         //WORLD_MapConfig
         config.LoadMapConfig(LoadTextFile(mapWDUrl));
 
         //WORLD_MapInfo
         config.LoadMapInfo(LoadTextFile(gridWDUrl));
 
-        config = Global_Func.GetSceneConfig(5);
+        config = Global_Func.GetSceneConfig((int)GAMESTATE.FROTRESS);
         config.LoadMapConfig(LoadTextFile(mapFORTRESSUrl));
         config.LoadMapInfo(LoadTextFile(gridFORTRESSUrl));
         mIsPVPConfigLoaded = true;
@@ -683,7 +683,7 @@ public class GameData : MonoBehaviour
         // The short waits between steps spread the synchronous parsing across frames so the
         // loading screen keeps updating.
         yield return new WaitForSeconds(0.02f);
-        SceneConfig config = Global_Func.GetSceneConfig(2);
+        SceneConfig config = Global_Func.GetSceneConfig((int)GAMESTATE.CASTLE);
 
         //CASTLE_MapConfig
         yield return config.LoadMapConfig(LoadTextFile(mapCSUrl));
@@ -691,7 +691,7 @@ public class GameData : MonoBehaviour
         //CASTLE_MapInfo
         yield return config.LoadMapInfo(LoadTextFile(gridCSUrl));
 
-        config = Global_Func.GetSceneConfig(3);
+        config = Global_Func.GetSceneConfig((int)GAMESTATE.PROVINCE);
         //PROVINCE_MapConfig
         yield return config.LoadMapConfig(LoadTextFile(mapPRUrl));
 

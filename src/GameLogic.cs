@@ -1017,7 +1017,7 @@ public class GameLogic : MonoBehaviour, MessageProxy
             int width = 100;
             // The empire uses scene config 3 (the province), others 4 (the world); its mHeight is
             // used as row width, falling back to 102 if not positive.
-            width = Global_Func.GetSceneConfig(tor.TerritoryData.TerritoryModel == 1/* Empire */ ? 3 : 4).mHeight;
+            width = Global_Func.GetSceneConfig(tor.TerritoryData.TerritoryModel == 1/* Empire */ ? (int)GAMESTATE.PROVINCE : (int)GAMESTATE.WORLD).mHeight;
             POSINFO posInfo = new POSINFO();
             if (width <= 0)
                 width = 102;

@@ -374,9 +374,9 @@ public class UI_ReportAttackReport : ReportContentBase
                 if (!report.CaptureSuccess)
                 {
                     lb_CaptureMessage.gameObject.SetActiveRecursively(true);
-                    // Building type 25 selects the fort-limit text; every other type selects the
+                    // A fortress selects the fort-limit text; every other type selects the
                     // harvester-limit text.
-                    lb_CaptureMessage.text = report.Title.BuildingType == 25 ? GameData.Language["TEXT_Report_Attack_FortLimit"] : GameData.Language["TEXT_Report_Attack_HarvesterLimit"];
+                    lb_CaptureMessage.text = report.Title.BuildingType == (int)BuildingType.Fortress ? GameData.Language["TEXT_Report_Attack_FortLimit"] : GameData.Language["TEXT_Report_Attack_HarvesterLimit"];
                 }
 
             }
