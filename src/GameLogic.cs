@@ -17,11 +17,6 @@ public class GameLogic : MonoBehaviour, MessageProxy
     public GameUser mUser = null;
 
     /// <summary>
-    /// 已完成清理的领土数量。
-    /// </summary>
-    private int mClearCount = 0;
-
-    /// <summary>
     /// Update 中网络更新和 OnUpdate 调用的开关。
     /// </summary>
     private volatile bool mEnableNextProcess = false;
@@ -212,8 +207,6 @@ public class GameLogic : MonoBehaviour, MessageProxy
     /// </summary>
     public void ClearAllPlayerData()
     {
-        mClearCount = 0;
-
         mTerritoryLock.AcquireReaderLock(-1);
         try
         {
@@ -234,8 +227,6 @@ public class GameLogic : MonoBehaviour, MessageProxy
     /// </summary>
     public void ClearComplete(BrowseSession session)
     {
-        mClearCount++;
-
         RemoveTerritoryByID(session.Territory.ID);
 
         mTerritoryLock.AcquireReaderLock(-1);
