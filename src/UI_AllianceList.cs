@@ -214,10 +214,10 @@ public class UI_AllianceList : UIGameWindow
 
     private void SetListData(System.Collections.Generic.List<JsonSyn.AllianceListResult.AllianceData> datas)
     {
-        // Sorted by VPTotal, lowest first; equal totals keep no set order.
+        // Sorted by VPTotal, highest first, so rank 1 leads; equal totals keep no set order.
         datas.Sort((l, r) =>
         {
-            if(l.VPTotal < r.VPTotal)
+            if(l.VPTotal > r.VPTotal)
             {
                 return -1;
             }

@@ -191,14 +191,13 @@ public class UI_BarbarianVillage : UIGameWindow
 
 	protected void Init_UI_Interface()
 	{
-		// These disables do not persist, because SetButton runs right after this and enables both
-		// buttons again.
+		SetButton();
+		// A viewer may neither scout nor attack, whatever SetButton allowed.
 		if (GameData.GameLogic.IsViewerMode)
 		{
 			UI_Extensions.Enable(Image_Button_2_Scout, false);
 			UI_Extensions.Enable(Image_Button_3_Attack, false);
 		}
-		SetButton();
 		SetNotice();
 	}
 

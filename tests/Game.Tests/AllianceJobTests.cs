@@ -16,7 +16,15 @@ public class AllianceJobTests
     /// </summary>
     private static string[] Found(string name, string alliance, params string[] inCastle)
     {
-        return ToWorld(name, inCastle).Concat(new[]
+        return ToWorld(name, inCastle).Concat(Founding(alliance)).ToArray();
+    }
+
+    /// <summary>
+    /// From the world map, founds the named alliance.
+    /// </summary>
+    public static string[] Founding(string alliance)
+    {
+        return new[]
         {
             "click alliance",
             "waitfor Create",
@@ -28,7 +36,7 @@ public class AllianceJobTests
             "type UI_AllianceForm/Moto Together",
             "click UI_AllianceForm/Create",
             "waitfor AllianceName  label \"" + alliance + " Lv 1\"",
-        }).ToArray();
+        };
     }
 
     private static string[] ToWorld(string name, params string[] inCastle)

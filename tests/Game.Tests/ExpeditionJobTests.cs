@@ -332,7 +332,7 @@ public class ExpeditionJobTests
     public void AWonDefenceEndsTheCampaignWithACombatEndReport()
     {
         string fortress = JoinedFortress("endjob1");
-        string attacker = Play.Run(WorldJobTests.Join("endjob2").Concat(WorldJobTests.ToWorld).Concat(AttackFortress(fortress)).Concat(new[] { "show" }).ToArray());
+        string attacker = Play.Run(WorldJobTests.Join("endjob2").Concat(WorldJobTests.ToWorld).Concat(AllianceJobTests.Founding("Crows")).Concat(AttackFortress(fortress)).Concat(new[] { "show" }).ToArray());
         string output = Play.Run(AccountJobTests.Login("endjob1").Concat(new[]
         {
             "click buttonPVPPVE",
@@ -342,7 +342,8 @@ public class ExpeditionJobTests
             "click \"Campaign End Report\" ..",
             "waitfor Final Victory Point 600",
             "show",
-        }).ToArray());
+        }).Concat(AllianceJobTests.Founding("Ravens")).ToArray());
+        string viewer = Play.Run(WorldJobTests.Join("endjob3").Concat(WorldJobTests.ToWorld).Concat(new[] { "click alliance", "waitfor Ravens", "wait 10", "show" }).ToArray());
 
         // The fortress's 10 swordsmen beat the 5 that came: its owner's 100 points reach the
         // campaign's 100, and the campaign ends with its owner first.
@@ -359,5 +360,10 @@ public class ExpeditionJobTests
         // The world label shows the end: to the winner when it logs in, to the attacker at once.
         Assert.Contains("VpLable  label \"Conquest Finished\"", shown);
         Assert.Contains("VpLable  label \"Conquest Finished\"", AccountJobTests.LastShown(attacker));
+        // The alliance list leads with the most points: the winner's Ravens, ranked 1, before the
+        // attacker's Crows.
+        string list = AccountJobTests.LastShown(viewer);
+        Assert.Contains("Name  label \"Crows\"", list);
+        Assert.InRange(list.IndexOf("Name  label \"Ravens\"", System.StringComparison.Ordinal), 0, list.IndexOf("Name  label \"Crows\"", System.StringComparison.Ordinal));
     }
 }
